@@ -1,0 +1,5 @@
+public enum EPerkActivateType
+{
+	Activate,	//normal behaviour
+	Throw		//throw it on the surface that you're at
+}

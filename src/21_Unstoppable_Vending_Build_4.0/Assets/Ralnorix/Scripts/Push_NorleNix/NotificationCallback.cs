@@ -1,0 +1,5 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+public delegate void NotificationCallback(IDictionary infoDict);

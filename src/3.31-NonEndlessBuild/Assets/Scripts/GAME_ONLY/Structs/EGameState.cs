@@ -1,0 +1,8 @@
+internal enum EGameState
+{
+	Intro,
+	Gameplay,
+	Paused,
+	Results,
+	Preload
+}

@@ -1,0 +1,9 @@
+public enum ETipTiming
+{
+	Default,
+	Daily,
+	OnFailure,
+	OnDailyFailure,
+	OnEnterCriticalMission,
+	Special
+}

@@ -1,0 +1,10 @@
+public enum ETipTrigger 
+{
+	None,
+	AfterChallengeComplete,
+	EnterLevelFirstTime,
+	FacebookNotConnected,
+	EnergyLow,
+	CoopChallengeType,
+	StarBlocked
+}

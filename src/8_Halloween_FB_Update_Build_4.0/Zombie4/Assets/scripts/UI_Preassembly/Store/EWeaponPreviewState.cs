@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum EWeaponPreviewState
+{
+	Normal = 0,
+	ShowUpgrades
+}

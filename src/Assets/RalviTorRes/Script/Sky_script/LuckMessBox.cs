@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LuckMessBox : MonoBehaviour
+{
+    public UISprite obj;
+    public UILabel num;
+}

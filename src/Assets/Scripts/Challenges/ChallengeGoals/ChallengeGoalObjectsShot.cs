@@ -1,0 +1,88 @@
+public class ChallengeGoalObjectsShot : ChallengeGoal
+{
+	private string m_strTag;
+	private string m_strShortDesc;
+	private string m_strLongDesc;
+	private int m_iRequired;
+	private int[] m_aiCountPerStage;
+	
+	public ChallengeGoalObjectsShot(GameMode gm, GameDataChallengeGoal goal, int iNumStages) : base(gm, goal, iNumStages)
+	{
+		m_aiCountPerStage = new int[iNumStages];
+		m_iRequired = goal.GetNumRequired();
+		m_strTag = goal.GetObjectTag();
+		m_strShortDesc = goal.GetShortDescription();
+		m_strLongDesc = goal.GetLongDescription();
+	}
+	
+	public override void ResetStage(int iStage)
+	{
+		m_aiCountPerStage[iStage] = 0;
+	}
+	
+	public override bool IsAchieved()
+	{
+		int iTotal = GetTotal();
+		
+		return iTotal >= m_iRequired;
+	}
+
+	public override void OnBonusObjectHit(PTShootableGameObject shootable)
+	{
+		AnyObjectHit(shootable);
+	}
+
+	public override void OnTargetHit(PTShootableGameObject shootable)
+	{
+		AnyObjectHit(shootable);
+	}
+
+	public void AnyObjectHit(PTShootableGameObject shootable)
+	{
+		if (shootable.GetChallengeTag() != m_strTag)
+			return;
+		
+		int iStage = m_GameMode.GetCurrentStage();
+		m_aiCountPerStage[iStage]++;
+		int total = GetTotal();
+		
+		string strMsg;
+		if (total <= m_iRequired)
+		{
+			string strProgress = total.ToString() + "/" + m_iRequired.ToString();
+			strMsg = string.Format(m_strShortDesc, strProgress);
+		}
+		else
+		{
+			string strProgress = total.ToString();
+			strMsg = string.Format(m_strShortDesc, strProgress);
+		}
+
+		Gameplay.GetInstance().GetHUD().ShowPopUpMessage(strMsg, "BonusObjHit");
+	}
+
+	public int GetTotal()
+	{
+		//accumulate over all stages part of this goal
+		int total = 0;
+		for (int i = 0; i < m_iNumStages; ++i)
+		{
+			total += m_aiCountPerStage[i];
+		}
+		return total;
+	}
+
+	public override string GetLongDescription()
+	{
+		return string.Format(m_strLongDesc, m_iRequired.ToString());
+	}
+
+	public override string GetProgressString()
+	{
+		int iTotal = GetTotal();
+		if (iTotal > m_iRequired)
+			return iTotal.ToString();
+		else
+			return iTotal.ToString() + "/" + m_iRequired.ToString();
+	}
+}

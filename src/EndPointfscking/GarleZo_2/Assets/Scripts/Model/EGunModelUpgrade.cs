@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum EGunModelUpgrade
+{
+	Body,
+	Clip,	
+	Sights
+};

@@ -1,0 +1,8 @@
+public enum ECameraAnimation
+{
+	Invalid,
+	Animate,
+	AnimateOrBlend,
+	AnimBlended,
+	Blend
+}

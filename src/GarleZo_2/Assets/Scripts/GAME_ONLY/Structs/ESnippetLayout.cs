@@ -1,0 +1,6 @@
+public enum ESnippetLayout
+{
+	StoryL,
+	StoryR,
+	Feature
+}

@@ -1,0 +1,5 @@
+public enum EGibSource
+{
+	Shot,
+	Explosion
+}

@@ -1,0 +1,9 @@
+public enum EStoreItemType
+{
+	Upgrade,
+	Consumable,
+	Durable,
+	Weapon,
+	Perk,
+	Invalid
+}

@@ -1,0 +1,5 @@
+public enum EMeleeDirection
+{
+	Left,
+	Right
+};

@@ -1,0 +1,7 @@
+public enum EPlayerDamageType
+{
+	Claw,
+	Bite,
+	Spit,
+	Rocket
+}

@@ -1,0 +1,8 @@
+public enum EWeaponClass
+{
+	Pistol,
+	MachineGun,
+	SniperRifle,
+	Shotgun,
+	Count
+}

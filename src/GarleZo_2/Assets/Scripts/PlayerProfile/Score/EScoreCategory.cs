@@ -1,0 +1,7 @@
+public enum EScoreCategory
+{
+	Kills,
+	Combos,
+	BonusItems,
+	Count
+}

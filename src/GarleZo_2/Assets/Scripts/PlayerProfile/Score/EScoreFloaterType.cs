@@ -1,0 +1,8 @@
+public enum EScoreFloaterType
+{
+	Normal,
+	Coin,
+	BadHit,
+	Miss,
+	HPDebug	
+}

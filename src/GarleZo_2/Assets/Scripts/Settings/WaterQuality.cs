@@ -1,0 +1,6 @@
+public enum WaterQuality
+{
+	High = 2,
+	Medium = 1,
+	Low = 0
+};

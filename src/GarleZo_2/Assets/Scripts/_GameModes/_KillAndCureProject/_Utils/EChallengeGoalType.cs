@@ -1,0 +1,8 @@
+public enum EChallengeGoalType
+{
+	ObjectsShot,
+	SpecialShots,
+	Default,
+	Endless,
+	Undefined
+}

@@ -1,0 +1,5 @@
+public enum DealType
+{
+	Normal,
+	Upgrade
+}

@@ -1,0 +1,6 @@
+public enum PTTriggerAction
+{
+	FailMission,
+	TriggerAnim,
+	AudioOnly
+};

@@ -1,0 +1,6 @@
+public enum ECurrencyAlign
+{
+	Left,
+	Right,
+	Center
+}

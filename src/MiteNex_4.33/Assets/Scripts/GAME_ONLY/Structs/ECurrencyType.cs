@@ -1,0 +1,8 @@
+public enum ECurrencyType
+{
+	Invalid,
+	Cash,
+	Gold,
+	ModPoints,
+	Count
+}

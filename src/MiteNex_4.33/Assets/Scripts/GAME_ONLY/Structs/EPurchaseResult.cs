@@ -1,0 +1,6 @@
+public enum EPurchaseResult
+{
+	Succeeded,
+	Failed,
+	Cancelled	
+}

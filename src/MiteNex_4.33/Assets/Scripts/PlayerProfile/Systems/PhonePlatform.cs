@@ -1,0 +1,7 @@
+public enum PhonePlatform
+{
+	qihu,
+	mi,
+	telecom,
+	other
+}

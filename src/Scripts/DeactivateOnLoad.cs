@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DeactivateOnLoad : MonoBehaviour
+{
+	
+	void Awake () 
+	{
+		gameObject.SetActive( false );
+	}
+}

@@ -1,0 +1,9 @@
+public enum EPerkStat
+{
+	Duration,
+	Quantity,
+	Damage,
+	Coins,
+	Count,
+	Invalid
+}

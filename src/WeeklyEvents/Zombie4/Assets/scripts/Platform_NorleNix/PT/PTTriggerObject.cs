@@ -1,0 +1,7 @@
+public enum PTTriggerObject
+{
+	EnemyCharacter,
+	FriendlyCharacter,
+	WaypointedBreakable,
+	MainCamera
+};

@@ -1,0 +1,13 @@
+public enum GameDataCoopChallengeType
+{
+	KillZombies,
+	BreakTargets,
+	Dismember,
+	CollectCoins,
+	Headshots,
+	ExplodeZombies,
+	Halloween,
+	Xmas,
+	Count,
+	None
+}
