@@ -61,30 +61,6 @@ public class WeaponDeal
 	}
 }
 
-public class DealInterstitialDetails
-{
-	public string 			m_InterstitialText;
-	public string 			m_InterstitialTitle;
-	public string 			m_YouSaveText;
-	public string 			m_CoinAwardText;
-	public GameDataStoreItem m_StoreItem;
-	public WeaponDeal		m_Deal;
-	public bool				m_Paying;
-	public bool				m_IsUpgrade;		// If this WeaponDeal is for upgrade
-	
-	public DealInterstitialDetails(string title, string text, string save, string award, GameDataStoreItem item, WeaponDeal deal, bool paying, bool isUpgrade)
-	{
-		m_InterstitialTitle = title;
-		m_InterstitialText = text;
-		m_YouSaveText = save;
-		m_CoinAwardText = award;
-		m_StoreItem = item;
-		m_Deal = deal;
-		m_Paying = paying;
-		m_IsUpgrade = isUpgrade;
-	}
-}
-
 public static class WeaponDealManager 
 {
 	public static int m_defaultCooldown = 5;

@@ -1,0 +1,141 @@
+using System;
+using System.Globalization;
+using System.Text;
+using UnityEngine;
+
+// Starts the game as the Unity player would and passes a player's typed input to it.
+public static class GameHost
+{
+    public static void Start()
+    {
+        EngineLoop.Reset();
+        Application.ResetDataPath();
+        PlayerPrefs.Reload();
+        EngineLoop.SceneBuilder = SceneTable.Build;
+        EngineLoop.LoadNow(SceneTable.FirstScene, false);
+    }
+
+    public static void Wait(float seconds)
+    {
+        EngineLoop.Run(seconds);
+    }
+
+    public static GameObject FindActive(string nameOrPath)
+    {
+        GameObject go = GameObject.Find(nameOrPath);
+        if (go != null)
+        {
+            return go;
+        }
+        foreach (GameObject candidate in EngineLoop.SceneObjects())
+        {
+            if (candidate.activeInHierarchy && (candidate.name == nameOrPath || PathOf(candidate).EndsWith("/" + nameOrPath)))
+            {
+                return candidate;
+            }
+        }
+        return null;
+    }
+
+    static string PathOf(GameObject go)
+    {
+        string path = go.name;
+        for (Transform t = go.transform.parent; t != null; t = t.parent)
+        {
+            path = t.name + "/" + path;
+        }
+        return "/" + path;
+    }
+
+    public static bool Click(string nameOrPath)
+    {
+        GameObject go = FindActive(nameOrPath);
+        if (go == null)
+        {
+            return false;
+        }
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        EngineLoop.Step();
+        return true;
+    }
+
+    public static void Touch(Vector2 from, Vector2 to, int frames)
+    {
+        for (int i = 0; i <= frames; i++)
+        {
+            Vector2 p = Vector2.Lerp(from, to, frames == 0 ? 1.0f : (float)i / frames);
+            TouchPhase phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved;
+            Input.mousePosition = new Vector3(p.x, p.y, 0.0f);
+            Input.SetKey(KeyCode.Mouse0, true);
+            Input.SetTouches(new Touch { fingerId = 0, position = p, phase = phase, tapCount = 1 });
+            EngineLoop.Step();
+        }
+        Input.SetKey(KeyCode.Mouse0, false);
+        Input.SetTouches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended, tapCount = 1 });
+        EngineLoop.Step();
+        Input.SetTouches();
+    }
+
+    public static void Key(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        EngineLoop.Step();
+        Input.SetKey(key, false);
+        EngineLoop.Step();
+    }
+
+    public static string Screen()
+    {
+        StringBuilder sb = new StringBuilder();
+        sb.Append("scene: ").Append(Application.loadedLevelName);
+        return sb.ToString();
+    }
+
+    static float F(string s)
+    {
+        return float.Parse(s, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>Carries out one typed command; returns false when the game should stop.</summary>
+    public static bool Command(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+        {
+            return true;
+        }
+        string rest = line.Trim().Substring(words[0].Length).Trim();
+        switch (words[0])
+        {
+            case "wait":
+                Wait(words.Length > 1 ? F(words[1]) : 1.0f);
+                break;
+            case "click":
+                if (!Click(rest))
+                {
+                    Console.WriteLine("> nothing active named " + rest);
+                }
+                break;
+            case "touch":
+                Touch(new Vector2(F(words[1]), F(words[2])), new Vector2(F(words[1]), F(words[2])), 0);
+                break;
+            case "drag":
+                Touch(new Vector2(F(words[1]), F(words[2])), new Vector2(F(words[3]), F(words[4])), 10);
+                break;
+            case "key":
+                Key((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                break;
+            case "screen":
+                Console.WriteLine(Screen());
+                break;
+            case "quit":
+                return false;
+            default:
+                Console.WriteLine("> commands: wait <seconds>, click <name or path>, touch <x> <y>, drag <x1> <y1> <x2> <y2>, key <name>, screen, quit");
+                break;
+        }
+        return !EngineLoop.QuitRequested;
+    }
+}

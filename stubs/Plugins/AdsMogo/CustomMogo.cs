@@ -1,0 +1,13 @@
+// Stand-in for the AdsMogo ad SDK's CustomMogo bridge (replacement for running the game outside Unity): no ad is ever ready or shown.
+using UnityEngine;
+
+public class CustomMogo
+{
+    public static int ShowRequests { get; private set; }
+
+    public static void showAds()
+    {
+        ShowRequests++;
+        Debug.Log("AdsMogo: showAds requested; no ad ready, nothing shown");
+    }
+}

@@ -1,0 +1,131 @@
+// Stand-in for NGUI's UIAnchor (NGUI replacement for running the game outside Unity).
+using UnityEngine;
+
+public class UIAnchor : MonoBehaviour
+{
+	public enum Side
+	{
+		BottomLeft,
+		Left,
+		TopLeft,
+		Top,
+		TopRight,
+		Right,
+		BottomRight,
+		Bottom,
+		Center,
+	}
+
+	[System.NonSerialized]
+	public Camera uiCamera = null;
+
+	[System.NonSerialized]
+	public GameObject container = null;
+
+	public Side side = Side.Center;
+	public bool runOnlyOnce = true;
+	public Vector2 relativeOffset = Vector2.zero;
+	public Vector2 pixelOffset = Vector2.zero;
+
+	bool mStarted = false;
+
+	void Start()
+	{
+		mStarted = true;
+		Update();
+	}
+
+	void Update()
+	{
+		if (!mStarted)
+		{
+			return;
+		}
+		bool done = false;
+		UIWidget wc = container != null ? container.GetComponent<UIWidget>() : null;
+		if (wc != null)
+		{
+			done = AnchorToWidget(wc);
+		}
+		else
+		{
+			if (uiCamera == null)
+			{
+				uiCamera = NGUITools.FindCameraForLayer(gameObject.layer);
+			}
+			if (uiCamera != null)
+			{
+				done = AnchorToCamera(uiCamera);
+			}
+		}
+		if (done && runOnlyOnce && Application.isPlaying)
+		{
+			enabled = false;
+		}
+	}
+
+	static float Pick(Side side, float min, float max, bool horizontal)
+	{
+		bool low = horizontal ? (side == Side.BottomLeft || side == Side.Left || side == Side.TopLeft)
+			: (side == Side.BottomLeft || side == Side.Bottom || side == Side.BottomRight);
+		bool high = horizontal ? (side == Side.TopRight || side == Side.Right || side == Side.BottomRight)
+			: (side == Side.TopLeft || side == Side.Top || side == Side.TopRight);
+		if (low)
+		{
+			return min;
+		}
+		if (high)
+		{
+			return max;
+		}
+		return (min + max) * 0.5f;
+	}
+
+	bool AnchorToWidget(UIWidget wc)
+	{
+		Transform parent = transform.parent;
+		Vector3[] corners = wc.worldCorners;
+		float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
+		for (int i = 0; i < 4; ++i)
+		{
+			Vector3 p = parent != null ? parent.InverseTransformPoint(corners[i]) : corners[i];
+			minX = Mathf.Min(minX, p.x);
+			minY = Mathf.Min(minY, p.y);
+			maxX = Mathf.Max(maxX, p.x);
+			maxY = Mathf.Max(maxY, p.y);
+		}
+		Vector3 v = transform.localPosition;
+		v.x = Pick(side, minX, maxX, true) + relativeOffset.x * (maxX - minX) + pixelOffset.x;
+		v.y = Pick(side, minY, maxY, false) + relativeOffset.y * (maxY - minY) + pixelOffset.y;
+		if (transform.localPosition != v)
+		{
+			transform.localPosition = v;
+		}
+		return true;
+	}
+
+	bool AnchorToCamera(Camera cam)
+	{
+		Rect rect = cam.pixelRect;
+		if (rect.width <= 0f || rect.height <= 0f)
+		{
+			return false;
+		}
+		Vector3 v = new Vector3(
+			Pick(side, rect.xMin, rect.xMax, true) + pixelOffset.x + relativeOffset.x * rect.width,
+			Pick(side, rect.yMin, rect.yMax, false) + pixelOffset.y + relativeOffset.y * rect.height,
+			0f);
+		if (cam.orthographic)
+		{
+			v.x = Mathf.Round(v.x);
+			v.y = Mathf.Round(v.y);
+		}
+		v.z = cam.WorldToScreenPoint(transform.position).z;
+		v = cam.ScreenToWorldPoint(v);
+		if (transform.position != v)
+		{
+			transform.position = v;
+		}
+		return true;
+	}
+}

@@ -1,0 +1,286 @@
+// Stand-in for NGUI's UIScrollView (NGUI replacement for running the game outside Unity); it moves its content with the panel's clip offset, without momentum.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIScrollView : MonoBehaviour
+{
+	public enum Movement
+	{
+		Horizontal,
+		Vertical,
+		Unrestricted,
+		Custom,
+	}
+
+	public enum DragEffect
+	{
+		None,
+		Momentum,
+		MomentumAndSpring,
+	}
+
+	public enum ShowCondition
+	{
+		Always,
+		OnlyIfNeeded,
+		WhenDragging,
+	}
+
+	public static List<UIScrollView> list = new List<UIScrollView>();
+
+	public Movement movement = Movement.Horizontal;
+	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
+	public bool restrictWithinPanel = true;
+	public bool disableDragIfFits = false;
+	public bool smoothDragStart = true;
+	public bool iOSDragEmulation = true;
+	public float scrollWheelFactor = 0.25f;
+	public float momentumAmount = 35f;
+	public ShowCondition showScrollBars = ShowCondition.OnlyIfNeeded;
+	public Vector2 customMovement = new Vector2(1f, 0f);
+	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
+
+	[System.NonSerialized]
+	public UIProgressBar horizontalScrollBar;
+
+	[System.NonSerialized]
+	public UIProgressBar verticalScrollBar;
+
+	public UIScrollView.OnDragFinished onDragFinished;
+
+	public delegate void OnDragFinished();
+
+	UIPanel mPanel;
+
+	public UIPanel panel
+	{
+		get
+		{
+			if (mPanel == null)
+			{
+				mPanel = GetComponent<UIPanel>();
+				if (mPanel == null)
+				{
+					mPanel = gameObject.AddComponent<UIPanel>();
+				}
+			}
+			return mPanel;
+		}
+	}
+
+	public bool isDragging
+	{
+		get { return false; }
+	}
+
+	public Bounds bounds
+	{
+		get { return NGUIMath.CalculateRelativeWidgetBounds(transform, transform); }
+	}
+
+	public bool canMoveHorizontally
+	{
+		get { return movement == Movement.Horizontal || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.x != 0f); }
+	}
+
+	public bool canMoveVertically
+	{
+		get { return movement == Movement.Vertical || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.y != 0f); }
+	}
+
+	public virtual bool shouldMoveHorizontally
+	{
+		get
+		{
+			float size = bounds.size.x;
+			if (panel.clipping == UIDrawCall.Clipping.SoftClip)
+			{
+				size += panel.clipSoftness.x * 2f;
+			}
+			return Mathf.RoundToInt(size - panel.finalClipRegion.z) > 0;
+		}
+	}
+
+	public virtual bool shouldMoveVertically
+	{
+		get
+		{
+			float size = bounds.size.y;
+			if (panel.clipping == UIDrawCall.Clipping.SoftClip)
+			{
+				size += panel.clipSoftness.y * 2f;
+			}
+			return Mathf.RoundToInt(size - panel.finalClipRegion.w) > 0;
+		}
+	}
+
+	void OnEnable()
+	{
+		list.Add(this);
+	}
+
+	void OnDisable()
+	{
+		list.Remove(this);
+	}
+
+	void Start()
+	{
+		UpdateScrollbars(true);
+	}
+
+	public bool RestrictWithinBounds(bool instant)
+	{
+		return RestrictWithinBounds(instant, true, true);
+	}
+
+	public bool RestrictWithinBounds(bool instant, bool horizontal, bool vertical)
+	{
+		Bounds b = bounds;
+		if (b.size == Vector3.zero)
+		{
+			return false;
+		}
+		Vector4 clip = panel.finalClipRegion;
+		Vector2 softness = panel.clipping == UIDrawCall.Clipping.SoftClip ? panel.clipSoftness : Vector2.zero;
+		float hx = clip.z * 0.5f - softness.x;
+		float hy = clip.w * 0.5f - softness.y;
+		Vector2 offset = NGUIMath.ConstrainRect(
+			new Vector2(b.min.x, b.min.y), new Vector2(b.max.x, b.max.y),
+			new Vector2(clip.x - hx, clip.y - hy), new Vector2(clip.x + hx, clip.y + hy));
+		if (!horizontal || !canMoveHorizontally)
+		{
+			offset.x = 0f;
+		}
+		if (!vertical || !canMoveVertically)
+		{
+			offset.y = 0f;
+		}
+		if (offset.sqrMagnitude > 0.1f)
+		{
+			MoveRelative(new Vector3(offset.x, offset.y, 0f));
+			return true;
+		}
+		return false;
+	}
+
+	public void DisableSpring()
+	{
+	}
+
+	public void UpdateScrollbars()
+	{
+		UpdateScrollbars(true);
+	}
+
+	public virtual void UpdateScrollbars(bool recalculateBounds)
+	{
+		if (horizontalScrollBar == null && verticalScrollBar == null)
+		{
+			return;
+		}
+		Bounds b = bounds;
+		Vector4 clip = panel.finalClipRegion;
+		if (horizontalScrollBar != null)
+		{
+			float range = b.size.x - clip.z;
+			float viewMin = clip.x - clip.z * 0.5f;
+			horizontalScrollBar.value = range > 0f ? Mathf.Clamp01((viewMin - b.min.x) / range) : 0f;
+		}
+		if (verticalScrollBar != null)
+		{
+			float range = b.size.y - clip.w;
+			float viewMax = clip.y + clip.w * 0.5f;
+			verticalScrollBar.value = range > 0f ? Mathf.Clamp01((b.max.y - viewMax) / range) : 0f;
+		}
+	}
+
+	public virtual void SetDragAmount(float x, float y, bool updateScrollbars)
+	{
+		Bounds b = bounds;
+		if (b.min.x == b.max.x || b.min.y == b.max.y)
+		{
+			return;
+		}
+		Vector4 clip = panel.finalClipRegion;
+		float hx = clip.z * 0.5f;
+		float hy = clip.w * 0.5f;
+		float left = b.min.x + hx;
+		float right = b.max.x - hx;
+		float bottom = b.min.y + hy;
+		float top = b.max.y - hy;
+		if (panel.clipping == UIDrawCall.Clipping.SoftClip)
+		{
+			left -= panel.clipSoftness.x;
+			right += panel.clipSoftness.x;
+			bottom -= panel.clipSoftness.y;
+			top += panel.clipSoftness.y;
+		}
+		float ox = Mathf.Lerp(left, right, x);
+		float oy = Mathf.Lerp(top, bottom, y);
+		Vector3 move = Vector3.zero;
+		if (canMoveHorizontally)
+		{
+			move.x = clip.x - ox;
+		}
+		if (canMoveVertically)
+		{
+			move.y = clip.y - oy;
+		}
+		MoveRelative(move);
+		if (updateScrollbars)
+		{
+			UpdateScrollbars(false);
+		}
+	}
+
+	public void InvalidateBounds()
+	{
+	}
+
+	public void ResetPosition()
+	{
+		if (NGUITools.GetActive(this))
+		{
+			Vector2 pv = NGUIMath.GetPivotOffset(contentPivot);
+			SetDragAmount(pv.x, 1f - pv.y, false);
+			SetDragAmount(pv.x, 1f - pv.y, true);
+		}
+	}
+
+	public void FocusOnItemX(float x)
+	{
+		UIGrid grid = GetComponentInChildren<UIGrid>();
+		Transform content = grid != null ? grid.transform : transform;
+		Vector3 itemPos = transform.InverseTransformPoint(content.TransformPoint(new Vector3(x, 0f, 0f)));
+		Vector4 clip = panel.finalClipRegion;
+		MoveRelative(new Vector3(clip.x - itemPos.x, 0f, 0f));
+		RestrictWithinBounds(true, true, false);
+		UpdateScrollbars(false);
+	}
+
+	public virtual void MoveRelative(Vector3 relative)
+	{
+		transform.localPosition += relative;
+		Vector2 co = panel.clipOffset;
+		co.x -= relative.x;
+		co.y -= relative.y;
+		panel.clipOffset = co;
+	}
+
+	public void MoveAbsolute(Vector3 absolute)
+	{
+		Vector3 a = transform.InverseTransformPoint(absolute);
+		Vector3 b = transform.InverseTransformPoint(Vector3.zero);
+		MoveRelative(a - b);
+	}
+
+	public void UpdatePosition()
+	{
+		if (restrictWithinPanel)
+		{
+			RestrictWithinBounds(true);
+		}
+		UpdateScrollbars(false);
+	}
+}

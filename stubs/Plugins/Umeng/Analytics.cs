@@ -1,0 +1,40 @@
+// Stand-in for the Umeng analytics SDK (replacement for running the game outside Unity): records events locally.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Umeng
+{
+    public class Analytics
+    {
+        public static readonly List<string> RecordedEvents = new List<string>();
+
+        public static string AppKey { get; private set; }
+        public static string ChannelId { get; private set; }
+        public static bool LogEnabled { get; private set; }
+
+        protected Analytics()
+        {
+        }
+
+        public static void StartWithAppKeyAndChannelId(string appKey, string channelId)
+        {
+            AppKey = appKey;
+            ChannelId = channelId;
+            Record("Start " + appKey + " " + channelId);
+        }
+
+        public static void SetLogEnabled(bool value)
+        {
+            LogEnabled = value;
+        }
+
+        protected static void Record(string entry)
+        {
+            lock (RecordedEvents)
+            {
+                RecordedEvents.Add(entry);
+            }
+            Debug.Log("Umeng: " + entry);
+        }
+    }
+}

@@ -1,0 +1,83 @@
+// Stand-in for the UniRate rating-prompt plugin (replacement for running the game outside Unity): records prompts, opens nothing.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UniRate
+{
+    public delegate void OnUserAttemptToRateDelegate();
+    public delegate void OnUserDeclinedToRateDelegate();
+    public delegate bool ShouldUniRatePromptForRatingDelegate();
+
+    public event OnUserAttemptToRateDelegate OnUserAttemptToRate;
+    public event OnUserDeclinedToRateDelegate OnUserDeclinedToRate;
+    public event ShouldUniRatePromptForRatingDelegate ShouldUniRatePromptForRating;
+
+    public string messageTitle;
+    public string message;
+    public string rateButtonLabel;
+    public string cancelButtonLabel;
+    public string remindButtonLabel;
+
+    public readonly List<string> PromptsShown = new List<string>();
+
+    static UniRate s_instance;
+
+    public static UniRate Instance
+    {
+        get
+        {
+            if (s_instance == null)
+            {
+                s_instance = new UniRate();
+            }
+            return s_instance;
+        }
+    }
+
+    public static void ResetInstance()
+    {
+        s_instance = null;
+    }
+
+    public void PromptIfNetworkAvailable()
+    {
+        if (Application.internetReachability == NetworkReachability.NotReachable)
+        {
+            Debug.Log("UniRate: no network, no prompt");
+            return;
+        }
+        ShouldUniRatePromptForRatingDelegate ask = ShouldUniRatePromptForRating;
+        if (ask != null)
+        {
+            foreach (ShouldUniRatePromptForRatingDelegate d in ask.GetInvocationList())
+            {
+                if (!d())
+                {
+                    Debug.Log("UniRate: prompt declined by the game");
+                    return;
+                }
+            }
+        }
+        PromptsShown.Add(messageTitle + ": " + message);
+        Debug.Log("UniRate: prompt shown: " + messageTitle + " / " + message + " [" + rateButtonLabel + "] [" + cancelButtonLabel + "] [" + remindButtonLabel + "]");
+    }
+
+    public void AnswerRate()
+    {
+        Debug.Log("UniRate: rate chosen; no store page is opened");
+        OnUserAttemptToRateDelegate handler = OnUserAttemptToRate;
+        if (handler != null)
+        {
+            handler();
+        }
+    }
+
+    public void AnswerDecline()
+    {
+        OnUserDeclinedToRateDelegate handler = OnUserDeclinedToRate;
+        if (handler != null)
+        {
+            handler();
+        }
+    }
+}

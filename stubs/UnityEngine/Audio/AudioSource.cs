@@ -1,0 +1,166 @@
+// Stand-in for UnityEngine.AudioSource: keeps its settings and play state, makes no sound (Unity engine replacement for running the game outside Unity).
+namespace UnityEngine
+{
+    public class AudioSource : Behaviour
+    {
+        bool m_playing;
+        bool m_paused;
+        float m_startTime;
+        float m_pausedAt;
+        float m_volume = 1.0f;
+
+        /// <summary>The clip last given to PlayOneShot, so that the host and tests can hear what was played.</summary>
+        public AudioClip LastOneShot { get; private set; }
+
+        /// <summary>How many clips were given to PlayOneShot.</summary>
+        public int OneShotCount { get; private set; }
+
+        public AudioClip clip { get; set; }
+        public float pitch { get; set; } = 1.0f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public bool ignoreListenerVolume { get; set; }
+        public bool ignoreListenerPause { get; set; }
+        public bool bypassEffects { get; set; }
+        public int priority { get; set; } = 128;
+        public float panLevel { get; set; } = 1.0f;
+        public float pan { get; set; }
+        public float dopplerLevel { get; set; } = 1.0f;
+        public float spread { get; set; }
+        public float minDistance { get; set; } = 1.0f;
+        public float maxDistance { get; set; } = 500.0f;
+
+        public float volume
+        {
+            get { return m_volume; }
+            set { m_volume = Mathf.Clamp01(value); }
+        }
+
+        static float Now
+        {
+            get { return Time.realtimeSinceStartup; }
+        }
+
+        float Elapsed
+        {
+            get { return ((m_paused ? m_pausedAt : Now) - m_startTime) * Mathf.Abs(pitch); }
+        }
+
+        float ClipLength
+        {
+            get { return clip != null ? clip.length : 0.0f; }
+        }
+
+        public bool isPlaying
+        {
+            get
+            {
+                if (!m_playing || m_paused || clip == null)
+                {
+                    return false;
+                }
+                if (!loop && Elapsed > ClipLength)
+                {
+                    m_playing = false;
+                    return false;
+                }
+                return true;
+            }
+        }
+
+        public float time
+        {
+            get
+            {
+                if (!m_playing || clip == null)
+                {
+                    return 0.0f;
+                }
+                float elapsed = Elapsed;
+                float length = ClipLength;
+                if (length <= 0.0f)
+                {
+                    return 0.0f;
+                }
+                return loop ? elapsed % length : Mathf.Min(elapsed, length);
+            }
+            set
+            {
+                float p = Mathf.Abs(pitch) > 0.0f ? Mathf.Abs(pitch) : 1.0f;
+                m_startTime = (m_paused ? m_pausedAt : Now) - value / p;
+            }
+        }
+
+        public void Play()
+        {
+            if (clip == null)
+            {
+                return;
+            }
+            if (m_playing && m_paused)
+            {
+                m_startTime += Now - m_pausedAt;
+                m_paused = false;
+                return;
+            }
+            m_playing = true;
+            m_paused = false;
+            m_startTime = Now;
+        }
+
+        public void Play(ulong delay)
+        {
+            PlayDelayed(delay / 44100.0f);
+        }
+
+        public void PlayDelayed(float delay)
+        {
+            if (clip == null)
+            {
+                return;
+            }
+            m_playing = true;
+            m_paused = false;
+            m_startTime = Now + delay;
+        }
+
+        public void PlayOneShot(AudioClip clip)
+        {
+            PlayOneShot(clip, 1.0f);
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+            if (clip != null)
+            {
+                LastOneShot = clip;
+                OneShotCount++;
+            }
+        }
+
+        public void Stop()
+        {
+            m_playing = false;
+            m_paused = false;
+        }
+
+        public void Pause()
+        {
+            if (m_playing && !m_paused)
+            {
+                m_paused = true;
+                m_pausedAt = Now;
+            }
+        }
+
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        {
+            PlayClipAtPoint(clip, position, 1.0f);
+        }
+
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
+        {
+        }
+    }
+}

@@ -1,0 +1,53 @@
+// Stand-in for UnityEngine.Time, advanced by the stand-in engine's frame loop.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static float s_timeScale = 1.0f;
+
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static float timeSinceLevelLoad { get; private set; }
+        public static int frameCount { get; private set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        public static float smoothDeltaTime { get { return deltaTime; } }
+
+        public static float fixedTime
+        {
+            get { return time; }
+        }
+
+        public static float timeScale
+        {
+            get { return s_timeScale; }
+            set { s_timeScale = value < 0.0f ? 0.0f : value; }
+        }
+
+        internal static void Advance(float frame)
+        {
+            unscaledDeltaTime = frame;
+            deltaTime = frame * s_timeScale;
+            unscaledTime += frame;
+            realtimeSinceStartup += frame;
+            time += deltaTime;
+            timeSinceLevelLoad += deltaTime;
+            frameCount++;
+        }
+
+        internal static void OnLevelLoaded()
+        {
+            timeSinceLevelLoad = 0.0f;
+        }
+
+        internal static void ResetClock()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0.0f;
+            frameCount = 0;
+            s_timeScale = 1.0f;
+        }
+    }
+}

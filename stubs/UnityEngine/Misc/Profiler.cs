@@ -1,0 +1,54 @@
+// Stand-in for UnityEngine.Profiler: memory figures come from the .NET garbage collector (Unity engine replacement for running the game outside Unity).
+using System;
+
+namespace UnityEngine
+{
+    public static class Profiler
+    {
+        public static bool enabled { get; set; }
+
+        public static uint usedHeapSize
+        {
+            get { return GetTotalAllocatedMemory(); }
+        }
+
+        static uint Clamp(long bytes)
+        {
+            return bytes < 0 ? 0u : (bytes > uint.MaxValue ? uint.MaxValue : (uint)bytes);
+        }
+
+        public static uint GetTotalAllocatedMemory()
+        {
+            return Clamp(GC.GetTotalMemory(false));
+        }
+
+        public static uint GetTotalReservedMemory()
+        {
+            return Clamp(GC.GetGCMemoryInfo().HeapSizeBytes);
+        }
+
+        public static uint GetTotalUnusedReservedMemory()
+        {
+            long reserved = GetTotalReservedMemory();
+            return Clamp(reserved - GetTotalAllocatedMemory());
+        }
+
+        public static uint GetMonoHeapSize()
+        {
+            return GetTotalReservedMemory();
+        }
+
+        public static uint GetMonoUsedSize()
+        {
+            return GetTotalAllocatedMemory();
+        }
+
+        public static void BeginSample(string name)
+        {
+        }
+
+        public static void EndSample()
+        {
+        }
+    }
+}

@@ -1,0 +1,31 @@
+// Stand-in for UnityEngine.Joint, FixedJoint and HingeJoint (Unity engine replacement for running the game outside Unity).
+namespace UnityEngine
+{
+    public class Joint : Component
+    {
+        float m_breakForce = float.PositiveInfinity;
+        float m_breakTorque = float.PositiveInfinity;
+
+        public Rigidbody connectedBody { get; set; }
+
+        public float breakForce
+        {
+            get { return m_breakForce; }
+            set { m_breakForce = value; }
+        }
+
+        public float breakTorque
+        {
+            get { return m_breakTorque; }
+            set { m_breakTorque = value; }
+        }
+    }
+
+    public class FixedJoint : Joint
+    {
+    }
+
+    public class HingeJoint : Joint
+    {
+    }
+}

@@ -1,0 +1,123 @@
+// Stand-in for UnityEngine.GUI, Event and EventType: immediate-mode GUI that keeps its state and draws nothing (Unity engine replacement for running the game outside Unity).
+namespace UnityEngine
+{
+    public enum ScaleMode
+    {
+        StretchToFill = 0,
+        ScaleAndCrop = 1,
+        ScaleToFit = 2
+    }
+
+    public enum EventType
+    {
+        MouseDown = 0,
+        MouseUp = 1,
+        MouseMove = 2,
+        MouseDrag = 3,
+        KeyDown = 4,
+        KeyUp = 5,
+        ScrollWheel = 6,
+        Repaint = 7,
+        Layout = 8,
+        DragUpdated = 9,
+        DragPerform = 10,
+        Ignore = 11,
+        Used = 12,
+        ValidateCommand = 13,
+        ExecuteCommand = 14,
+        DragExited = 15,
+        ContextClick = 16,
+        mouseDown = 0,
+        mouseUp = 1,
+        mouseMove = 2,
+        mouseDrag = 3,
+        keyDown = 4,
+        keyUp = 5,
+        scrollWheel = 6,
+        repaint = 7,
+        layout = 8,
+        used = 12
+    }
+
+    public sealed class Event
+    {
+        static Event s_current = new Event(EventType.Repaint);
+
+        public Event()
+        {
+        }
+
+        public Event(EventType type)
+        {
+            this.type = type;
+        }
+
+        public static Event current
+        {
+            get { return s_current; }
+            set { s_current = value ?? new Event(EventType.Repaint); }
+        }
+
+        public EventType type { get; set; } = EventType.Layout;
+        public Vector2 mousePosition { get; set; }
+        public Vector2 delta { get; set; }
+        public int button { get; set; }
+        public int clickCount { get; set; }
+        public KeyCode keyCode { get; set; }
+        public char character { get; set; }
+        public string commandName { get; set; } = "";
+        public bool shift { get; set; }
+        public bool control { get; set; }
+        public bool alt { get; set; }
+
+        public bool isMouse
+        {
+            get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag; }
+        }
+
+        public bool isKey
+        {
+            get { return type == EventType.KeyDown || type == EventType.KeyUp; }
+        }
+
+        public void Use()
+        {
+            type = EventType.Used;
+        }
+    }
+
+    public static class GUI
+    {
+        public static Color color { get; set; } = Color.white;
+        public static Color backgroundColor { get; set; } = Color.white;
+        public static Color contentColor { get; set; } = Color.white;
+        public static int depth { get; set; }
+        public static bool enabled { get; set; } = true;
+        public static bool changed { get; set; }
+        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+
+        public static void DrawTexture(Rect position, Texture image)
+        {
+        }
+
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode)
+        {
+        }
+
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend)
+        {
+        }
+
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect)
+        {
+        }
+
+        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords)
+        {
+        }
+
+        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords, bool alphaBlend)
+        {
+        }
+    }
+}

@@ -1,0 +1,228 @@
+// Stand-in for UnityEngine.Material (Unity engine replacement for running the game outside Unity).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        class Properties
+        {
+            public readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
+            public readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
+            public readonly Dictionary<string, Vector4> m_vectors = new Dictionary<string, Vector4>();
+            public readonly Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
+            public readonly Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
+            public readonly Dictionary<string, Vector2> m_scales = new Dictionary<string, Vector2>();
+            public readonly Dictionary<string, Matrix4x4> m_matrices = new Dictionary<string, Matrix4x4>();
+            public readonly HashSet<string> m_keywords = new HashSet<string>();
+
+            public Properties Copy()
+            {
+                Properties p = new Properties();
+                foreach (KeyValuePair<string, Color> kv in m_colors) { p.m_colors[kv.Key] = kv.Value; }
+                foreach (KeyValuePair<string, float> kv in m_floats) { p.m_floats[kv.Key] = kv.Value; }
+                foreach (KeyValuePair<string, Vector4> kv in m_vectors) { p.m_vectors[kv.Key] = kv.Value; }
+                foreach (KeyValuePair<string, Texture> kv in m_textures) { p.m_textures[kv.Key] = kv.Value; }
+                foreach (KeyValuePair<string, Vector2> kv in m_offsets) { p.m_offsets[kv.Key] = kv.Value; }
+                foreach (KeyValuePair<string, Vector2> kv in m_scales) { p.m_scales[kv.Key] = kv.Value; }
+                foreach (KeyValuePair<string, Matrix4x4> kv in m_matrices) { p.m_matrices[kv.Key] = kv.Value; }
+                p.m_keywords.UnionWith(m_keywords);
+                return p;
+            }
+        }
+
+        const string MainColor = "_Color";
+        const string MainTexture = "_MainTex";
+
+        Properties m_properties = new Properties();
+        Material m_propertiesOwner;
+        int m_renderQueue = -1;
+
+        internal Renderer m_instanceOwner;
+
+        public Shader shader { get; set; }
+
+        public Material()
+        {
+            m_propertiesOwner = this;
+            shader = Shader.Find("Diffuse");
+        }
+
+        public Material(Shader shader)
+        {
+            m_propertiesOwner = this;
+            this.shader = shader;
+        }
+
+        public Material(Material source)
+        {
+            m_propertiesOwner = this;
+            if (source != null)
+            {
+                name = source.name;
+                shader = source.shader;
+                m_renderQueue = source.m_renderQueue;
+                m_properties = source.Props.Copy();
+            }
+        }
+
+        Properties Props
+        {
+            get
+            {
+                if (!ReferenceEquals(m_propertiesOwner, this))
+                {
+                    m_properties = m_properties.Copy();
+                    m_propertiesOwner = this;
+                    m_instanceOwner = null;
+                }
+                return m_properties;
+            }
+        }
+
+        public Color color
+        {
+            get { return GetColor(MainColor); }
+            set { SetColor(MainColor, value); }
+        }
+
+        public Texture mainTexture
+        {
+            get { return GetTexture(MainTexture); }
+            set { SetTexture(MainTexture, value); }
+        }
+
+        public Vector2 mainTextureOffset
+        {
+            get { return GetTextureOffset(MainTexture); }
+            set { SetTextureOffset(MainTexture, value); }
+        }
+
+        public Vector2 mainTextureScale
+        {
+            get { return GetTextureScale(MainTexture); }
+            set { SetTextureScale(MainTexture, value); }
+        }
+
+        public int renderQueue
+        {
+            get { return m_renderQueue >= 0 ? m_renderQueue : (shader != null ? shader.renderQueue : 2000); }
+            set { m_renderQueue = value; }
+        }
+
+        public int passCount
+        {
+            get { return 1; }
+        }
+
+        public string[] shaderKeywords
+        {
+            get { return new List<string>(Props.m_keywords).ToArray(); }
+            set
+            {
+                Props.m_keywords.Clear();
+                if (value != null)
+                {
+                    Props.m_keywords.UnionWith(value);
+                }
+            }
+        }
+
+        public void EnableKeyword(string keyword) { Props.m_keywords.Add(keyword); }
+        public void DisableKeyword(string keyword) { Props.m_keywords.Remove(keyword); }
+        public bool IsKeywordEnabled(string keyword) { return Props.m_keywords.Contains(keyword); }
+
+        public void SetColor(string propertyName, Color color) { Props.m_colors[propertyName] = color; }
+        public void SetFloat(string propertyName, float value) { Props.m_floats[propertyName] = value; }
+        public void SetInt(string propertyName, int value) { Props.m_floats[propertyName] = value; }
+        public void SetVector(string propertyName, Vector4 vector) { Props.m_vectors[propertyName] = vector; }
+        public void SetTexture(string propertyName, Texture texture) { Props.m_textures[propertyName] = texture; }
+        public void SetTextureOffset(string propertyName, Vector2 offset) { Props.m_offsets[propertyName] = offset; }
+        public void SetTextureScale(string propertyName, Vector2 scale) { Props.m_scales[propertyName] = scale; }
+        public void SetMatrix(string propertyName, Matrix4x4 matrix) { Props.m_matrices[propertyName] = matrix; }
+
+        public Color GetColor(string propertyName)
+        {
+            Color value;
+            if (Props.m_colors.TryGetValue(propertyName, out value))
+            {
+                return value;
+            }
+            Vector4 v;
+            if (Props.m_vectors.TryGetValue(propertyName, out v))
+            {
+                return new Color(v.x, v.y, v.z, v.w);
+            }
+            return propertyName == MainColor ? Color.white : new Color(0.0f, 0.0f, 0.0f, 0.0f);
+        }
+
+        public float GetFloat(string propertyName)
+        {
+            float value;
+            return Props.m_floats.TryGetValue(propertyName, out value) ? value : 0.0f;
+        }
+
+        public int GetInt(string propertyName)
+        {
+            return (int)GetFloat(propertyName);
+        }
+
+        public Vector4 GetVector(string propertyName)
+        {
+            Vector4 value;
+            if (Props.m_vectors.TryGetValue(propertyName, out value))
+            {
+                return value;
+            }
+            Color c = GetColor(propertyName);
+            return new Vector4(c.r, c.g, c.b, c.a);
+        }
+
+        public Texture GetTexture(string propertyName)
+        {
+            Texture value;
+            return Props.m_textures.TryGetValue(propertyName, out value) ? value : null;
+        }
+
+        public Vector2 GetTextureOffset(string propertyName)
+        {
+            Vector2 value;
+            return Props.m_offsets.TryGetValue(propertyName, out value) ? value : Vector2.zero;
+        }
+
+        public Vector2 GetTextureScale(string propertyName)
+        {
+            Vector2 value;
+            return Props.m_scales.TryGetValue(propertyName, out value) ? value : Vector2.one;
+        }
+
+        public Matrix4x4 GetMatrix(string propertyName)
+        {
+            Matrix4x4 value;
+            return Props.m_matrices.TryGetValue(propertyName, out value) ? value : Matrix4x4.identity;
+        }
+
+        public bool HasProperty(string propertyName)
+        {
+            Properties p = Props;
+            return propertyName == MainColor || propertyName == MainTexture
+                || p.m_colors.ContainsKey(propertyName) || p.m_floats.ContainsKey(propertyName)
+                || p.m_vectors.ContainsKey(propertyName) || p.m_textures.ContainsKey(propertyName)
+                || p.m_matrices.ContainsKey(propertyName);
+        }
+
+        public bool SetPass(int pass)
+        {
+            return true;
+        }
+
+        public void CopyPropertiesFromMaterial(Material mat)
+        {
+            if (mat != null)
+            {
+                m_properties = mat.Props.Copy();
+                m_propertiesOwner = this;
+            }
+        }
+    }
+}

@@ -1,0 +1,292 @@
+// Stand-in for UnityEngine.Mesh and MeshFilter (Unity engine replacement for running the game outside Unity).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class Mesh : Object
+    {
+        Vector3[] m_vertices = new Vector3[0];
+        Vector3[] m_normals = new Vector3[0];
+        Vector4[] m_tangents = new Vector4[0];
+        Vector2[] m_uv = new Vector2[0];
+        Vector2[] m_uv2 = new Vector2[0];
+        Color[] m_colors = new Color[0];
+        List<int[]> m_subMeshes = new List<int[]> { new int[0] };
+        Bounds m_bounds;
+
+        internal MeshFilter m_instanceOwner;
+
+        public Mesh()
+        {
+        }
+
+        static T[] Copy<T>(T[] source)
+        {
+            return source == null ? new T[0] : (T[])source.Clone();
+        }
+
+        public Vector3[] vertices
+        {
+            get { return Copy(m_vertices); }
+            set { m_vertices = Copy(value); }
+        }
+
+        public Vector3[] normals
+        {
+            get { return Copy(m_normals); }
+            set { m_normals = Copy(value); }
+        }
+
+        public Vector4[] tangents
+        {
+            get { return Copy(m_tangents); }
+            set { m_tangents = Copy(value); }
+        }
+
+        public Vector2[] uv
+        {
+            get { return Copy(m_uv); }
+            set { m_uv = Copy(value); }
+        }
+
+        public Vector2[] uv2
+        {
+            get { return Copy(m_uv2); }
+            set { m_uv2 = Copy(value); }
+        }
+
+        public Color[] colors
+        {
+            get { return Copy(m_colors); }
+            set { m_colors = Copy(value); }
+        }
+
+        public Color32[] colors32
+        {
+            get
+            {
+                Color32[] result = new Color32[m_colors.Length];
+                for (int i = 0; i < m_colors.Length; i++)
+                {
+                    result[i] = m_colors[i];
+                }
+                return result;
+            }
+            set
+            {
+                Color[] converted = new Color[value == null ? 0 : value.Length];
+                for (int i = 0; i < converted.Length; i++)
+                {
+                    converted[i] = value[i];
+                }
+                m_colors = converted;
+            }
+        }
+
+        public int[] triangles
+        {
+            get
+            {
+                List<int> all = new List<int>();
+                foreach (int[] sub in m_subMeshes)
+                {
+                    all.AddRange(sub);
+                }
+                return all.ToArray();
+            }
+            set
+            {
+                if (!CheckIndices(value, "triangles"))
+                {
+                    return;
+                }
+                m_subMeshes = new List<int[]> { Copy(value) };
+                RecalculateBounds();
+            }
+        }
+
+        public int vertexCount
+        {
+            get { return m_vertices.Length; }
+        }
+
+        public int subMeshCount
+        {
+            get { return m_subMeshes.Count; }
+            set
+            {
+                int count = Math.Max(1, value);
+                List<int[]> subMeshes = new List<int[]>(m_subMeshes);
+                while (subMeshes.Count < count)
+                {
+                    subMeshes.Add(new int[0]);
+                }
+                if (subMeshes.Count > count)
+                {
+                    subMeshes.RemoveRange(count, subMeshes.Count - count);
+                }
+                m_subMeshes = subMeshes;
+            }
+        }
+
+        public Bounds bounds
+        {
+            get { return m_bounds; }
+            set { m_bounds = value; }
+        }
+
+        bool CheckIndices(int[] indices, string member)
+        {
+            if (indices == null)
+            {
+                return true;
+            }
+            foreach (int index in indices)
+            {
+                if (index < 0 || index >= m_vertices.Length)
+                {
+                    Debug.LogError("Mesh." + member + " is out of bounds. The supplied values need to be smaller than the number of vertices.");
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        public int[] GetTriangles(int submesh)
+        {
+            return Copy(m_subMeshes[submesh]);
+        }
+
+        public int[] GetIndices(int submesh)
+        {
+            return GetTriangles(submesh);
+        }
+
+        public void SetTriangles(int[] triangles, int submesh)
+        {
+            if (!CheckIndices(triangles, "SetTriangles"))
+            {
+                return;
+            }
+            if (submesh >= m_subMeshes.Count)
+            {
+                subMeshCount = submesh + 1;
+            }
+            List<int[]> subMeshes = new List<int[]>(m_subMeshes);
+            subMeshes[submesh] = Copy(triangles);
+            m_subMeshes = subMeshes;
+            RecalculateBounds();
+        }
+
+        public void Clear()
+        {
+            Clear(true);
+        }
+
+        public void Clear(bool keepVertexLayout)
+        {
+            m_vertices = new Vector3[0];
+            m_normals = new Vector3[0];
+            m_tangents = new Vector4[0];
+            m_uv = new Vector2[0];
+            m_uv2 = new Vector2[0];
+            m_colors = new Color[0];
+            m_subMeshes = new List<int[]> { new int[0] };
+            m_bounds = new Bounds(Vector3.zero, Vector3.zero);
+        }
+
+        public void RecalculateBounds()
+        {
+            if (m_vertices.Length == 0)
+            {
+                m_bounds = new Bounds(Vector3.zero, Vector3.zero);
+                return;
+            }
+            Vector3 min = m_vertices[0];
+            Vector3 max = m_vertices[0];
+            foreach (Vector3 v in m_vertices)
+            {
+                min = Vector3.Min(min, v);
+                max = Vector3.Max(max, v);
+            }
+            m_bounds = new Bounds((min + max) * 0.5f, max - min);
+        }
+
+        public void RecalculateNormals()
+        {
+            Vector3[] normals = new Vector3[m_vertices.Length];
+            foreach (int[] sub in m_subMeshes)
+            {
+                for (int i = 0; i + 2 < sub.Length; i += 3)
+                {
+                    int a = sub[i];
+                    int b = sub[i + 1];
+                    int c = sub[i + 2];
+                    Vector3 n = Vector3.Cross(m_vertices[b] - m_vertices[a], m_vertices[c] - m_vertices[a]);
+                    normals[a] += n;
+                    normals[b] += n;
+                    normals[c] += n;
+                }
+            }
+            for (int i = 0; i < normals.Length; i++)
+            {
+                normals[i] = normals[i].normalized;
+            }
+            m_normals = normals;
+        }
+
+        public void Optimize()
+        {
+        }
+
+        public void MarkDynamic()
+        {
+        }
+
+        internal Mesh Duplicate()
+        {
+            Mesh copy = new Mesh();
+            copy.name = name + " Instance";
+            copy.m_vertices = m_vertices;
+            copy.m_normals = m_normals;
+            copy.m_tangents = m_tangents;
+            copy.m_uv = m_uv;
+            copy.m_uv2 = m_uv2;
+            copy.m_colors = m_colors;
+            copy.m_subMeshes = new List<int[]>(m_subMeshes);
+            copy.m_bounds = m_bounds;
+            return copy;
+        }
+    }
+
+    public sealed class MeshFilter : Component
+    {
+        Mesh m_mesh;
+
+        public Mesh sharedMesh
+        {
+            get { return m_mesh; }
+            set { m_mesh = value; }
+        }
+
+        public Mesh mesh
+        {
+            get
+            {
+                if (m_mesh == null)
+                {
+                    m_mesh = new Mesh();
+                    m_mesh.m_instanceOwner = this;
+                }
+                else if (!ReferenceEquals(m_mesh.m_instanceOwner, this))
+                {
+                    m_mesh = m_mesh.Duplicate();
+                    m_mesh.m_instanceOwner = this;
+                }
+                return m_mesh;
+            }
+            set { m_mesh = value; }
+        }
+    }
+}

@@ -1,0 +1,73 @@
+// Stand-in for UnityEngine.QualitySettings (Unity engine replacement for running the game outside Unity).
+namespace UnityEngine
+{
+    public enum BlendWeights
+    {
+        OneBone = 1,
+        TwoBones = 2,
+        FourBones = 4
+    }
+
+    public enum AnisotropicFiltering
+    {
+        Disable = 0,
+        Enable = 1,
+        ForceEnable = 2
+    }
+
+    public static class QualitySettings
+    {
+        static readonly string[] s_names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+        static int s_level = 3;
+
+        public static string[] names
+        {
+            get { return (string[])s_names.Clone(); }
+        }
+
+        public static BlendWeights blendWeights { get; set; } = BlendWeights.TwoBones;
+        public static float lodBias { get; set; } = 1.0f;
+        public static int masterTextureLimit { get; set; }
+        public static int maximumLODLevel { get; set; }
+        public static int vSyncCount { get; set; } = 1;
+        public static int antiAliasing { get; set; }
+        public static int pixelLightCount { get; set; } = 2;
+        public static float shadowDistance { get; set; } = 40.0f;
+        public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
+
+        public static int GetQualityLevel()
+        {
+            return s_level;
+        }
+
+        public static void SetQualityLevel(int index)
+        {
+            SetQualityLevel(index, true);
+        }
+
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
+        {
+            s_level = Mathf.Clamp(index, 0, s_names.Length - 1);
+        }
+
+        public static void IncreaseLevel()
+        {
+            SetQualityLevel(s_level + 1);
+        }
+
+        public static void IncreaseLevel(bool applyExpensiveChanges)
+        {
+            SetQualityLevel(s_level + 1);
+        }
+
+        public static void DecreaseLevel()
+        {
+            SetQualityLevel(s_level - 1);
+        }
+
+        public static void DecreaseLevel(bool applyExpensiveChanges)
+        {
+            SetQualityLevel(s_level - 1);
+        }
+    }
+}

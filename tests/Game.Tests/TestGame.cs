@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the game through the host, as the program does, with its own data folder and a captured log.
+public sealed class TestGame : IDisposable
+{
+    public readonly List<string> Log = new List<string>();
+    public readonly string DataPath;
+
+    public TestGame()
+    {
+        DataPath = Path.Combine(Path.GetTempPath(), "gunfinger-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(DataPath);
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
+        UnityEngine.Debug.Sink = Log.Add;
+        GameHost.Start();
+    }
+
+    public bool Logged(string text)
+    {
+        return Log.Exists(line => line.Contains(text));
+    }
+
+    public void Dispose()
+    {
+        UnityEngine.Debug.Sink = Console.WriteLine;
+        EngineLoop.Reset();
+        Directory.Delete(DataPath, true);
+    }
+}
