@@ -15,7 +15,7 @@ public class ChallengeScorePanel : MonoBehaviour
 	
 	public void Setup( GameDataChallenge chal )
 	{
-		if( chal.GetGameMode() == EGameMode.Normal )
+		if( chal.GetGameMode() == EGameMode.ShootingGallery )
 		{
 			NGUITools.SetActive( m_DailyScores.gameObject, false );
 			NGUITools.SetActive( m_NormalScores.gameObject, true );

@@ -239,8 +239,8 @@ public class FrontEndPerkPanel : MonoBehaviour
 		UpdateUpgradeLevelValue();
 
 		GameDataStorePerkItem storeItem = m_Perk.GetStoreItem();
-		m_MaxedStat1.text = storeItem.GetStatString(0);
-		m_MaxedStat2.text = storeItem.GetStatString(1);
+		m_MaxedStat1.text = storeItem.GetStatString(0, false);
+		m_MaxedStat2.text = storeItem.GetStatString(1, false);
 	}
 
 	private void RefreshLayout_Locked()

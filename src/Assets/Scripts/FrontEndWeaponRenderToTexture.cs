@@ -21,8 +21,8 @@ public class FrontEndWeaponRenderToTexture : MonoBehaviour
 		if (Globals.IsUnityPro())
 		{
 			// force 512x512 for performance on lower end devices
-			if ( (PerformanceManager.GetGPUPerfLevel() <= PerformanceManager.GPUPerfLevel.MID)
-             &&  (PerformanceManager.GetCPUPerfLevel() <  PerformanceManager.CPUPerfLevel.HIGH) 
+			if ( (PerformanceManager.GetGPUPerfLevel() <= PerformanceManager.EPerformanceLevel.Medium)
+             &&  (PerformanceManager.GetCPUPerfLevel() <  PerformanceManager.EPerformanceLevel.High) 
              &&	 (Screen.width<1024)
 			   )
 			{
@@ -33,7 +33,7 @@ public class FrontEndWeaponRenderToTexture : MonoBehaviour
 				m_RenderTex = new RenderTexture(1024, 512, 32, RenderTextureFormat.ARGB32);
 			}
 
-			if (PerformanceManager.GetGPUPerfLevel() >= PerformanceManager.GPUPerfLevel.HIGH)
+			if (PerformanceManager.GetGPUPerfLevel() >= PerformanceManager.EPerformanceLevel.High)
 			{
 				m_RenderTex.antiAliasing = 2;
 			}

@@ -405,7 +405,7 @@ public class GameDataStorePerkItem : GameDataStoreItem
 public class GameDataStorePerkUpgradeLevel
 {
     public int                                  m_iUpgradedPerkPrice;
-    public int[]                                m_aPrices = new int[(int)ECurrencyType.NUM_MAX_CURRENCIES];
+    public int[]                                m_aPrices = new int[(int)ECurrencyType.Count];
     public int                                  m_iReqdLevel;
     public float[]                              m_aPerkStatUpgrades = new float[4];
     public GameDataStoreDelivery                m_Delivery = new GameDataStoreDelivery();
@@ -415,9 +415,9 @@ public class GameDataStorePerkUpgradeLevel
     public GameDataStorePerkUpgradeLevel(GameDataStorePerkItem item, int iLevel, PTXmlNode node)
     {
         m_Item = item;
-        m_aPrices[(int)ECurrencyType.CASH] = XmlUtil.GetInt(node, "CashPrice", -1);
-        m_aPrices[(int)ECurrencyType.GOLD] = XmlUtil.GetInt(node, "GoldPrice", -1);
-        m_aPrices[(int)ECurrencyType.PROMO] = -1;
+        m_aPrices[(int)ECurrencyType.Cash] = XmlUtil.GetInt(node, "CashPrice", -1);
+        m_aPrices[(int)ECurrencyType.Gold] = XmlUtil.GetInt(node, "GoldPrice", -1);
+        m_aPrices[(int)ECurrencyType.ModPoints] = -1;
 
         m_iReqdLevel = XmlUtil.GetInt(node, "ReqdLevel", 0);
         

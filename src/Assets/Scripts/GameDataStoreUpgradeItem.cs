@@ -321,7 +321,7 @@ public class GameDataStoreUpgradeLevel
 {
     public string                       m_strDescription;
     public int                          m_iUpgradeValue;
-    public int[]                        m_aPrices = new int[(int)ECurrencyType.NUM_MAX_CURRENCIES];
+    public int[]                        m_aPrices = new int[(int)ECurrencyType.Count];
     public float[]                      m_aWeaponStatUpgrades = new float[(int)EWeaponStat.Count];
     public GameDataStoreDelivery        m_Delivery = new GameDataStoreDelivery();
 
@@ -331,9 +331,9 @@ public class GameDataStoreUpgradeLevel
     {
         m_Item = item;
         m_strDescription = XmlUtil.GetString(node, "Description", "[No Description]");
-        m_aPrices[(int)ECurrencyType.CASH] = XmlUtil.GetInt(node, "CashPrice", -1);
-        m_aPrices[(int)ECurrencyType.GOLD] = XmlUtil.GetInt(node, "GoldPrice", -1);
-        m_aPrices[(int)ECurrencyType.PROMO] = -1;
+        m_aPrices[(int)ECurrencyType.Cash] = XmlUtil.GetInt(node, "CashPrice", -1);
+        m_aPrices[(int)ECurrencyType.Gold] = XmlUtil.GetInt(node, "GoldPrice", -1);
+        m_aPrices[(int)ECurrencyType.ModPoints] = -1;
 
         for (int i = 0; i < (int)EWeaponStat.Count; i++)
         {

@@ -135,7 +135,7 @@ public class PTTriggerBox : MonoBehaviour
 	void OnTrigger()
 	{
 		Debug.Log("PTTriggerBox '" + name + "' triggered!");
-		if (m_TriggerAction == PTTriggerAction.FAIL_STAGE) 
+		if (m_TriggerAction == PTTriggerAction.FailMission) 
 		{
 			GameModeShootingGallery gm = Gameplay.GetInstance().GetGameMode() as GameModeShootingGallery;
 			if (gm == null || !gm.TriggerStageFailed(m_FailureMessageTextID, m_FailureDelay))

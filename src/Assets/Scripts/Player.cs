@@ -907,7 +907,7 @@ public class Player
                 ScoreData.GetInstance().SetHitpoints(iHitpoints);
                 switch (eType)
                 {
-                    case EPlayerDamageType.Normal:
+                    case EPlayerDamageType.Claw:
                         {
                             m_Gameplay.GetHUD().TriggerClawMarks();
                             SoundManager.Play(SoundManager.ESound.Player_Hit);
@@ -939,7 +939,7 @@ public class Player
             else
             {
                 bool bTriggerKnockback = false;
-                if (eType == EPlayerDamageType.Bite || eType == EPlayerDamageType.Normal)
+                if (eType == EPlayerDamageType.Bite || eType == EPlayerDamageType.Claw)
                 {
                     bTriggerKnockback = true;
                     PTShootableWaypointedCharacter waypointed = attacker as PTShootableWaypointedCharacter;

@@ -185,7 +185,7 @@ public class PTShootableActivater : RalviTorObject
 	// activates. 
 	public override void Notify ( RalviTorObject sender, EGameObjectEvent eEvent )
 	{
-		if (eEvent == EGameObjectEvent.Finished || eEvent == EGameObjectEvent.Shot || 
+		if (eEvent == EGameObjectEvent.Finished || eEvent == EGameObjectEvent.Killed || 
 			eEvent == EGameObjectEvent.Despawned || eEvent == EGameObjectEvent.Deactivated )
 		{
 			PTShootableGameObject sgo = sender as PTShootableGameObject;
@@ -198,7 +198,7 @@ public class PTShootableActivater : RalviTorObject
 				
 				if ( gm != null )
 				{
-					if (eEvent == EGameObjectEvent.Shot || eEvent == EGameObjectEvent.Deactivated )
+					if (eEvent == EGameObjectEvent.Killed || eEvent == EGameObjectEvent.Deactivated )
 					{
 						gm.OnTargetHit( sgo );
 					}

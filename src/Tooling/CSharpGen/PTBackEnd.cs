@@ -885,7 +885,7 @@ public class PTBackEnd : MonoBehaviour
 				{
 					GameDataChallenge challenge = level.GetChallenge(iChallenge);
 					
-					if(challenge.GetGameMode() == GameMode.Classic && challenge.IncludeInMissionTotals())
+					if(challenge.GetGameMode() == EGameMode.ShootingGallery && challenge.IncludeInMissionTotals())
 					{
 						int iScore = challenge.GetBestScore();
 						if(iScore > 0 && iScore < 750000)

@@ -628,7 +628,7 @@ public class GameDataStoreConsumableItem : GameDataStoreItem
     private int m_iCurrentQuantity;
     private string m_strDescription;
 	private string m_strCapacityFromUpgrade;
-	private int[] m_aPrices = new int[(int)ECurrencyType.NumItems];
+	private int[] m_aPrices = new int[(int)ECurrencyType.Count];
 	private int m_iQuantityPerPurchase = 1;	// How many of these you get per purchase
 
 	public GameDataStoreConsumableItem( PTXmlNode node ) : base(node)
@@ -639,7 +639,7 @@ public class GameDataStoreConsumableItem : GameDataStoreItem
 		// Get the price from the XML node
 		m_aPrices[(int)ECurrencyType.Cash] = XmlUtil.GetInt(subnode, "CashPrice", -1);
         m_aPrices[(int)ECurrencyType.Gold] = XmlUtil.GetInt(subnode, "GoldPrice", -1);
-		m_aPrices[(int)ECurrencyType.SO1]  = -1;
+		m_aPrices[(int)ECurrencyType.ModPoints]  = -1;
 		
 		// Get the quantity per purchase from the XML node
 		m_iQuantityPerPurchase = XmlUtil.GetInt(subnode, "Quantity", 1);
@@ -750,7 +750,7 @@ public class GameDataStoreDelivery
 		
         m_aDeliveryCharges[(int)ECurrencyType.Cash] = XmlUtil.GetInt(node, "CashDeliveryCharge", -1);
         m_aDeliveryCharges[(int)ECurrencyType.Gold]  = XmlUtil.GetInt(node, "GoldDeliveryCharge", -1);
-        m_aDeliveryCharges[(int)ECurrencyType.SO1]	= -1;
+        m_aDeliveryCharges[(int)ECurrencyType.ModPoints]	= -1;
         m_iDeliveryTimeMins = XmlUtil.GetInt(node, "DeliveryTimeMins", 0);
         m_iSingleGoldUnitTimeValue	= XmlUtil.GetInt(node, "SingleGoldUnitTimeValue", -1);
 		m_iFullGoldDeliveryCharge	= m_aDeliveryCharges[(int)ECurrencyType.Gold];
@@ -921,7 +921,7 @@ public class GameDataStoreDelivery
 	private int m_iFullGoldDeliveryCharge;
 	private bool m_bPurchased = false;
 	private DateTime m_DeliveryTime;
-	private int[] m_aDeliveryCharges = new int[(int)ECurrencyType.NumItems];
+	private int[] m_aDeliveryCharges = new int[(int)ECurrencyType.Count];
 	private bool m_bDelivered = false;
 	private string m_strDeliveryID;
 }
@@ -940,7 +940,7 @@ public class GameDataStoreDurableItem : GameDataStoreItem
         // Get the prices from the XML node
         m_aPrices[(int)ECurrencyType.Cash] = XmlUtil.GetInt(subnode, "CashPrice", -1);
         m_aPrices[(int)ECurrencyType.Gold]  = XmlUtil.GetInt(subnode, "GoldPrice", -1);
-		m_aPrices[(int)ECurrencyType.SO1]  = -1;
+		m_aPrices[(int)ECurrencyType.ModPoints]  = -1;
 		
 		// Get the delivery stuff
 		m_Delivery.Init(this, subnode, GetID());
@@ -1049,7 +1049,7 @@ public class GameDataStoreDurableItem : GameDataStoreItem
 	#region ------------------< MEMBERS >
 	protected string m_strDescription;
 	
-	protected int[] m_aPrices = new int[(int)ECurrencyType.NumItems];	// This is indexed by eCurr
+	protected int[] m_aPrices = new int[(int)ECurrencyType.Count];	// This is indexed by eCurr
 
 	protected GameDataStoreDelivery m_Delivery = new GameDataStoreDelivery();
 	#endregion

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Animation: keeps its clips and play states, whose time runs with the game clock, and moves nothing (Unity engine replacement for running the game outside Unity).
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -233,25 +234,6 @@ namespace UnityEngine
             m_states.Add(new AnimationState(this, clip, newName));
         }
 
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame)
-        {
-            AddClip(clip, newName, firstFrame, lastFrame, false);
-        }
-
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame)
-        {
-            if (clip == null)
-            {
-                return;
-            }
-            AnimationClip part = new AnimationClip();
-            part.name = newName;
-            part.frameRate = clip.frameRate;
-            part.wrapMode = clip.wrapMode;
-            part.length = clip.frameRate > 0.0f ? Mathf.Max(0, lastFrame - firstFrame + (addLoopFrame ? 1 : 0)) / clip.frameRate : 0.0f;
-            AddClip(part, newName);
-        }
-
         public void RemoveClip(AnimationClip clip)
         {
             Remove(s => s.m_clip == clip);
@@ -262,7 +244,7 @@ namespace UnityEngine
             Remove(s => s.m_name == clipName);
         }
 
-        void Remove(System.Predicate<AnimationState> match)
+        void Remove(Predicate<AnimationState> match)
         {
             EnsureOwnStates();
             foreach (AnimationState s in m_states.FindAll(match))
@@ -401,11 +383,6 @@ namespace UnityEngine
         public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue)
         {
             return PlayQueued(animation, queue, PlayMode.StopSameLayer);
-        }
-
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode)
-        {
-            return PlayQueued(animation, queue, mode);
         }
 
         public void Stop()

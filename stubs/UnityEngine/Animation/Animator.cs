@@ -83,7 +83,6 @@ namespace UnityEngine
             public readonly Dictionary<int, bool> m_bools = new Dictionary<int, bool>();
             public readonly Dictionary<int, float> m_floats = new Dictionary<int, float>();
             public readonly Dictionary<int, int> m_ints = new Dictionary<int, int>();
-            public readonly Dictionary<int, float> m_layerWeights = new Dictionary<int, float>();
 
             public Parameters Copy()
             {
@@ -91,7 +90,6 @@ namespace UnityEngine
                 foreach (KeyValuePair<int, bool> kv in m_bools) { p.m_bools[kv.Key] = kv.Value; }
                 foreach (KeyValuePair<int, float> kv in m_floats) { p.m_floats[kv.Key] = kv.Value; }
                 foreach (KeyValuePair<int, int> kv in m_ints) { p.m_ints[kv.Key] = kv.Value; }
-                foreach (KeyValuePair<int, float> kv in m_layerWeights) { p.m_layerWeights[kv.Key] = kv.Value; }
                 return p;
             }
         }
@@ -167,12 +165,8 @@ namespace UnityEngine
             }
         }
 
-        public int layerCount
-        {
-            get { return 1; }
-        }
-
         public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+
         public bool GetBool(int id)
         {
             bool value;
@@ -183,6 +177,7 @@ namespace UnityEngine
         public void SetBool(int id, bool value) { Params.m_bools[id] = value; }
 
         public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
+
         public float GetFloat(int id)
         {
             float value;
@@ -192,19 +187,8 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
         public void SetFloat(int id, float value) { Params.m_floats[id] = value; }
 
-        public void SetFloat(string name, float value, float dampTime, float deltaTime)
-        {
-            SetFloat(StringToHash(name), value, dampTime, deltaTime);
-        }
-
-        public void SetFloat(int id, float value, float dampTime, float deltaTime)
-        {
-            float current = GetFloat(id);
-            float t = dampTime > 0.0f ? 1.0f - Mathf.Exp(-deltaTime / dampTime) : 1.0f;
-            Params.m_floats[id] = current + (value - current) * t;
-        }
-
         public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
+
         public int GetInteger(int id)
         {
             int value;
@@ -218,17 +202,6 @@ namespace UnityEngine
         public void SetTrigger(int id) { SetBool(id, true); }
         public void ResetTrigger(string name) { SetBool(name, false); }
         public void ResetTrigger(int id) { SetBool(id, false); }
-
-        public float GetLayerWeight(int layerIndex)
-        {
-            float value;
-            return Params.m_layerWeights.TryGetValue(layerIndex, out value) ? value : (layerIndex == 0 ? 1.0f : 0.0f);
-        }
-
-        public void SetLayerWeight(int layerIndex, float weight)
-        {
-            Params.m_layerWeights[layerIndex] = weight;
-        }
 
         public void Play(string stateName)
         {
@@ -289,19 +262,6 @@ namespace UnityEngine
         public bool IsInTransition(int layerIndex)
         {
             return false;
-        }
-
-        public void Update(float deltaTime)
-        {
-            Sync();
-            m_stateTime += deltaTime * m_speed;
-        }
-
-        public void Rebind()
-        {
-            Sync();
-            m_stateName = "";
-            m_stateTime = 0.0f;
         }
 
         public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime)

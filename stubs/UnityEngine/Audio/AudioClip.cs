@@ -22,15 +22,5 @@ namespace UnityEngine
         {
             get { return true; }
         }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-        {
-            AudioClip clip = new AudioClip();
-            clip.name = name;
-            clip.channels = channels;
-            clip.frequency = frequency;
-            clip.length = frequency > 0 ? (float)lengthSamples / frequency : 0.0f;
-            return clip;
-        }
     }
 }

@@ -21,15 +21,6 @@ namespace UnityEngine
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool ignoreListenerVolume { get; set; }
-        public bool ignoreListenerPause { get; set; }
-        public bool bypassEffects { get; set; }
-        public int priority { get; set; } = 128;
-        public float panLevel { get; set; } = 1.0f;
-        public float pan { get; set; }
-        public float dopplerLevel { get; set; } = 1.0f;
-        public float spread { get; set; }
-        public float minDistance { get; set; } = 1.0f;
-        public float maxDistance { get; set; } = 500.0f;
 
         public float volume
         {
@@ -152,15 +143,6 @@ namespace UnityEngine
                 m_paused = true;
                 m_pausedAt = Now;
             }
-        }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
-        {
-            PlayClipAtPoint(clip, position, 1.0f);
-        }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
-        {
         }
     }
 }

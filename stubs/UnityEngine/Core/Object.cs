@@ -153,7 +153,9 @@ namespace UnityEngine
                     }
                 }
             }
-            return found.ToArray();
+            Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object

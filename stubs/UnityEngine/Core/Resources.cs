@@ -120,9 +120,13 @@ namespace UnityEngine
                     return provided;
                 }
             }
-            if (type == typeof(GameObject) || type == typeof(Object))
+            if (type == typeof(GameObject))
             {
                 return EngineLoop.BuildAsset(() => new GameObject(Path.GetFileName(path)));
+            }
+            if (type == typeof(Object))
+            {
+                return new Texture2D();
             }
             if (typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null)
             {

@@ -5,13 +5,6 @@ namespace UnityEngine
 {
     public static class Profiler
     {
-        public static bool enabled { get; set; }
-
-        public static uint usedHeapSize
-        {
-            get { return GetTotalAllocatedMemory(); }
-        }
-
         static uint Clamp(long bytes)
         {
             return bytes < 0 ? 0u : (bytes > uint.MaxValue ? uint.MaxValue : (uint)bytes);
@@ -41,14 +34,6 @@ namespace UnityEngine
         public static uint GetMonoUsedSize()
         {
             return GetTotalAllocatedMemory();
-        }
-
-        public static void BeginSample(string name)
-        {
-        }
-
-        public static void EndSample()
-        {
         }
     }
 }

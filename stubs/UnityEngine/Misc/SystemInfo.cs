@@ -7,38 +7,21 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum DeviceType
-    {
-        Unknown = 0,
-        Handheld = 1,
-        Console = 2,
-        Desktop = 3
-    }
-
     public static class SystemInfo
     {
         static string s_deviceUniqueIdentifier;
 
         public static string deviceModel { get; set; } = "Stand-in Device";
         public static string deviceName { get; set; } = Environment.MachineName;
-        public static DeviceType deviceType { get; set; } = DeviceType.Handheld;
         public static string operatingSystem { get; set; } = RuntimeInformation.OSDescription;
         public static int processorCount { get; set; } = Environment.ProcessorCount;
-        public static string processorType { get; set; } = RuntimeInformation.ProcessArchitecture.ToString();
         public static int systemMemorySize { get; set; } = (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024L * 1024L));
         public static int graphicsMemorySize { get; set; } = 512;
         public static int graphicsPixelFillrate { get; set; } = -1;
         public static int graphicsShaderLevel { get; set; } = 30;
         public static string graphicsDeviceName { get; set; } = "Stand-in Renderer";
-        public static string graphicsDeviceVendor { get; set; } = "Stand-in";
-        public static string graphicsDeviceVersion { get; set; } = "OpenGL ES 2.0";
         public static bool supportsRenderTextures { get; set; } = true;
         public static bool supportsImageEffects { get; set; } = true;
-        public static bool supportsShadows { get; set; } = true;
-        public static bool supportsVibration { get; set; } = true;
-        public static bool supportsAccelerometer { get; set; } = true;
-        public static bool supportsGyroscope { get; set; }
-        public static bool supportsLocationService { get; set; }
 
         public static string deviceUniqueIdentifier
         {

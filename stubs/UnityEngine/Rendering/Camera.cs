@@ -29,13 +29,9 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5.0f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public int eventMask { get; set; } = -1;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0.0f);
         public RenderTexture targetTexture { get; set; }
-        public bool useOcclusionCulling { get; set; } = true;
-        public bool hdr { get; set; }
-        public float[] layerCullDistances { get; set; } = new float[32];
 
         public static Camera main
         {
@@ -85,11 +81,6 @@ namespace UnityEngine
                 }
                 return found.ToArray();
             }
-        }
-
-        public static int allCamerasCount
-        {
-            get { return allCameras.Length; }
         }
 
         public Rect rect
@@ -325,13 +316,9 @@ namespace UnityEngine
             orthographicSize = other.orthographicSize;
             depth = other.depth;
             cullingMask = other.cullingMask;
-            eventMask = other.eventMask;
             clearFlags = other.clearFlags;
             backgroundColor = other.backgroundColor;
             targetTexture = other.targetTexture;
-            useOcclusionCulling = other.useOcclusionCulling;
-            hdr = other.hdr;
-            layerCullDistances = (float[])other.layerCullDistances.Clone();
             m_rect = other.m_rect;
             m_aspect = other.m_aspect;
             m_customAspect = other.m_customAspect;

@@ -13,15 +13,5 @@ namespace UnityEngine
         }
 
         public Material material { get; set; }
-        public string[] fontNames { get; set; } = new string[0];
-        public bool dynamic
-        {
-            get { return true; }
-        }
-
-        public bool HasCharacter(char c)
-        {
-            return true;
-        }
     }
 }

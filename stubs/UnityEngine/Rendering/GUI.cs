@@ -60,25 +60,9 @@ namespace UnityEngine
 
         public EventType type { get; set; } = EventType.Layout;
         public Vector2 mousePosition { get; set; }
-        public Vector2 delta { get; set; }
         public int button { get; set; }
         public int clickCount { get; set; }
         public KeyCode keyCode { get; set; }
-        public char character { get; set; }
-        public string commandName { get; set; } = "";
-        public bool shift { get; set; }
-        public bool control { get; set; }
-        public bool alt { get; set; }
-
-        public bool isMouse
-        {
-            get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag; }
-        }
-
-        public bool isKey
-        {
-            get { return type == EventType.KeyDown || type == EventType.KeyUp; }
-        }
 
         public void Use()
         {
@@ -109,14 +93,6 @@ namespace UnityEngine
         }
 
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect)
-        {
-        }
-
-        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords)
-        {
-        }
-
-        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords, bool alphaBlend)
         {
         }
     }

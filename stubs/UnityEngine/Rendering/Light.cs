@@ -29,12 +29,7 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1.0f;
         public float range { get; set; } = 10.0f;
-        public float spotAngle { get; set; } = 30.0f;
         public LightShadows shadows { get; set; } = LightShadows.None;
-        public float shadowStrength { get; set; } = 1.0f;
-        public float shadowBias { get; set; } = 0.05f;
-        public int cullingMask { get; set; } = -1;
-        public Texture cookie { get; set; }
     }
 
     public static class RenderSettings
@@ -46,8 +41,5 @@ namespace UnityEngine
         public static float fogStartDistance { get; set; }
         public static float fogEndDistance { get; set; } = 300.0f;
         public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1.0f);
-        public static float haloStrength { get; set; } = 0.5f;
-        public static float flareStrength { get; set; } = 1.0f;
-        public static Material skybox { get; set; }
     }
 }

@@ -13,8 +13,6 @@ namespace UnityEngine
             public readonly Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
             public readonly Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
             public readonly Dictionary<string, Vector2> m_scales = new Dictionary<string, Vector2>();
-            public readonly Dictionary<string, Matrix4x4> m_matrices = new Dictionary<string, Matrix4x4>();
-            public readonly HashSet<string> m_keywords = new HashSet<string>();
 
             public Properties Copy()
             {
@@ -25,8 +23,6 @@ namespace UnityEngine
                 foreach (KeyValuePair<string, Texture> kv in m_textures) { p.m_textures[kv.Key] = kv.Value; }
                 foreach (KeyValuePair<string, Vector2> kv in m_offsets) { p.m_offsets[kv.Key] = kv.Value; }
                 foreach (KeyValuePair<string, Vector2> kv in m_scales) { p.m_scales[kv.Key] = kv.Value; }
-                foreach (KeyValuePair<string, Matrix4x4> kv in m_matrices) { p.m_matrices[kv.Key] = kv.Value; }
-                p.m_keywords.UnionWith(m_keywords);
                 return p;
             }
         }
@@ -110,36 +106,12 @@ namespace UnityEngine
             set { m_renderQueue = value; }
         }
 
-        public int passCount
-        {
-            get { return 1; }
-        }
-
-        public string[] shaderKeywords
-        {
-            get { return new List<string>(Props.m_keywords).ToArray(); }
-            set
-            {
-                Props.m_keywords.Clear();
-                if (value != null)
-                {
-                    Props.m_keywords.UnionWith(value);
-                }
-            }
-        }
-
-        public void EnableKeyword(string keyword) { Props.m_keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { Props.m_keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return Props.m_keywords.Contains(keyword); }
-
         public void SetColor(string propertyName, Color color) { Props.m_colors[propertyName] = color; }
         public void SetFloat(string propertyName, float value) { Props.m_floats[propertyName] = value; }
-        public void SetInt(string propertyName, int value) { Props.m_floats[propertyName] = value; }
         public void SetVector(string propertyName, Vector4 vector) { Props.m_vectors[propertyName] = vector; }
         public void SetTexture(string propertyName, Texture texture) { Props.m_textures[propertyName] = texture; }
         public void SetTextureOffset(string propertyName, Vector2 offset) { Props.m_offsets[propertyName] = offset; }
         public void SetTextureScale(string propertyName, Vector2 scale) { Props.m_scales[propertyName] = scale; }
-        public void SetMatrix(string propertyName, Matrix4x4 matrix) { Props.m_matrices[propertyName] = matrix; }
 
         public Color GetColor(string propertyName)
         {
@@ -160,11 +132,6 @@ namespace UnityEngine
         {
             float value;
             return Props.m_floats.TryGetValue(propertyName, out value) ? value : 0.0f;
-        }
-
-        public int GetInt(string propertyName)
-        {
-            return (int)GetFloat(propertyName);
         }
 
         public Vector4 GetVector(string propertyName)
@@ -196,19 +163,12 @@ namespace UnityEngine
             return Props.m_scales.TryGetValue(propertyName, out value) ? value : Vector2.one;
         }
 
-        public Matrix4x4 GetMatrix(string propertyName)
-        {
-            Matrix4x4 value;
-            return Props.m_matrices.TryGetValue(propertyName, out value) ? value : Matrix4x4.identity;
-        }
-
         public bool HasProperty(string propertyName)
         {
             Properties p = Props;
             return propertyName == MainColor || propertyName == MainTexture
                 || p.m_colors.ContainsKey(propertyName) || p.m_floats.ContainsKey(propertyName)
-                || p.m_vectors.ContainsKey(propertyName) || p.m_textures.ContainsKey(propertyName)
-                || p.m_matrices.ContainsKey(propertyName);
+                || p.m_vectors.ContainsKey(propertyName) || p.m_textures.ContainsKey(propertyName);
         }
 
         public bool SetPass(int pass)

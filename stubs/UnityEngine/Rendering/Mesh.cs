@@ -8,9 +8,7 @@ namespace UnityEngine
     {
         Vector3[] m_vertices = new Vector3[0];
         Vector3[] m_normals = new Vector3[0];
-        Vector4[] m_tangents = new Vector4[0];
         Vector2[] m_uv = new Vector2[0];
-        Vector2[] m_uv2 = new Vector2[0];
         Color[] m_colors = new Color[0];
         List<int[]> m_subMeshes = new List<int[]> { new int[0] };
         Bounds m_bounds;
@@ -38,50 +36,16 @@ namespace UnityEngine
             set { m_normals = Copy(value); }
         }
 
-        public Vector4[] tangents
-        {
-            get { return Copy(m_tangents); }
-            set { m_tangents = Copy(value); }
-        }
-
         public Vector2[] uv
         {
             get { return Copy(m_uv); }
             set { m_uv = Copy(value); }
         }
 
-        public Vector2[] uv2
-        {
-            get { return Copy(m_uv2); }
-            set { m_uv2 = Copy(value); }
-        }
-
         public Color[] colors
         {
             get { return Copy(m_colors); }
             set { m_colors = Copy(value); }
-        }
-
-        public Color32[] colors32
-        {
-            get
-            {
-                Color32[] result = new Color32[m_colors.Length];
-                for (int i = 0; i < m_colors.Length; i++)
-                {
-                    result[i] = m_colors[i];
-                }
-                return result;
-            }
-            set
-            {
-                Color[] converted = new Color[value == null ? 0 : value.Length];
-                for (int i = 0; i < converted.Length; i++)
-                {
-                    converted[i] = value[i];
-                }
-                m_colors = converted;
-            }
         }
 
         public int[] triangles
@@ -158,11 +122,6 @@ namespace UnityEngine
             return Copy(m_subMeshes[submesh]);
         }
 
-        public int[] GetIndices(int submesh)
-        {
-            return GetTriangles(submesh);
-        }
-
         public void SetTriangles(int[] triangles, int submesh)
         {
             if (!CheckIndices(triangles, "SetTriangles"))
@@ -188,9 +147,7 @@ namespace UnityEngine
         {
             m_vertices = new Vector3[0];
             m_normals = new Vector3[0];
-            m_tangents = new Vector4[0];
             m_uv = new Vector2[0];
-            m_uv2 = new Vector2[0];
             m_colors = new Color[0];
             m_subMeshes = new List<int[]> { new int[0] };
             m_bounds = new Bounds(Vector3.zero, Vector3.zero);
@@ -236,23 +193,13 @@ namespace UnityEngine
             m_normals = normals;
         }
 
-        public void Optimize()
-        {
-        }
-
-        public void MarkDynamic()
-        {
-        }
-
         internal Mesh Duplicate()
         {
             Mesh copy = new Mesh();
             copy.name = name + " Instance";
             copy.m_vertices = m_vertices;
             copy.m_normals = m_normals;
-            copy.m_tangents = m_tangents;
             copy.m_uv = m_uv;
-            copy.m_uv2 = m_uv2;
             copy.m_colors = m_colors;
             copy.m_subMeshes = new List<int[]>(m_subMeshes);
             copy.m_bounds = m_bounds;

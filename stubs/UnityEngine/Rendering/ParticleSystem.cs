@@ -12,16 +12,9 @@ namespace UnityEngine
         public bool enableEmission { get; set; } = true;
         public Color startColor { get; set; } = Color.white;
         public float startSize { get; set; } = 1.0f;
-        public float startSpeed { get; set; } = 5.0f;
-        public float startLifetime { get; set; } = 5.0f;
-        public float startDelay { get; set; }
-        public float startRotation { get; set; }
-        public float gravityModifier { get; set; }
         public float playbackSpeed { get; set; } = 1.0f;
-        public int maxParticles { get; set; } = 1000;
         public bool loop { get; set; } = true;
         public bool playOnAwake { get; set; } = true;
-        public uint randomSeed { get; set; }
         public float duration { get; set; } = 5.0f;
 
         public int particleCount
@@ -185,27 +178,6 @@ namespace UnityEngine
                     ps.m_paused = true;
                 }
             }
-        }
-
-        public void Emit(int count)
-        {
-        }
-
-        public bool IsAlive()
-        {
-            return IsAlive(true);
-        }
-
-        public bool IsAlive(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren))
-            {
-                if (ps.isPlaying)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
     }
 }

@@ -8,13 +8,6 @@ namespace UnityEngine
         FourBones = 4
     }
 
-    public enum AnisotropicFiltering
-    {
-        Disable = 0,
-        Enable = 1,
-        ForceEnable = 2
-    }
-
     public static class QualitySettings
     {
         static readonly string[] s_names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
@@ -31,9 +24,6 @@ namespace UnityEngine
         public static int maximumLODLevel { get; set; }
         public static int vSyncCount { get; set; } = 1;
         public static int antiAliasing { get; set; }
-        public static int pixelLightCount { get; set; } = 2;
-        public static float shadowDistance { get; set; } = 40.0f;
-        public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
 
         public static int GetQualityLevel()
         {
@@ -48,26 +38,6 @@ namespace UnityEngine
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {
             s_level = Mathf.Clamp(index, 0, s_names.Length - 1);
-        }
-
-        public static void IncreaseLevel()
-        {
-            SetQualityLevel(s_level + 1);
-        }
-
-        public static void IncreaseLevel(bool applyExpensiveChanges)
-        {
-            SetQualityLevel(s_level + 1);
-        }
-
-        public static void DecreaseLevel()
-        {
-            SetQualityLevel(s_level - 1);
-        }
-
-        public static void DecreaseLevel(bool applyExpensiveChanges)
-        {
-            SetQualityLevel(s_level - 1);
         }
     }
 }

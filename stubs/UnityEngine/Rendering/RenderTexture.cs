@@ -37,10 +37,6 @@ namespace UnityEngine
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; } = RenderTextureFormat.Default;
         public int antiAliasing { get; set; } = 1;
-        public bool useMipMap { get; set; }
-        public bool isCubemap { get; set; }
-        public bool isPowerOfTwo { get; set; }
-        public bool sRGB { get; private set; }
 
         public RenderTexture() : this(256, 256, 24)
         {
@@ -60,7 +56,6 @@ namespace UnityEngine
             m_height = height;
             this.depth = depth;
             this.format = format;
-            sRGB = readWrite == RenderTextureReadWrite.sRGB;
         }
 
         public bool Create()
@@ -80,10 +75,6 @@ namespace UnityEngine
         }
 
         public void DiscardContents()
-        {
-        }
-
-        public void DiscardContents(bool discardColor, bool discardDepth)
         {
         }
 

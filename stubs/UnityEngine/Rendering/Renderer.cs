@@ -9,17 +9,7 @@ namespace UnityEngine
         public bool castShadows { get; set; } = true;
         public bool receiveShadows { get; set; } = true;
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public int lightmapIndex { get; set; } = -1;
-        public Vector4 lightmapTilingOffset { get; set; } = new Vector4(1.0f, 1.0f, 0.0f, 0.0f);
-        public bool useLightProbes { get; set; }
-        public Transform lightProbeAnchor { get; set; }
-
-        public bool isPartOfStaticBatch
-        {
-            get { return false; }
-        }
 
         Material[] Slots
         {
@@ -165,14 +155,6 @@ namespace UnityEngine
     {
     }
 
-    public enum SkinQuality
-    {
-        Auto = 0,
-        Bone1 = 1,
-        Bone2 = 2,
-        Bone4 = 4
-    }
-
     public class SkinnedMeshRenderer : Renderer
     {
         Bounds m_localBounds;
@@ -180,9 +162,6 @@ namespace UnityEngine
 
         public Mesh sharedMesh { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
-        public Transform rootBone { get; set; }
-        public SkinQuality quality { get; set; } = SkinQuality.Auto;
-        public bool updateWhenOffscreen { get; set; }
 
         public Bounds localBounds
         {

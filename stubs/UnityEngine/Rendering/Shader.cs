@@ -7,12 +7,10 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
         static readonly HashSet<string> s_keywords = new HashSet<string>();
-        static readonly Dictionary<string, int> s_propertyIDs = new Dictionary<string, int>();
         static readonly Dictionary<string, float> s_floats = new Dictionary<string, float>();
         static readonly Dictionary<string, Vector4> s_vectors = new Dictionary<string, Vector4>();
         static readonly Dictionary<string, Color> s_colors = new Dictionary<string, Color>();
         static readonly Dictionary<string, Texture> s_textures = new Dictionary<string, Texture>();
-        static readonly Dictionary<string, Matrix4x4> s_matrices = new Dictionary<string, Matrix4x4>();
 
         public static int globalMaximumLOD { get; set; } = int.MaxValue;
 
@@ -48,17 +46,6 @@ namespace UnityEngine
             return shader;
         }
 
-        public static int PropertyToID(string name)
-        {
-            int id;
-            if (!s_propertyIDs.TryGetValue(name, out id))
-            {
-                id = s_propertyIDs.Count + 1;
-                s_propertyIDs[name] = id;
-            }
-            return id;
-        }
-
         public static void EnableKeyword(string keyword)
         {
             s_keywords.Add(keyword);
@@ -78,7 +65,6 @@ namespace UnityEngine
         public static void SetGlobalVector(string propertyName, Vector4 value) { s_vectors[propertyName] = value; }
         public static void SetGlobalColor(string propertyName, Color value) { s_colors[propertyName] = value; }
         public static void SetGlobalTexture(string propertyName, Texture value) { s_textures[propertyName] = value; }
-        public static void SetGlobalMatrix(string propertyName, Matrix4x4 value) { s_matrices[propertyName] = value; }
 
         public static float GetGlobalFloat(string propertyName)
         {
@@ -102,12 +88,6 @@ namespace UnityEngine
         {
             Texture value;
             return s_textures.TryGetValue(propertyName, out value) ? value : null;
-        }
-
-        public static Matrix4x4 GetGlobalMatrix(string propertyName)
-        {
-            Matrix4x4 value;
-            return s_matrices.TryGetValue(propertyName, out value) ? value : Matrix4x4.identity;
         }
     }
 }

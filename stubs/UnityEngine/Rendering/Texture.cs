@@ -63,29 +63,14 @@ namespace UnityEngine
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
         public int anisoLevel { get; set; } = 1;
-        public float mipMapBias { get; set; }
-
-        public Vector2 texelSize
-        {
-            get { return new Vector2(1.0f / Mathf.Max(1, width), 1.0f / Mathf.Max(1, height)); }
-        }
-
-        public IntPtr GetNativeTexturePtr()
-        {
-            return IntPtr.Zero;
-        }
     }
 
     public class Texture2D : Texture
     {
-        static Texture2D s_white;
-        static Texture2D s_black;
-
         Color[] m_pixels;
         Texture2D m_pixelsOwner;
 
         public TextureFormat format { get; private set; } = TextureFormat.ARGB32;
-        public int mipmapCount { get; private set; } = 1;
 
         public Texture2D() : this(1, 1)
         {
@@ -100,53 +85,16 @@ namespace UnityEngine
             m_width = Mathf.Max(1, width);
             m_height = Mathf.Max(1, height);
             this.format = format;
-            mipmapCount = mipmap ? 1 + (int)Math.Floor(Math.Log(Math.Max(m_width, m_height), 2.0)) : 1;
             m_pixels = Blank(m_width * m_height);
             m_pixelsOwner = this;
         }
 
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap)
-        {
-        }
-
-        public static Texture2D whiteTexture
-        {
-            get
-            {
-                if (s_white == null)
-                {
-                    s_white = new Texture2D(4, 4, TextureFormat.ARGB32, false);
-                    s_white.name = "White";
-                }
-                return s_white;
-            }
-        }
-
-        public static Texture2D blackTexture
-        {
-            get
-            {
-                if (s_black == null)
-                {
-                    s_black = new Texture2D(4, 4, TextureFormat.ARGB32, false);
-                    s_black.name = "Black";
-                    s_black.SetPixels(Filled(16, new Color(0.0f, 0.0f, 0.0f, 0.0f)));
-                }
-                return s_black;
-            }
-        }
-
         static Color[] Blank(int count)
-        {
-            return Filled(count, Color.white);
-        }
-
-        static Color[] Filled(int count, Color color)
         {
             Color[] pixels = new Color[count];
             for (int i = 0; i < count; i++)
             {
-                pixels[i] = color;
+                pixels[i] = Color.white;
             }
             return pixels;
         }
@@ -201,27 +149,9 @@ namespace UnityEngine
             return m < 0 ? m + size : m;
         }
 
-        public Color GetPixelBilinear(float u, float v)
-        {
-            float x = u * m_width - 0.5f;
-            float y = v * m_height - 0.5f;
-            int x0 = Mathf.FloorToInt(x);
-            int y0 = Mathf.FloorToInt(y);
-            float fx = x - x0;
-            float fy = y - y0;
-            Color bottom = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), fx);
-            Color top = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), fx);
-            return Color.Lerp(bottom, top, fy);
-        }
-
         public Color[] GetPixels()
         {
             return (Color[])Pixels.Clone();
-        }
-
-        public Color[] GetPixels(int miplevel)
-        {
-            return GetPixels();
         }
 
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
@@ -242,11 +172,6 @@ namespace UnityEngine
             SetPixels(0, 0, m_width, m_height, colors);
         }
 
-        public void SetPixels(Color[] colors, int miplevel)
-        {
-            SetPixels(colors);
-        }
-
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
             if (colors == null)
@@ -264,27 +189,6 @@ namespace UnityEngine
                     SetPixel(x + i, y + j, colors[j * blockWidth + i]);
                 }
             }
-        }
-
-        public Color32[] GetPixels32()
-        {
-            Color[] pixels = Pixels;
-            Color32[] result = new Color32[pixels.Length];
-            for (int i = 0; i < pixels.Length; i++)
-            {
-                result[i] = pixels[i];
-            }
-            return result;
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            Color[] converted = new Color[colors.Length];
-            for (int i = 0; i < colors.Length; i++)
-            {
-                converted[i] = colors[i];
-            }
-            SetPixels(converted);
         }
 
         public void Apply()

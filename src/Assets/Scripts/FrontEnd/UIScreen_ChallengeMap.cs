@@ -578,6 +578,7 @@ public class UIScreen_ChallengeMap : UIScreen
 				break;
 			
 			case EInputState.Dragging:
+			{
 				int iTouches = TouchUtil.GetNumTouches();
 				TouchUtil.Touch t = TouchUtil.GetTouch(0);			
 
@@ -612,6 +613,7 @@ public class UIScreen_ChallengeMap : UIScreen
 					m_eInputState = EInputState.Idle;	
 				}
 				break;
+			}
 			}
 		}
 		

@@ -157,7 +157,7 @@ public class GameDataChallenge
 
 	//private variables
 	GameDataLevel m_Level = null;
-	EGameMode m_eGameMode = EGameMode.StoryMission;
+	EGameMode m_eGameMode = EGameMode.ShootingGallery;
 	string m_strID = null;
 	int m_iPositionalID = -1;
 	string m_strName = null;

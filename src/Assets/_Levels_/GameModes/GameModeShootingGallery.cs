@@ -563,7 +563,7 @@ public class GameModeShootingGallery : GameMode
             {
                 if (bFirstTime)
                 {
-                    currentWeapon.SetAmmo(iStageAmmo);
+                    currentWeapon.SetAmmo(iStageAmmo, 0);
                 }
                 else 
                 {
@@ -574,7 +574,7 @@ public class GameModeShootingGallery : GameMode
             else if (bFirstTime && m_iCurrentStage > 0)
             {
                 iStageAmmo = m_ScoreData.GetStageStartAmmo();
-                currentWeapon.SetAmmo(iStageAmmo);                
+                currentWeapon.SetAmmo(iStageAmmo, 0);                
             }
 
             // Immediately reload if players aren't out of ammo

@@ -341,7 +341,7 @@ public class PTShootableWaypointedBreakable : PTShootableGameObject
             }
         }
 
-        if (eSpawnType != PTShootableSpawner.ESpawnType.ESpawnType_Walk)
+        if (eSpawnType != PTShootableSpawner.ESpawnType.JustSpawn)
         {
             m_eState = EState.Spawning;
             StartSpawnAnim();

@@ -505,7 +505,7 @@ public class Weapon : MonoBehaviour
         m_bTriggerMeleeDamage = false;
         m_bTriggeredMeleeDamage = false;
         
-        if ( eDir == EMeleeDirection.LeftToRight ) {
+        if ( eDir == EMeleeDirection.Left ) {
             PlayWeaponAnimation( c_AnimMeleeLeft );
         }
         else {

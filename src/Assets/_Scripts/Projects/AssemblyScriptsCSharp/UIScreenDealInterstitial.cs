@@ -225,7 +225,7 @@ public class UIScreen_DealInterstitial : UIScreen
 	
 	private void BuyDialogCallback(EMessageBoxResult eRes)
 	{
-		if (eRes == EMessageBoxResult.YES)
+		if (eRes == EMessageBoxResult.Yes)
 		{
 			// grab the deal
 			var deal = m_interstitialDetails.m_activeDeal;

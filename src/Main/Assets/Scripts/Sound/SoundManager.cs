@@ -243,8 +243,8 @@ public class SoundManager : MonoBehaviour
 
     public static void Load()
     {
-        s_bTuneMuted = GameData.LoadBool("TuneMuted");
-        s_bEffectsMuted = GameData.LoadBool("EffectsMuted");
+        s_bTuneMuted = GameData.LoadBool("TuneMuted", false);
+        s_bEffectsMuted = GameData.LoadBool("EffectsMuted", false);
         Debug.Log("Current Value of Musci and Sound:" + s_bTuneMuted + "," + s_bEffectsMuted);
         
         // On android load from the device properties as settings may have been

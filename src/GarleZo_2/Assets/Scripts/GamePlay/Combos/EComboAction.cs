@@ -41,5 +41,10 @@ public enum EComboAction
 	Gift,
 	GigaDuckHead,
 	GigaDuckWing,
+	Goose,
+	GooseStomach,
+	GooseDeterrer,
+	PoisonRubberDuck,
+	UnknownAction,
 	Count
 }

@@ -3,5 +3,6 @@ public enum PhonePlatform
 	qihu,
 	mi,
 	telecom,
-	other
+	other,
+	GooglePlay
 }

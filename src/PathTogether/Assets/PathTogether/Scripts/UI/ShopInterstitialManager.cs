@@ -47,6 +47,8 @@ public class WeaponDeal
 	public int		m_switchPlayerLevel;
 	public int		m_switchScene;
 	public string	m_switchSceneFriendlyName;
+	public int		m_coolDownPurchased;
+	public int		m_coolDownRejected;
 	
 	public WeaponDeal(DealType type, int tier, int price, int coinAward, double saveAmount, int switchPlayerLevel, int switchScene, string switchSceneFriendlyName, int playerLevel)
 	{
@@ -58,6 +60,8 @@ public class WeaponDeal
 		m_switchPlayerLevel = switchPlayerLevel;
 		m_switchScene = switchScene;
 		m_switchSceneFriendlyName = switchSceneFriendlyName;
+		m_coolDownPurchased = switchPlayerLevel;
+		m_coolDownRejected = switchScene;
 	}
 }
 
@@ -189,7 +193,7 @@ public static class WeaponDealManager
 		
 		// Note 4: Check user meets level requirements and and scene completion requirements
 		int currLevel = GameData.GetInstance().GetPlayerData().GetCurrentLevel();
-		GameDataChallenge levelChallenge = GameData.GetInstance().FindChallengeByID(disabledDeal.m_switchScene, false);
+		GameDataChallenge levelChallenge = GameData.GetInstance().FindChallengeByID(disabledDeal.m_switchSceneFriendlyName, false);
 		bool challengeUnlocked = levelChallenge == null ? false : levelChallenge.IsCompleted();
 
 		if (currLevel >= disabledDeal.m_switchPlayerLevel || challengeUnlocked == true)
@@ -198,7 +202,7 @@ public static class WeaponDealManager
 			{
 				// Succeed if you meet one of the possible levels to enable a new deal
 				WeaponDeal tempDeal = dealList[ i ];
-				levelChallenge = GameData.GetInstance().FindChallengeByID(tempDeal.m_switchScene, false);
+				levelChallenge = GameData.GetInstance().FindChallengeByID(tempDeal.m_switchSceneFriendlyName, false);
 				challengeUnlocked = levelChallenge == null ? false : levelChallenge.IsUnlocked();
 				
 				if( currLevel >= tempDeal.m_switchPlayerLevel || challengeUnlocked == true )

@@ -116,7 +116,7 @@ public class PTGibSpawner : MonoBehaviour
 				// apply force to gib if rgb
 				if (!newGibInstance.rigidbody.isKinematic)
 				{
-					if (eSource == EGibSource.Bullet)
+					if (eSource == EGibSource.Shot)
 					{
 						Vector3 vForceDir = newGibInstance.transform.position - vSrc;
 						vForceDir.Normalize();

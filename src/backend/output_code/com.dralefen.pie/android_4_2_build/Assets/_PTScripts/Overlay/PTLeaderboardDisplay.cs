@@ -96,7 +96,7 @@ public class PTLeaderboardDisplay : MonoBehaviour
 		if( view != PTLeaderboardView.EView.TopScores )
 		{
 			GameData.GetInstance().GetPlayerData().SetSelectedLeaderboardView( PTLeaderboardView.EView.TopScores );
-			m_LBView.RequestData();
+			m_LBView.RequestData(string.Empty);
 		}
 	}
 
@@ -106,7 +106,7 @@ public class PTLeaderboardDisplay : MonoBehaviour
 		if( view != PTLeaderboardView.EView.MyScore )
 		{
 			GameData.GetInstance().GetPlayerData().SetSelectedLeaderboardView( PTLeaderboardView.EView.MyScore );
-			m_LBView.RequestData();
+			m_LBView.RequestData(string.Empty);
 		}
 	}
 
@@ -116,7 +116,7 @@ public class PTLeaderboardDisplay : MonoBehaviour
 		if( view != PTLeaderboardView.EView.Friends )
 		{
 			GameData.GetInstance().GetPlayerData().SetSelectedLeaderboardView( PTLeaderboardView.EView.Friends );
-			m_LBView.RequestData();
+			m_LBView.RequestData(string.Empty);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UISegmentedProgressBar, the game's NGUI widget extension that shows a value as a row of lit segments (replacement for running the game outside Unity).
+// A widget that shows a value as a row of lit segments (upgrade levels, perk levels, challenge progress).
 using UnityEngine;
 
 public class UISegmentedProgressBar : UIWidget
