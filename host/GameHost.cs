@@ -50,7 +50,7 @@ public static class GameHost
     public static bool Click(string nameOrPath)
     {
         GameObject go = FindActive(nameOrPath);
-        if (go == null)
+        if (go == null || go.GetComponent<Collider>() == null || !go.GetComponent<Collider>().enabled)
         {
             return false;
         }
@@ -90,7 +90,31 @@ public static class GameHost
     {
         StringBuilder sb = new StringBuilder();
         sb.Append("scene: ").Append(Application.loadedLevelName);
+        UIScreenManager manager = UIScreenManager.GetInstance();
+        UIScreen current = manager.IsActive() ? manager.GetCurrentScreen() : null;
+        if (current != null)
+        {
+            sb.Append("\nscreen: ").Append(current.GetName()).Append(" (").Append(current.GetState()).Append(")");
+            AppendLabels(sb, current);
+        }
+        UIScreen modal = manager.GetCurrentModalDialog();
+        if (modal != null)
+        {
+            sb.Append("\nmodal: ").Append(modal.GetName()).Append(" (").Append(modal.GetState()).Append(")");
+            AppendLabels(sb, modal);
+        }
         return sb.ToString();
+    }
+
+    static void AppendLabels(StringBuilder sb, UIScreen screen)
+    {
+        foreach (UILabel label in screen.GetComponentsInChildren<UILabel>())
+        {
+            if (label.enabled && !string.IsNullOrEmpty(label.text))
+            {
+                sb.Append("\n  ").Append(label.name).Append(": ").Append(label.text);
+            }
+        }
     }
 
     static float F(string s)
@@ -115,7 +139,7 @@ public static class GameHost
             case "click":
                 if (!Click(rest))
                 {
-                    Console.WriteLine("> nothing active named " + rest);
+                    Console.WriteLine("> nothing to click named " + rest);
                 }
                 break;
             case "touch":

@@ -1,46 +1,272 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 // What each scene of the game holds: the named objects that the code looks up and the game's own start
 // components, as Unity's scene files would. The game's code decides which scene comes next.
 public static class SceneTable
 {
-    public const string FirstScene = "OBBScene";
+	public const string FirstScene = "OBBScene";
 
-    static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>
-    {
-        { FirstScene, () => Make("PTOBBManager", typeof(PTOBBManager)) },
-        { "BootScene", () => { } },
-    };
+	static readonly Assembly s_Game = typeof(PTOBBManager).Assembly;
 
-    public static bool Build(string scene)
-    {
-        Action build;
-        if (!s_scenes.TryGetValue(scene, out build))
-        {
-            return false;
-        }
-        build();
-        return true;
-    }
+	// front-end screens: object name as the code activates it, and the screen class
+	static readonly string[,] s_FrontEndScreens =
+	{
+		{ "MainMenu", "UIScreen_MainMenu" },
+		{ "ChallengeMap", "UIScreen_ChallengeMap" },
+		{ "ChallengeDetails", "UIScreen_ChallengeDetails" },
+		{ "EnergyRefill", "UIScreen_RefillEnergy" },
+		{ "VIP", "UIScreen_VIP" },
+		{ "LuckDraw", "UIScreen_LuckDraw" },
+		{ "Liveness", "UIScreen_Liveness" },
+		{ "PlayerProfile", "UIScreen_PlayerProfile" },
+		{ "WeaponSelect", "UIScreen_WeaponSelect" },
+		{ "WeaponDetails", "UIScreen_WeaponDetails" },
+		{ "ShopSelect", "UIScreen_ShopSelect" },
+		{ "CurrencyModShop", "UIScreen_CurrencyModShop" },
+		{ "FreeGold", "UIScreen_FreeGold" },
+		{ "Achievements", "UIScreen_WPAchievements" },
+		{ "Credits", "UIScreen_Credits" },
+		{ "Announcement", "UIScreen_Announcement" },
+		{ "OnlineChallenges", "UIScreen_OnlineChallenges" },
+		{ "DailyChallenge", "UIScreen_DailyChallenge" },
+		{ "CoopChallenge", "UIScreen_CoopChallenge" },
+		{ "ScanForPriorityMissions", "UIScreen_ScanForPriorityMissions" },
+		{ "RewardsInfo", "UIScreen_RewardsInfo" },
+		{ "RewardPopup", "UIScreen_RewardPopup" },
+		{ "Interstitial", "UIScreen_Interstitial" },
+		{ "DealInterstitial", "UIScreen_DealInterstitial" },
+		{ "CurrencyDealInterstitial", "UIScreen_CurrencyDealInterstitial" },
+	};
 
-    public static GameObject Make(string name, params Type[] components)
-    {
-        return Child(null, name, components);
-    }
+	// screens of the shared UI: dialogs over the front end and the game
+	static readonly string[,] s_GlobalScreens =
+	{
+		{ "MessageBox", "UIScreen_Dialog_MessageBox" },
+		{ "Dialog_MessageBoxMedium", "UIScreen_Dialog_MessageBoxMedium" },
+		{ "Dialog_MessageBoxLarge", "UIScreen_Dialog_MessageBoxLarge" },
+		{ "Dialog_AllFontTest", "UIScreen_Dialog_AllFontTestMessageBox" },
+		{ "Dialog_Achievement", "UIScreen_Dialog_AchievementPrev" },
+	};
 
-    public static GameObject Child(GameObject parent, string name, params Type[] components)
-    {
-        GameObject go = new GameObject(name);
-        if (parent != null)
-        {
-            go.transform.parent = parent.transform;
-        }
-        foreach (Type type in components)
-        {
-            EngineLoop.FillSerializedFields(go.AddComponent(type));
-        }
-        return go;
-    }
+	// screens of the in-game UI
+	static readonly string[,] s_InGameScreens =
+	{
+		{ "PauseMenu", "UIScreen_PauseMenu" },
+		{ "ChallengeResults", "UIScreen_ChallengeResults" },
+		{ "ChallengeFailed", "UIScreen_ChallengeFailed" },
+		{ "LevelUp", "UIScreen_LevelUp" },
+		{ "Dialog_Tutorial", "UIScreen_Dialog_Tutorial" },
+		{ "Dialog_PerkSelect", "UIScreen_Dialog_PerkSelect" },
+		{ "EndlessContinue", "UIScreen_EndlessContinue" },
+	};
+
+	static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>
+	{
+		{ FirstScene, () => Make("PTOBBManager", "PTOBBManager") },
+		{ "BootScene", BuildBootScene },
+		{ "FrontEnd", BuildFrontEnd },
+		{ "Global", BuildGlobal },
+		{ "HUD", BuildHUD },
+		{ "InGameUI", BuildInGameUI },
+	};
+
+	public static bool Build(string scene)
+	{
+		Action build;
+		if (!s_Scenes.TryGetValue(scene, out build))
+		{
+			return false;
+		}
+		build();
+		return true;
+	}
+
+	static void BuildBootScene()
+	{
+		GameObject booter = Make("[Booter]", "BootManager");
+		Child(booter, "Splash", "UITexture", "PlatformSplashScreen");
+	}
+
+	static void BuildFrontEnd()
+	{
+		GameObject frontEnd = Make("[FrontEnd]", "FrontEnd");
+		GameObject root = Child(frontEnd, "FrontEnd_Root", "UIRoot");
+		Child(frontEnd, "FrontEnd_Camera_2D", "Camera");
+		GameObject defaultBackground = Child(frontEnd, "Background_Default", "UIPanel");
+		defaultBackground.SetActive(false);
+		GameObject blurBackground = Child(frontEnd, "Background_ScreenBlur", "UIPanel");
+		Child(blurBackground, "ScreenBlurQuad", "UITexture");
+		blurBackground.SetActive(false);
+		Screens(root, s_FrontEndScreens);
+		GameObject mainMenu = root.transform.Find("MainMenu").gameObject;
+		Button(mainMenu, "Play", "MainMenu", "Play");
+		Button(mainMenu, "FrontEnd_MainMenu_DevMenu", "MainMenu", "DevMenu");
+
+		GameObject map = Make("[MapScene]");
+		Child(map, "Origin");
+		Child(map, "MapBG");
+		GameObject mapCamera = Child(map, "MapCamera", "Camera", "FEScreenBlur");
+		mapCamera.tag = "MainCamera";
+	}
+
+	static void BuildGlobal()
+	{
+		GameObject global = Make("[Global]");
+		GameObject root = Child(global, "Global_Root", "UIRoot");
+		Child(global, "Global_Camera_2D", "Camera");
+		Screens(root, s_GlobalScreens);
+		Child(global, "GlobalInfoBar", "PTGlobalInfoBar");
+		Child(global, "GlobalButtonBar", "PTGlobalButtonBar");
+		MessageBoxButtons(root);
+	}
+
+	static void BuildHUD()
+	{
+		GameObject hud = Make("[HUD]");
+		Child(hud, "HUD_2DRoot");
+		Child(hud, "HUD_3DRoot");
+	}
+
+	static void BuildInGameUI()
+	{
+		GameObject inGame = Make("[InGameUI]");
+		GameObject root = Child(inGame, "InGameUI_Root", "UIRoot");
+		Child(inGame, "InGameUI_Camera", "Camera");
+		Child(inGame, "InGameUI_BlurredScreenCapture", "UITexture");
+		Screens(root, s_InGameScreens);
+		root.SetActive(false);
+	}
+
+	// the buttons of the message boxes call their screen's methods, as UIScreenButton does
+	static void MessageBoxButtons(GameObject root)
+	{
+		Transform box = root.transform.Find("MessageBox");
+		if (box != null)
+		{
+			UIScreen_Dialog_MessageBox messageBox = box.GetComponent<UIScreen_Dialog_MessageBox>();
+			MethodButton(messageBox.m_YesNoButtons, "YesButton", box.gameObject, "YesButtonPressed");
+			MethodButton(messageBox.m_YesNoButtons, "NoButton", box.gameObject, "NoButtonPressed");
+			MethodButton(messageBox.m_OKCancelButtons, "OKButton", box.gameObject, "OKButtonPressed");
+			MethodButton(messageBox.m_OKCancelButtons, "CancelButton", box.gameObject, "CancelButtonPressed");
+			MethodButton(messageBox.m_OKOnlyButtons, "OKButton", box.gameObject, "OKButtonPressed");
+		}
+		Transform medium = root.transform.Find("Dialog_MessageBoxMedium");
+		if (medium != null)
+		{
+			Child(medium.gameObject, "WindowTitle", "UILabel");
+			Child(medium.gameObject, "Message", "UILabel");
+			MethodButton(medium.gameObject, "OkButton", medium.gameObject, "OkButtonPressed");
+			MethodButton(medium.gameObject, "RetryButton", medium.gameObject, "OkButtonPressed");
+			MethodButton(medium.gameObject, "XButton", medium.gameObject, "QuitButtonPressed");
+			MethodButton(medium.gameObject, "QuitButton", medium.gameObject, "QuitButtonPressed");
+		}
+	}
+
+	static void Screens(GameObject root, string[,] screens)
+	{
+		for (int i = 0; i < screens.GetLength(0); i++)
+		{
+			if (Type(screens[i, 1]) != null)
+			{
+				Child(root, screens[i, 0], screens[i, 1]);
+			}
+		}
+	}
+
+	// a button whose click reaches its screen's ButtonPressed through UIButtonPressedNotifier
+	public static GameObject Button(GameObject parent, string name, string screen, string button)
+	{
+		GameObject go = Child(parent, name, "UIScreenButton", "UIButtonPressedNotifier");
+		UIButtonPressedNotifier notifier = go.GetComponent<UIButtonPressedNotifier>();
+		notifier.m_UIScreenName = screen;
+		notifier.m_ButtonName = button;
+		return go;
+	}
+
+	// a button whose click calls a method on a target, as UIScreenButton's onClickTarget does
+	public static GameObject MethodButton(GameObject parent, string name, GameObject target, string method)
+	{
+		GameObject go = Child(parent, name, "UIScreenButton");
+		UIScreenButton button = go.GetComponent<UIScreenButton>();
+		button.onClickTarget = target;
+		button.onClickFunctionName = method;
+		return go;
+	}
+
+	static Type Type(string name)
+	{
+		return s_Game.GetType(name) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + name) ?? typeof(UIWidget).Assembly.GetType(name);
+	}
+
+	public static GameObject Make(string name, params string[] components)
+	{
+		return Child(null, name, components);
+	}
+
+	public static GameObject Child(GameObject parent, string name, params string[] components)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+		{
+			go.transform.parent = parent.transform;
+		}
+		foreach (string component in components)
+		{
+			Type type = Type(component);
+			if (type == null)
+			{
+				Debug.LogWarning("Scene table: no component " + component + " for " + name);
+				continue;
+			}
+			Wire(Add(go, type), 0);
+		}
+		return go;
+	}
+
+	// NGUI buttons take touches through their collider, as every button of the scenes has one
+	static Component Add(GameObject go, Type type)
+	{
+		if (typeof(UIButtonColor).IsAssignableFrom(type) && go.GetComponent<Collider>() == null)
+		{
+			go.AddComponent<BoxCollider>();
+		}
+		return go.AddComponent(type);
+	}
+
+	// fills a scene object's fields as the scene file would: engine and NGUI references with blank
+	// placeholders, and the game's own components it refers to with objects that carry them
+	static void Wire(Component component, int depth)
+	{
+		EngineLoop.FillSerializedFields(component);
+		if (depth > 2)
+		{
+			return;
+		}
+		for (Type t = component.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
+		{
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) || f.FieldType.Assembly != s_Game || f.FieldType.IsAbstract)
+				{
+					continue;
+				}
+				if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))
+				{
+					continue;
+				}
+				if ((f.GetValue(component) as UnityEngine.Object) != null)
+				{
+					continue;
+				}
+				GameObject holder = new GameObject(f.Name);
+				holder.transform.parent = component.transform;
+				Component referenced = Add(holder, f.FieldType);
+				Wire(referenced, depth + 1);
+				f.SetValue(component, referenced);
+			}
+		}
+	}
 }

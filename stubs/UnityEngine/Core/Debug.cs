@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool isDebugBuild { get; set; } = true;
+        public static bool isDebugBuild { get; set; }
 
         /// <summary>Where log lines go; standard output unless the host or a test says otherwise.</summary>
         public static Action<string> Sink = Console.WriteLine;

@@ -455,7 +455,7 @@ public class UIScreen_PlayerProfile : UIScreen
         }
         else if (strButton == "GotoShop")
         {
-            m_ScreenManager.ActivateScreen("ShopSelect", UIScreen.EUIScreenActivate.DoNotAddToBackStack);
+            m_ScreenManager.ActivateScreen("ShopSelect", EUIScreenActivate.DoNotAddToBackStack);
         }
         else if (strButton == "EnergyRefill")
         {

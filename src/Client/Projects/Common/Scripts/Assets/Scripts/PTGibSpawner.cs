@@ -150,7 +150,7 @@ public class PTGibSpawner : MonoBehaviour
 				}
 
 				// register kill
-				GameDataCoop gdCoop = GameData.GetInstance().GetCoopData();
+				GameDataCoopChallenge gdCoop = GameData.GetInstance().GetCoopData();
 				gdCoop.RegisterEvent(GameDataCoopChallengeType.Dismember, 1);
 			}
 		}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// The first front-end screen: the way on to the challenge map, and the dev menu in debug builds.
+/// </summary>
+public class UIScreen_MainMenu : UIScreen
+{
+	public override void ButtonPressed(string strButton)
+	{
+		if (strButton == "Play")
+		{
+			m_ScreenManager.ActivateScreen("ChallengeMap");
+		}
+		else if (strButton == "DevMenu")
+		{
+			m_ScreenManager.ActivateScreen("DevMenu");
+		}
+	}
+}
