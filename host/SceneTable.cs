@@ -63,6 +63,20 @@ public static class SceneTable
 		{ "EndlessContinue", "UIScreen_EndlessContinue" },
 	};
 
+	// buttons of the screens: "Name" reaches the screen's ButtonPressed("Name"), "Name:Method" calls the method
+	static readonly string[][] s_ScreenButtons =
+	{
+		new[] { "MainMenu", "Play", "FrontEnd_MainMenu_DevMenu:DevMenu" },
+		new[] { "ChallengeMap", "Back", "EnergyRefill", "GotoShop" },
+		new[] { "CurrencyDealInterstitial", "ActionButton:ActionButtonPressed", "IgnoreButton:IgnoreButtonPressed" },
+		new[] { "EnergyRefill", "Back", "GotoShop", "BuyButton:BuyButtonPressed" },
+		new[] { "PlayerProfile", "Back" },
+		new[] { "ShopSelect", "Back" },
+		new[] { "VIP", "Back" },
+		new[] { "OnlineChallenges", "Back" },
+		new[] { "Liveness", "Back" },
+	};
+
 	static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>
 	{
 		{ FirstScene, () => Make("PTOBBManager", "PTOBBManager") },
@@ -101,9 +115,8 @@ public static class SceneTable
 		Child(blurBackground, "ScreenBlurQuad", "UITexture");
 		blurBackground.SetActive(false);
 		Screens(root, s_FrontEndScreens);
-		GameObject mainMenu = root.transform.Find("MainMenu").gameObject;
-		Button(mainMenu, "Play", "MainMenu", "Play");
-		Button(mainMenu, "FrontEnd_MainMenu_DevMenu", "MainMenu", "DevMenu");
+		ChallengeMapLayout(root.transform.Find("ChallengeMap"));
+		ScreenButtons(root);
 
 		GameObject map = Make("[MapScene]");
 		Child(map, "Origin");
@@ -118,6 +131,7 @@ public static class SceneTable
 		GameObject root = Child(global, "Global_Root", "UIRoot");
 		Child(global, "Global_Camera_2D", "Camera");
 		Screens(root, s_GlobalScreens);
+		Child(root, "Global_Dialog_Achievement", "Dialog_Achievement").SetActive(false);
 		Child(global, "GlobalInfoBar", "PTGlobalInfoBar");
 		Child(global, "GlobalButtonBar", "PTGlobalButtonBar");
 		MessageBoxButtons(root);
@@ -138,6 +152,38 @@ public static class SceneTable
 		Child(inGame, "InGameUI_BlurredScreenCapture", "UITexture");
 		Screens(root, s_InGameScreens);
 		root.SetActive(false);
+	}
+
+	// the map's layout: its challenge pins in map order, the sounds and buttons that the screen looks up
+	static readonly string[] s_MapChallenges = { "BarnI", "BarnII", "FarmI", "FarmII", "StablesIII" };
+
+	static void ChallengeMapLayout(Transform screen)
+	{
+		if (screen == null)
+		{
+			return;
+		}
+		UIScreen_ChallengeMap map = screen.GetComponent<UIScreen_ChallengeMap>();
+		screen.gameObject.AddComponent<AudioSource>();
+		screen.gameObject.AddComponent<AudioSource>();
+		Wire(Add(map.m_MapRoot, Type("UIRoot")), 0);
+		map.m_MapRoot.GetComponent<UIRoot>().manualHeight = 640;
+		for (int i = 0; i < s_MapChallenges.Length; i++)
+		{
+			GameObject pin = Child(map.m_MapRoot, s_MapChallenges[i], "FrontEndMapChallenge");
+			pin.transform.localPosition = new Vector3(i * 300.0f, 0.0f, 0.0f);
+			FrontEndMapChallenge challenge = pin.GetComponent<FrontEndMapChallenge>();
+			challenge.m_ChallengeID = s_MapChallenges[i];
+			challenge.m_MapCameraTransform = map.m_MapCameraTransform;
+			challenge.m_Lock.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+			challenge.m_aStars = new UISprite[3];
+			for (int star = 0; star < 3; star++)
+			{
+				challenge.m_aStars[star] = Child(pin, "Star" + star, "UISprite").GetComponent<UISprite>();
+			}
+		}
+		Wire(Add(map.m_SignboardButton, Type("UIScreenButton")), 0);
+		map.m_MapScrollBounds.AddComponent<BoxCollider>().size = new Vector3(s_MapChallenges.Length * 300.0f + 600.0f, 640.0f, 1.0f);
 	}
 
 	// the buttons of the message boxes call their screen's methods, as UIScreenButton does
@@ -162,6 +208,26 @@ public static class SceneTable
 			MethodButton(medium.gameObject, "RetryButton", medium.gameObject, "OkButtonPressed");
 			MethodButton(medium.gameObject, "XButton", medium.gameObject, "QuitButtonPressed");
 			MethodButton(medium.gameObject, "QuitButton", medium.gameObject, "QuitButtonPressed");
+		}
+	}
+
+	static void ScreenButtons(GameObject root)
+	{
+		foreach (string[] buttons in s_ScreenButtons)
+		{
+			Transform screen = root.transform.Find(buttons[0]);
+			for (int i = 1; screen != null && i < buttons.Length; i++)
+			{
+				string[] parts = buttons[i].Split(':');
+				if (parts.Length == 1 || !char.IsUpper(parts[1][0]) || !parts[1].EndsWith("Pressed"))
+				{
+					Button(screen.gameObject, parts[0], buttons[0], parts.Length == 1 ? parts[0] : parts[1]);
+				}
+				else
+				{
+					MethodButton(screen.gameObject, parts[0], screen.gameObject, parts[1]);
+				}
+			}
 		}
 	}
 

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
 using UnityEngine;
 using Xunit;
 
@@ -19,32 +21,7 @@ public sealed class TestGame : IDisposable
         Directory.CreateDirectory(DataPath);
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
         UnityEngine.Debug.Sink = Log.Add;
-        ResetStatics(typeof(PTOBBManager).Assembly);
-        ResetStatics(typeof(UIWidget).Assembly);
         GameHost.Start();
-    }
-
-    // a fresh process: the game's static state back to its first values
-    static void ResetStatics(Assembly assembly)
-    {
-        foreach (Type type in assembly.GetTypes())
-        {
-            if (type.ContainsGenericParameters)
-            {
-                continue;
-            }
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if (!field.IsLiteral && !field.IsInitOnly)
-                {
-                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-                }
-            }
-            if (type.TypeInitializer != null)
-            {
-                type.TypeInitializer.Invoke(null, null);
-            }
-        }
     }
 
     public bool Logged(string text)
@@ -57,5 +34,43 @@ public sealed class TestGame : IDisposable
         UnityEngine.Debug.Sink = Console.WriteLine;
         EngineLoop.Reset();
         Directory.Delete(DataPath, true);
+    }
+}
+
+// Runs a test's body as a fresh start of the game would: the game, the stand-ins and the host are loaded
+// anew, so no static state of one test reaches the next.
+public static class Fresh
+{
+    sealed class GameContext : AssemblyLoadContext
+    {
+        static readonly string[] s_Own = { "Game", "UnityEngine", "Plugins", "Host", "Game.Tests" };
+
+        public GameContext() : base(true)
+        {
+        }
+
+        protected override Assembly Load(AssemblyName name)
+        {
+            return Array.IndexOf(s_Own, name.Name) >= 0 ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+        }
+    }
+
+    public static void Run(Action body)
+    {
+        GameContext context = new GameContext();
+        try
+        {
+            Assembly tests = context.LoadFromAssemblyPath(body.Method.DeclaringType.Assembly.Location);
+            MethodInfo method = tests.GetType(body.Method.DeclaringType.FullName).GetMethod(body.Method.Name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            method.Invoke(null, null);
+        }
+        catch (TargetInvocationException e)
+        {
+            ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+        }
+        finally
+        {
+            context.Unload();
+        }
     }
 }

@@ -101,8 +101,8 @@ public class UIScreen : MonoBehaviour
 		m_screenRoot = gameObject;
 		m_uiRoot = uiRoot;
 		m_eState = EUIScreenState.Inactive;
-		gameObject.SetActive(false);
 		Init();
+		gameObject.SetActive(false);
 	}
 
 	public void InternalEnter(bool bSkipFade, bool bTrackOnBackStack)

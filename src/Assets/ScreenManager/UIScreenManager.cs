@@ -216,13 +216,6 @@ public class UIScreenManager
 
 	void BeginTransition(UIScreen screen, EUIScreenActivate eActivateType)
 	{
-		UIScreen redirect = screen.RedirectOnEnter();
-		if (redirect != null && redirect != screen)
-		{
-			Log("'" + screen.GetName() + "' redirects to '" + redirect.GetName() + "'");
-			screen = redirect;
-			eActivateType = EUIScreenActivate.DoNotAddToBackStack;
-		}
 		m_bExitingUI = false;
 		m_NextScreen = screen;
 		m_eNextActivate = eActivateType;
@@ -248,9 +241,22 @@ public class UIScreenManager
 	void EnterNextScreen()
 	{
 		UIScreen screen = m_NextScreen;
+		EUIScreenActivate eActivateType = m_eNextActivate;
 		m_NextScreen = null;
+		UIScreen redirect = screen.RedirectOnEnter();
+		if (m_CurrentScreen != null || m_NextScreen != null)
+		{
+			// the redirect has already activated the screen it leads to
+			return;
+		}
+		if (redirect != null && redirect != screen)
+		{
+			Log("'" + screen.GetName() + "' redirects to '" + redirect.GetName() + "'");
+			screen = redirect;
+			eActivateType = EUIScreenActivate.DoNotAddToBackStack;
+		}
 		m_CurrentScreen = screen;
-		screen.InternalEnter(m_eNextActivate == EUIScreenActivate.SkipFadeIn, m_eNextActivate != EUIScreenActivate.DoNotAddToBackStack);
+		screen.InternalEnter(eActivateType == EUIScreenActivate.SkipFadeIn, eActivateType != EUIScreenActivate.DoNotAddToBackStack);
 	}
 
 	// a screen leaves by itself (a pop-up whose time is up, a dialog that closes)

@@ -356,7 +356,7 @@ public class UIScreen_ChallengeMap : UIScreen
 	}
 
 
-	int animatedStarFrom = -1;
+	int animatedStarFrom = 0;
 	int animatedStarTo = -1;
 	UISprite[] animatedStars = new UISprite[3];
 	UIPanel starsPanel;
