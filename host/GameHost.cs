@@ -97,6 +97,18 @@ public static class GameHost
             sb.Append("\nscreen: ").Append(current.GetName()).Append(" (").Append(current.GetState()).Append(")");
             AppendLabels(sb, current);
         }
+        PTGlobalInfoBar infoBar = PTGlobalInfoBar.GetInstance();
+        if (infoBar != null && infoBar.IsVisible() && infoBar.m_RootObject.activeInHierarchy)
+        {
+            sb.Append("\ninfo bar:");
+            foreach (UILabel label in infoBar.GetComponentsInChildren<UILabel>())
+            {
+                if (label.enabled && !string.IsNullOrEmpty(label.text))
+                {
+                    sb.Append("\n  ").Append(label.transform.parent.name).Append("/").Append(label.name).Append(": ").Append(label.text);
+                }
+            }
+        }
         UIScreen modal = manager.GetCurrentModalDialog();
         if (modal != null)
         {

@@ -100,3 +100,34 @@ public class ScreenTests
         }
     }
 }
+
+public class InfoBarTests
+{
+    [Fact]
+    public void TheInfoBarShowsTheWalletAndItsButtons()
+    {
+        Fresh.Run(InfoBar);
+    }
+
+    static void InfoBar()
+    {
+        using (TestGame game = new TestGame())
+        {
+            GameHost.Wait(3.0f);
+            GameDataPlayer player = GameData.GetInstance().GetPlayerData();
+            PTGlobalInfoBar bar = PTGlobalInfoBar.GetInstance();
+            bar.Show(true, false, true);
+            GameHost.Wait(1.0f);
+            Assert.True(bar.IsVisible());
+            Assert.Equal(string.Format("{0:#,0}", player.GetCurrentCurrency(ECurrencyType.Cash)), bar.m_CashValue.m_Label.text);
+            Assert.Equal(string.Format("{0:#,0}", player.GetCurrentCurrency(ECurrencyType.Gold)), bar.m_GoldValue.m_Label.text);
+            Assert.True(bar.m_BackButton.isEnabled);
+            Assert.False(bar.m_BuyButton.isEnabled);
+
+            player.AddCurrency(ECurrencyType.Gold, 7, false);
+            GameHost.Wait(2.0f);
+            Assert.Equal(string.Format("{0:#,0}", player.GetCurrentCurrency(ECurrencyType.Gold)), bar.m_GoldValue.m_Label.text);
+            Assert.Contains("info bar:", GameHost.Screen());
+        }
+    }
+}
