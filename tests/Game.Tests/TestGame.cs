@@ -15,13 +15,29 @@ public sealed class TestGame : IDisposable
     public readonly List<string> Log = new List<string>();
     public readonly string DataPath;
 
-    public TestGame()
+    readonly bool m_OwnsData;
+
+    public TestGame() : this(false)
     {
-        DataPath = Path.Combine(Path.GetTempPath(), "gunfinger-test-" + Guid.NewGuid().ToString("N"));
+    }
+
+    // keepData: start again on the data folder of the test before, as a restart of the game does
+    public TestGame(bool keepData)
+    {
+        m_OwnsData = !keepData;
+        DataPath = keepData ? Environment.GetEnvironmentVariable("GAME_DATA_PATH") : Path.Combine(Path.GetTempPath(), "gunfinger-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataPath);
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
         UnityEngine.Debug.Sink = Log.Add;
         GameHost.Start();
+    }
+
+    // boots to the first front-end screen
+    public static TestGame AtFrontEnd(bool keepData = false)
+    {
+        TestGame game = new TestGame(keepData);
+        GameHost.Wait(3.0f);
+        return game;
     }
 
     public bool Logged(string text)
@@ -32,8 +48,12 @@ public sealed class TestGame : IDisposable
     public void Dispose()
     {
         UnityEngine.Debug.Sink = Console.WriteLine;
+        EngineLoop.Quit();
         EngineLoop.Reset();
-        Directory.Delete(DataPath, true);
+        if (m_OwnsData)
+        {
+            Directory.Delete(DataPath, true);
+        }
     }
 }
 

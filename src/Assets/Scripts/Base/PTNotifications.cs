@@ -230,6 +230,7 @@ public class PTNotifications : MonoBehaviour
         if (timeToFire.TotalSeconds > 1.0f)
         {
             int iTime = Convert.ToInt32(timeToFire.TotalSeconds);
+            LocalNotifications.Schedule(iID, iTime, alertTitle, alertSubText, tickerText);
         }
     }
 
@@ -249,6 +250,7 @@ public class PTNotifications : MonoBehaviour
         }
 
         int iID = strDeliveryID.GetHashCode();
+        iRet = LocalNotifications.Cancel(iID);
 
         return iRet;
     }
