@@ -86,6 +86,28 @@ public class DataTests
     }
 
     [Fact]
+    public void AnOldPlayerPrefsSaveMigratesToTheSaveFile()
+    {
+        Fresh.Run(Migrate);
+    }
+
+    static void Migrate()
+    {
+        using (TestGame game = new TestGame())
+        {
+            PlayerPrefs.SetInt("GunFingerSaveVer", 5);
+            PlayerPrefs.SetInt("GameDataPlayer.m_iGold", 77);
+            PlayerPrefs.SetInt("GameDataPlayer.m_iCash", 4321);
+            PlayerPrefs.Save();
+            GameHost.Wait(3.0f);
+            Assert.Equal(77, Player.GetCurrentCurrency(ECurrencyType.Gold));
+            Assert.Equal(4321, Player.GetCurrentCurrency(ECurrencyType.Cash));
+            Assert.True(File.Exists(Path.Combine(game.DataPath, "gamedata.dat")));
+            Assert.False(PlayerPrefs.HasKey("GameDataPlayer.m_iGold"));
+        }
+    }
+
+    [Fact]
     public void WipingTheSaveStartsTheProfileAgain()
     {
         Fresh.Run(Wipe);
