@@ -18,6 +18,7 @@ public static class SceneTable
 		{ "ChallengeMap", "UIScreen_ChallengeMap" },
 		{ "ChallengeDetails", "UIScreen_ChallengeDetails" },
 		{ "EnergyRefill", "UIScreen_RefillEnergy" },
+		{ "SpecialAgentEnergyRefill", "UIScreen_RefillEnergy" },
 		{ "VIP", "UIScreen_VIP" },
 		{ "LuckDraw", "UIScreen_LuckDraw" },
 		{ "Liveness", "UIScreen_Liveness" },
