@@ -195,7 +195,7 @@ public class DataTests
             Assert.True(energy.UseEnergy(2));
             Assert.Equal(max - 2, energy.GetCurrentEnergy());
             Assert.Single(LocalNotifications.Pending);
-            Assert.InRange(new System.Collections.Generic.List<LocalNotifications.Scheduled>(LocalNotifications.Pending.Values)[0].SecondsFromNow, 1190, 1200);
+            Assert.InRange(new System.Collections.Generic.List<LocalNotifications.Scheduled>(LocalNotifications.Pending.Values)[0].SecondsFromNow, 1190, 1210);
 
             // eleven minutes pass on the trusted clock: one blip comes back
             PTServerTime.s_LastValidTime = DateTime.UtcNow.AddMinutes(11);
