@@ -4,42 +4,12 @@ using UnityEngine;
 public class UISegmentedProgressBar : UIWidget
 {
 	UIAtlas mAtlas;
-	string mSpriteName = "";
 	int mNumSegments = 8;
 	int mFillAmount = 0;
 	bool mFocusLastLitSegment = false;
 	Color mFocusTint = Color.white;
-	Color mLitTint = Color.white;
-	Color mUnlitTint = Color.white;
 
 	const int kMaxSegments = 50;
-
-	public UIAtlas atlas
-	{
-		get { return mAtlas; }
-		set
-		{
-			if (mAtlas != value)
-			{
-				mAtlas = value;
-				MarkAsChanged();
-			}
-		}
-	}
-
-	public string spriteName
-	{
-		get { return mSpriteName; }
-		set
-		{
-			value = value ?? "";
-			if (mSpriteName != value)
-			{
-				mSpriteName = value;
-				MarkAsChanged();
-			}
-		}
-	}
 
 	public override Material material
 	{
@@ -103,35 +73,5 @@ public class UISegmentedProgressBar : UIWidget
 				MarkAsChanged();
 			}
 		}
-	}
-
-	public Color litTint
-	{
-		get { return mLitTint; }
-		set
-		{
-			mLitTint = value;
-			MarkAsChanged();
-		}
-	}
-
-	public Color unlitTint
-	{
-		get { return mUnlitTint; }
-		set
-		{
-			mUnlitTint = value;
-			MarkAsChanged();
-		}
-	}
-
-	public bool IsSegmentLit(int segment)
-	{
-		return segment >= 0 && segment < mFillAmount;
-	}
-
-	public bool IsSegmentFocused(int segment)
-	{
-		return mFocusLastLitSegment && mFillAmount > 0 && segment == mFillAmount - 1;
 	}
 }

@@ -27,42 +27,9 @@ public class EventDelegate
 		Set(target, methodName);
 	}
 
-	public MonoBehaviour target
-	{
-		get { return mTarget; }
-		set
-		{
-			mTarget = value;
-			mCachedCallback = null;
-		}
-	}
-
-	public string methodName
-	{
-		get { return mMethodName; }
-		set
-		{
-			mMethodName = value;
-			mCachedCallback = null;
-		}
-	}
-
 	public bool isValid
 	{
 		get { return mCachedCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
-	}
-
-	public bool isEnabled
-	{
-		get
-		{
-			if (mCachedCallback != null)
-			{
-				MonoBehaviour owner = mCachedCallback.Target as MonoBehaviour;
-				return (object)owner == null || owner.enabled;
-			}
-			return mTarget != null && mTarget.enabled;
-		}
 	}
 
 	public void Set(Callback call)
@@ -201,27 +168,6 @@ public class EventDelegate
 		return false;
 	}
 
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null)
-		{
-			return null;
-		}
-		EventDelegate del = new EventDelegate(callback);
-		list.Clear();
-		list.Add(del);
-		return del;
-	}
-
-	public static void Set(List<EventDelegate> list, EventDelegate del)
-	{
-		if (list != null)
-		{
-			list.Clear();
-			list.Add(del);
-		}
-	}
-
 	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
 	{
 		return Add(list, callback, false);
@@ -270,37 +216,5 @@ public class EventDelegate
 		copy.mCachedCallback = ev.mCachedCallback;
 		copy.oneShot = oneShot;
 		list.Add(copy);
-	}
-
-	public static bool Remove(List<EventDelegate> list, Callback callback)
-	{
-		if (list != null)
-		{
-			for (int i = 0; i < list.Count; ++i)
-			{
-				if (list[i] != null && list[i].Equals(callback))
-				{
-					list.RemoveAt(i);
-					return true;
-				}
-			}
-		}
-		return false;
-	}
-
-	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-	{
-		if (list != null)
-		{
-			for (int i = 0; i < list.Count; ++i)
-			{
-				if (list[i] != null && list[i].Equals(ev))
-				{
-					list.RemoveAt(i);
-					return true;
-				}
-			}
-		}
-		return false;
 	}
 }

@@ -30,19 +30,9 @@ public static class NGUITools
 		}
 	}
 
-	public static Vector2 screenSize
-	{
-		get { return new Vector2(Screen.width, Screen.height); }
-	}
-
 	public static AudioSource PlaySound(AudioClip clip)
 	{
 		return PlaySound(clip, 1f, 1f);
-	}
-
-	public static AudioSource PlaySound(AudioClip clip, float volume)
-	{
-		return PlaySound(clip, volume, 1f);
 	}
 
 	public static AudioSource PlaySound(AudioClip clip, float volume, float pitch)
@@ -148,78 +138,6 @@ public static class NGUITools
 		}
 	}
 
-	public static void SetActiveChildren(GameObject go, bool state)
-	{
-		Transform t = go.transform;
-		for (int i = 0, imax = t.childCount; i < imax; ++i)
-		{
-			SetActive(t.GetChild(i).gameObject, state);
-		}
-	}
-
-	public static void SetActiveSelf(GameObject go, bool state)
-	{
-		go.SetActive(state);
-	}
-
-	public static GameObject AddChild(GameObject parent)
-	{
-		GameObject go = new GameObject();
-		if (parent != null)
-		{
-			Transform t = go.transform;
-			t.parent = parent.transform;
-			t.localPosition = Vector3.zero;
-			t.localRotation = Quaternion.identity;
-			t.localScale = Vector3.one;
-			go.layer = parent.layer;
-		}
-		return go;
-	}
-
-	public static GameObject AddChild(GameObject parent, GameObject prefab)
-	{
-		GameObject go = Object.Instantiate(prefab) as GameObject;
-		if (go != null && parent != null)
-		{
-			Transform t = go.transform;
-			t.parent = parent.transform;
-			t.localPosition = Vector3.zero;
-			t.localRotation = Quaternion.identity;
-			t.localScale = Vector3.one;
-			go.layer = parent.layer;
-		}
-		return go;
-	}
-
-	public static T AddChild<T>(GameObject parent) where T : Component
-	{
-		GameObject go = AddChild(parent);
-		go.name = typeof(T).Name;
-		return go.AddComponent<T>();
-	}
-
-	public static int CalculateNextDepth(GameObject go)
-	{
-		int depth = -1;
-		foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>())
-		{
-			depth = Mathf.Max(depth, w.depth);
-		}
-		return depth + 1;
-	}
-
-	public static T AddWidget<T>(GameObject go) where T : UIWidget
-	{
-		int depth = CalculateNextDepth(go);
-		T widget = AddChild<T>(go);
-		widget.width = 100;
-		widget.height = 100;
-		widget.depth = depth;
-		widget.gameObject.layer = go.layer;
-		return widget;
-	}
-
 	public static T FindInParents<T>(GameObject go) where T : Component
 	{
 		return go != null ? FindInParents<T>(go.transform) : null;
@@ -256,60 +174,6 @@ public static class NGUITools
 		return null;
 	}
 
-	public static string GetHierarchy(GameObject obj)
-	{
-		if (obj == null)
-		{
-			return "";
-		}
-		string path = obj.name;
-		for (Transform t = obj.transform.parent; t != null; t = t.parent)
-		{
-			path = t.name + "\\" + path;
-		}
-		return path;
-	}
-
-	public static GameObject GetRoot(GameObject go)
-	{
-		Transform t = go.transform;
-		while (t.parent != null)
-		{
-			t = t.parent;
-		}
-		return t.gameObject;
-	}
-
-	public static void Destroy(Object obj)
-	{
-		if (obj == null)
-		{
-			return;
-		}
-		GameObject go = obj as GameObject;
-		if (go != null)
-		{
-			go.transform.parent = null;
-		}
-		Object.Destroy(obj);
-	}
-
-	public static void DestroyImmediate(Object obj)
-	{
-		if (obj != null)
-		{
-			Object.DestroyImmediate(obj);
-		}
-	}
-
-	public static void MarkParentAsChanged(GameObject go)
-	{
-		foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>())
-		{
-			w.ParentHasChanged();
-		}
-	}
-
 	public static Color ApplyPMA(Color c)
 	{
 		if (c.a != 1f)
@@ -319,10 +183,5 @@ public static class NGUITools
 			c.b *= c.a;
 		}
 		return c;
-	}
-
-	public static List<T> FindAll<T>(GameObject go) where T : Component
-	{
-		return new List<T>(go.GetComponentsInChildren<T>(true));
 	}
 }

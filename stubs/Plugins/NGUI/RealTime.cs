@@ -3,10 +3,6 @@ using UnityEngine;
 
 public class RealTime : MonoBehaviour
 {
-	public static float time
-	{
-		get { return Time.realtimeSinceStartup; }
-	}
 
 	public static float deltaTime
 	{

@@ -28,33 +28,6 @@ public class TweenPosition : UITweener
 		value = from * (1f - factor) + to * factor;
 	}
 
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-	{
-		TweenPosition comp = UITweener.Begin<TweenPosition>(go, duration);
-		comp.from = comp.value;
-		comp.to = pos;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
-	}
-
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos, bool worldSpace)
-	{
-		TweenPosition comp = UITweener.Begin<TweenPosition>(go, duration);
-		comp.worldSpace = worldSpace;
-		comp.from = comp.value;
-		comp.to = pos;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
-	}
-
 	public override void SetStartToCurrentValue()
 	{
 		from = value;

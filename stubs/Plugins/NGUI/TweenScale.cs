@@ -26,19 +26,6 @@ public class TweenScale : UITweener
 		}
 	}
 
-	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-	{
-		TweenScale comp = UITweener.Begin<TweenScale>(go, duration);
-		comp.from = comp.value;
-		comp.to = scale;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
-	}
-
 	public override void SetStartToCurrentValue()
 	{
 		from = value;

@@ -42,22 +42,4 @@ public class TweenTransform : UITweener
 			mTrans.parent = to;
 		}
 	}
-
-	public static TweenTransform Begin(GameObject go, float duration, Transform to)
-	{
-		return Begin(go, duration, null, to);
-	}
-
-	public static TweenTransform Begin(GameObject go, float duration, Transform from, Transform to)
-	{
-		TweenTransform comp = UITweener.Begin<TweenTransform>(go, duration);
-		comp.from = from;
-		comp.to = to;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
-	}
 }

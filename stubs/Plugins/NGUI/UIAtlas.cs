@@ -54,15 +54,6 @@ public class UIAtlas : MonoBehaviour
 		}
 	}
 
-	public Texture texture
-	{
-		get
-		{
-			Material mat = spriteMaterial;
-			return mat != null ? mat.mainTexture : null;
-		}
-	}
-
 	public float pixelSize
 	{
 		get { return mReplacement != null ? mReplacement.pixelSize : mPixelSize; }
@@ -77,12 +68,6 @@ public class UIAtlas : MonoBehaviour
 				mPixelSize = Mathf.Clamp(value, 0.25f, 4f);
 			}
 		}
-	}
-
-	public UIAtlas replacement
-	{
-		get { return mReplacement; }
-		set { mReplacement = value != this ? value : null; }
 	}
 
 	public UISpriteData GetSprite(string name)
@@ -104,29 +89,5 @@ public class UIAtlas : MonoBehaviour
 			}
 		}
 		return null;
-	}
-
-	public List<string> GetListOfSprites()
-	{
-		List<string> names = new List<string>();
-		foreach (UISpriteData s in spriteList)
-		{
-			if (s != null && !string.IsNullOrEmpty(s.name))
-			{
-				names.Add(s.name);
-			}
-		}
-		return names;
-	}
-
-	public void MarkAsChanged()
-	{
-		foreach (UISprite sprite in Object.FindObjectsOfType<UISprite>())
-		{
-			if (sprite.atlas == this)
-			{
-				sprite.MarkAsChanged();
-			}
-		}
 	}
 }

@@ -21,32 +21,10 @@ public abstract class UIBasicSprite : UIWidget
 		Radial360,
 	}
 
-	public enum AdvancedType
-	{
-		Invisible,
-		Sliced,
-		Tiled,
-	}
-
-	public enum Flip
-	{
-		Nothing,
-		Horizontally,
-		Vertically,
-		Both,
-	}
-
 	protected Type mType = Type.Simple;
 	protected FillDirection mFillDirection = FillDirection.Radial360;
 	protected float mFillAmount = 1f;
 	protected bool mInvert = false;
-	protected Flip mFlip = Flip.Nothing;
-
-	public AdvancedType centerType = AdvancedType.Sliced;
-	public AdvancedType leftType = AdvancedType.Sliced;
-	public AdvancedType rightType = AdvancedType.Sliced;
-	public AdvancedType bottomType = AdvancedType.Sliced;
-	public AdvancedType topType = AdvancedType.Sliced;
 
 	public virtual Type type
 	{
@@ -56,19 +34,6 @@ public abstract class UIBasicSprite : UIWidget
 			if (mType != value)
 			{
 				mType = value;
-				MarkAsChanged();
-			}
-		}
-	}
-
-	public Flip flip
-	{
-		get { return mFlip; }
-		set
-		{
-			if (mFlip != value)
-			{
-				mFlip = value;
 				MarkAsChanged();
 			}
 		}

@@ -5,8 +5,6 @@ using UnityEngine;
 public class UIButton : UIButtonColor
 {
 	public static UIButton current;
-
-	public bool dragHighlight = false;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
 	public override bool isEnabled

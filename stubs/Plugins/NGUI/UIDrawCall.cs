@@ -15,19 +15,12 @@ public class UIDrawCall
 	static List<UIDrawCall> mActiveList = new List<UIDrawCall>();
 
 	public UIPanel panel;
-	public int depthStart = int.MaxValue;
-	public int depthEnd = int.MinValue;
 
 	Material mMaterial;
 	Material mDynamicMat;
 	Texture mTexture;
 	Shader mShader;
 	bool mActive;
-
-	public static List<UIDrawCall> activeList
-	{
-		get { return mActiveList; }
-	}
 
 	public bool isActive
 	{
@@ -51,18 +44,6 @@ public class UIDrawCall
 			}
 			return mDynamicMat;
 		}
-	}
-
-	public Texture mainTexture
-	{
-		get { return mTexture; }
-		set { mTexture = value; }
-	}
-
-	public Shader shader
-	{
-		get { return mShader; }
-		set { mShader = value; }
 	}
 
 	public static UIDrawCall Create(UIPanel panel, Material mat, Texture tex, Shader shader)
@@ -92,10 +73,5 @@ public class UIDrawCall
 			mActiveList[i].mActive = false;
 		}
 		mActiveList.Clear();
-	}
-
-	public static void ReleaseAll()
-	{
-		FlushAll();
 	}
 }

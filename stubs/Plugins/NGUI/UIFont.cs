@@ -5,51 +5,12 @@ public class UIFont : MonoBehaviour
 {
 	Material mMat;
 	UIAtlas mAtlas;
-	string mSpriteName = "";
 	int mDefaultSize = 16;
 	float mPixelSize = 1f;
 	int mSpacingX = 0;
 	int mSpacingY = 0;
 	Font mDynamicFont;
 	UIFont mReplacement;
-
-	public UIFont replacement
-	{
-		get { return mReplacement; }
-		set { mReplacement = value != this ? value : null; }
-	}
-
-	public UIAtlas atlas
-	{
-		get { return mReplacement != null ? mReplacement.atlas : mAtlas; }
-		set
-		{
-			if (mReplacement != null)
-			{
-				mReplacement.atlas = value;
-			}
-			else
-			{
-				mAtlas = value;
-			}
-		}
-	}
-
-	public string spriteName
-	{
-		get { return mReplacement != null ? mReplacement.spriteName : mSpriteName; }
-		set
-		{
-			if (mReplacement != null)
-			{
-				mReplacement.spriteName = value;
-			}
-			else
-			{
-				mSpriteName = value ?? "";
-			}
-		}
-	}
 
 	public Material material
 	{
@@ -75,32 +36,6 @@ public class UIFont : MonoBehaviour
 			{
 				mMat = value;
 			}
-		}
-	}
-
-	public Texture texture
-	{
-		get
-		{
-			Material mat = material;
-			return mat != null ? mat.mainTexture : null;
-		}
-	}
-
-	public bool premultipliedAlpha
-	{
-		get
-		{
-			if (mReplacement != null)
-			{
-				return mReplacement.premultipliedAlpha;
-			}
-			if (mAtlas != null)
-			{
-				return mAtlas.premultipliedAlpha;
-			}
-			Material mat = material;
-			return mat != null && mat.shader != null && mat.shader.name != null && mat.shader.name.Contains("Premultiplied");
 		}
 	}
 
@@ -143,12 +78,6 @@ public class UIFont : MonoBehaviour
 		}
 	}
 
-	public int size
-	{
-		get { return defaultSize; }
-		set { defaultSize = value; }
-	}
-
 	public int horizontalSpacing
 	{
 		get { return mReplacement != null ? mReplacement.horizontalSpacing : mSpacingX; }
@@ -175,11 +104,6 @@ public class UIFont : MonoBehaviour
 				mDynamicFont = value;
 			}
 		}
-	}
-
-	public bool isDynamic
-	{
-		get { return dynamicFont != null; }
 	}
 
 	public Vector2 CalculatePrintedSize(string text)

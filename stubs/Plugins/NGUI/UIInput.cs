@@ -20,27 +20,11 @@ public class UIInput : UIWidgetContainer
 	public InputType inputType = InputType.Standard;
 	public int characterLimit = 0;
 	public string savedAs;
-	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	string mValue = "";
 	string mDefaultText = "";
 	bool mDefaultTextSet = false;
-
-	public string defaultText
-	{
-		get
-		{
-			InitDefaultText();
-			return mDefaultText;
-		}
-		set
-		{
-			mDefaultTextSet = true;
-			mDefaultText = value ?? "";
-			UpdateLabel();
-		}
-	}
 
 	public string value
 	{
@@ -63,12 +47,6 @@ public class UIInput : UIWidgetContainer
 		}
 	}
 
-	public string text
-	{
-		get { return value; }
-		set { this.value = value; }
-	}
-
 	public bool isSelected
 	{
 		get { return selection == this; }
@@ -88,12 +66,6 @@ public class UIInput : UIWidgetContainer
 				UICamera.selectedObject = gameObject;
 			}
 		}
-	}
-
-	public bool selected
-	{
-		get { return isSelected; }
-		set { isSelected = value; }
 	}
 
 	void InitDefaultText()
@@ -175,41 +147,6 @@ public class UIInput : UIWidgetContainer
 			{
 				current = null;
 			}
-		}
-	}
-
-	public void Submit()
-	{
-		if (current == null && NGUITools.GetActive(this))
-		{
-			current = this;
-			try
-			{
-				EventDelegate.Execute(onSubmit);
-			}
-			finally
-			{
-				current = null;
-			}
-			SaveToPlayerPrefs(mValue);
-		}
-	}
-
-	public void RemoveFocus()
-	{
-		isSelected = false;
-	}
-
-	public void SaveValue()
-	{
-		SaveToPlayerPrefs(mValue);
-	}
-
-	public void LoadValue()
-	{
-		if (!string.IsNullOrEmpty(savedAs) && PlayerPrefs.HasKey(savedAs))
-		{
-			value = PlayerPrefs.GetString(savedAs);
 		}
 	}
 }

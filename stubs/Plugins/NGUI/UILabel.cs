@@ -3,12 +3,6 @@ using UnityEngine;
 
 public class UILabel : UIWidget
 {
-	public enum Effect
-	{
-		None,
-		Shadow,
-		Outline,
-	}
 
 	public enum Overflow
 	{
@@ -24,13 +18,8 @@ public class UILabel : UIWidget
 	int mFontSize = 16;
 	bool mEncoding = true;
 	int mMaxLineCount = 0;
-	Effect mEffectStyle = Effect.None;
-	Color mEffectColor = Color.black;
-	Vector2 mEffectDistance = Vector2.one;
 	Overflow mOverflow = Overflow.ShrinkContent;
 	bool mApplyGradient = false;
-	Color mGradientTop = Color.white;
-	Color mGradientBottom = new Color(0.7f, 0.7f, 0.7f);
 	int mSpacingX = 0;
 	int mSpacingY = 0;
 	Vector2 mPrintedSize = Vector2.zero;
@@ -70,46 +59,6 @@ public class UILabel : UIWidget
 		}
 	}
 
-	public Font trueTypeFont
-	{
-		get
-		{
-			if (mTrueTypeFont != null)
-			{
-				return mTrueTypeFont;
-			}
-			return mFont != null ? mFont.dynamicFont : null;
-		}
-		set
-		{
-			if (mTrueTypeFont != value)
-			{
-				RemoveFromPanel();
-				mTrueTypeFont = value;
-				mFont = null;
-				MarkAsChanged();
-				ProcessText();
-			}
-		}
-	}
-
-	public Object ambigiousFont
-	{
-		get { return mFont != null ? (Object)mFont : mTrueTypeFont; }
-		set
-		{
-			UIFont bf = value as UIFont;
-			if (bf != null)
-			{
-				bitmapFont = bf;
-			}
-			else
-			{
-				trueTypeFont = value as Font;
-			}
-		}
-	}
-
 	public int fontSize
 	{
 		get { return mFontSize; }
@@ -130,101 +79,6 @@ public class UILabel : UIWidget
 		get { return mFont != null ? mFont.defaultSize : 16; }
 	}
 
-	public bool supportEncoding
-	{
-		get { return mEncoding; }
-		set
-		{
-			if (mEncoding != value)
-			{
-				mEncoding = value;
-				MarkAsChanged();
-				ProcessText();
-			}
-		}
-	}
-
-	public int maxLineCount
-	{
-		get { return mMaxLineCount; }
-		set
-		{
-			if (mMaxLineCount != value)
-			{
-				mMaxLineCount = Mathf.Max(value, 0);
-				MarkAsChanged();
-				ProcessText();
-			}
-		}
-	}
-
-	public bool multiLine
-	{
-		get { return mMaxLineCount != 1; }
-		set
-		{
-			if ((mMaxLineCount != 1) != value)
-			{
-				mMaxLineCount = value ? 0 : 1;
-				MarkAsChanged();
-				ProcessText();
-			}
-		}
-	}
-
-	public Effect effectStyle
-	{
-		get { return mEffectStyle; }
-		set
-		{
-			if (mEffectStyle != value)
-			{
-				mEffectStyle = value;
-				MarkAsChanged();
-			}
-		}
-	}
-
-	public Color effectColor
-	{
-		get { return mEffectColor; }
-		set
-		{
-			if (mEffectColor != value)
-			{
-				mEffectColor = value;
-				MarkAsChanged();
-			}
-		}
-	}
-
-	public Vector2 effectDistance
-	{
-		get { return mEffectDistance; }
-		set
-		{
-			if (mEffectDistance != value)
-			{
-				mEffectDistance = value;
-				MarkAsChanged();
-			}
-		}
-	}
-
-	public Overflow overflowMethod
-	{
-		get { return mOverflow; }
-		set
-		{
-			if (mOverflow != value)
-			{
-				mOverflow = value;
-				MarkAsChanged();
-				ProcessText();
-			}
-		}
-	}
-
 	public bool applyGradient
 	{
 		get { return mApplyGradient; }
@@ -234,60 +88,6 @@ public class UILabel : UIWidget
 			{
 				mApplyGradient = value;
 				MarkAsChanged();
-			}
-		}
-	}
-
-	public Color gradientTop
-	{
-		get { return mGradientTop; }
-		set
-		{
-			if (mGradientTop != value)
-			{
-				mGradientTop = value;
-				MarkAsChanged();
-			}
-		}
-	}
-
-	public Color gradientBottom
-	{
-		get { return mGradientBottom; }
-		set
-		{
-			if (mGradientBottom != value)
-			{
-				mGradientBottom = value;
-				MarkAsChanged();
-			}
-		}
-	}
-
-	public int spacingX
-	{
-		get { return mSpacingX; }
-		set
-		{
-			if (mSpacingX != value)
-			{
-				mSpacingX = value;
-				MarkAsChanged();
-				ProcessText();
-			}
-		}
-	}
-
-	public int spacingY
-	{
-		get { return mSpacingY; }
-		set
-		{
-			if (mSpacingY != value)
-			{
-				mSpacingY = value;
-				MarkAsChanged();
-				ProcessText();
 			}
 		}
 	}
@@ -400,10 +200,5 @@ public class UILabel : UIWidget
 		mOverflow = Overflow.ResizeFreely;
 		ProcessText();
 		mOverflow = was;
-	}
-
-	public void AssumeNaturalSize()
-	{
-		MakePixelPerfect();
 	}
 }

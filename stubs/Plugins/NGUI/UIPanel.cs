@@ -8,9 +8,6 @@ public class UIPanel : UIRect
 
 	public List<UIWidget> widgets = new List<UIWidget>();
 
-	public bool cullWhileDragging = false;
-	public bool alwaysOnScreen = false;
-
 	float mAlpha = 1f;
 	int mDepth = 0;
 	UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
@@ -66,11 +63,6 @@ public class UIPanel : UIRect
 				SetDirty();
 			}
 		}
-	}
-
-	public bool hasClipping
-	{
-		get { return mClipping == UIDrawCall.Clipping.SoftClip || mClipping == UIDrawCall.Clipping.AlphaClip; }
 	}
 
 	public Vector4 baseClipRegion
@@ -208,17 +200,6 @@ public class UIPanel : UIRect
 		}
 	}
 
-	public void Refresh()
-	{
-		SetDirty();
-		LateUpdate();
-	}
-
-	public void RebuildAllDrawCallsForPanel()
-	{
-		SetDirty();
-	}
-
 	public static void RebuildAllDrawCalls(bool sort)
 	{
 		if (sort)
@@ -238,32 +219,6 @@ public class UIPanel : UIRect
 		{
 			list[i].LateUpdate();
 		}
-	}
-
-	public bool IsVisible(UIWidget w)
-	{
-		if (w == null || !w.isVisible)
-		{
-			return false;
-		}
-		if (!hasClipping)
-		{
-			return true;
-		}
-		Vector4 clip = finalClipRegion;
-		Vector3[] corners = w.worldCorners;
-		float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
-		for (int i = 0; i < 4; ++i)
-		{
-			Vector3 p = transform.InverseTransformPoint(corners[i]);
-			minX = Mathf.Min(minX, p.x);
-			minY = Mathf.Min(minY, p.y);
-			maxX = Mathf.Max(maxX, p.x);
-			maxY = Mathf.Max(maxY, p.y);
-		}
-		float hx = clip.z * 0.5f;
-		float hy = clip.w * 0.5f;
-		return maxX >= clip.x - hx && minX <= clip.x + hx && maxY >= clip.y - hy && minY <= clip.y + hy;
 	}
 
 	void OnEnable()

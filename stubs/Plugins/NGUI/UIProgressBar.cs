@@ -17,47 +17,11 @@ public class UIProgressBar : UIWidgetContainer
 	public int numberOfSteps = 0;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
-	[System.NonSerialized]
-	public Transform thumb;
-
 	UIWidget mFG;
 	UIWidget mBG;
 	FillDirection mFill = FillDirection.LeftToRight;
 	float mValue = 1f;
 	int mFullSize = -1;
-
-	public UIWidget foregroundWidget
-	{
-		get { return mFG; }
-		set
-		{
-			if (mFG != value)
-			{
-				mFG = value;
-				mFullSize = -1;
-				ForceUpdate();
-			}
-		}
-	}
-
-	public UIWidget backgroundWidget
-	{
-		get { return mBG; }
-		set { mBG = value; }
-	}
-
-	public FillDirection fillDirection
-	{
-		get { return mFill; }
-		set
-		{
-			if (mFill != value)
-			{
-				mFill = value;
-				ForceUpdate();
-			}
-		}
-	}
 
 	public float value
 	{
@@ -92,29 +56,6 @@ public class UIProgressBar : UIWidgetContainer
 						}
 					}
 				}
-			}
-		}
-	}
-
-	public float alpha
-	{
-		get
-		{
-			if (mFG != null)
-			{
-				return mFG.alpha;
-			}
-			return mBG != null ? mBG.alpha : 1f;
-		}
-		set
-		{
-			if (mFG != null)
-			{
-				mFG.alpha = value;
-			}
-			if (mBG != null)
-			{
-				mBG.alpha = value;
 			}
 		}
 	}

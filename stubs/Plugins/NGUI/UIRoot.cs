@@ -17,8 +17,6 @@ public class UIRoot : MonoBehaviour
 	public int manualHeight = 720;
 	public int minimumHeight = 320;
 	public int maximumHeight = 1536;
-	public bool adjustByDPI = false;
-	public bool shrinkPortraitUI = false;
 
 	public int activeHeight
 	{
@@ -48,59 +46,6 @@ public class UIRoot : MonoBehaviour
 	static bool IsMobile()
 	{
 		return Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
-	}
-
-	public float pixelSizeAdjustment
-	{
-		get { return GetPixelSizeAdjustment(Screen.height); }
-	}
-
-	public static float GetPixelSizeAdjustment(GameObject go)
-	{
-		UIRoot root = NGUITools.FindInParents<UIRoot>(go);
-		return root != null ? root.pixelSizeAdjustment : 1f;
-	}
-
-	public float GetPixelSizeAdjustment(int height)
-	{
-		height = Mathf.Max(2, height);
-		if (scalingStyle == Scaling.FixedSize || (scalingStyle == Scaling.FixedSizeOnMobiles && IsMobile()))
-		{
-			return (float)manualHeight / height;
-		}
-		if (height < minimumHeight)
-		{
-			return (float)minimumHeight / height;
-		}
-		if (height > maximumHeight)
-		{
-			return (float)maximumHeight / height;
-		}
-		return 1f;
-	}
-
-	public static void Broadcast(string funcName)
-	{
-		for (int i = 0; i < list.Count; ++i)
-		{
-			UIRoot root = list[i];
-			if (root != null)
-			{
-				root.BroadcastMessage(funcName, SendMessageOptions.DontRequireReceiver);
-			}
-		}
-	}
-
-	public static void Broadcast(string funcName, object param)
-	{
-		for (int i = 0; i < list.Count; ++i)
-		{
-			UIRoot root = list[i];
-			if (root != null)
-			{
-				root.BroadcastMessage(funcName, param, SendMessageOptions.DontRequireReceiver);
-			}
-		}
 	}
 
 	void OnEnable()

@@ -12,31 +12,9 @@ public class UIScrollView : MonoBehaviour
 		Custom,
 	}
 
-	public enum DragEffect
-	{
-		None,
-		Momentum,
-		MomentumAndSpring,
-	}
-
-	public enum ShowCondition
-	{
-		Always,
-		OnlyIfNeeded,
-		WhenDragging,
-	}
-
 	public static List<UIScrollView> list = new List<UIScrollView>();
 
 	public Movement movement = Movement.Horizontal;
-	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
-	public bool restrictWithinPanel = true;
-	public bool disableDragIfFits = false;
-	public bool smoothDragStart = true;
-	public bool iOSDragEmulation = true;
-	public float scrollWheelFactor = 0.25f;
-	public float momentumAmount = 35f;
-	public ShowCondition showScrollBars = ShowCondition.OnlyIfNeeded;
 	public Vector2 customMovement = new Vector2(1f, 0f);
 	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
 
@@ -45,8 +23,6 @@ public class UIScrollView : MonoBehaviour
 
 	[System.NonSerialized]
 	public UIProgressBar verticalScrollBar;
-
-	public UIScrollView.OnDragFinished onDragFinished;
 
 	public delegate void OnDragFinished();
 
@@ -68,11 +44,6 @@ public class UIScrollView : MonoBehaviour
 		}
 	}
 
-	public bool isDragging
-	{
-		get { return false; }
-	}
-
 	public Bounds bounds
 	{
 		get { return NGUIMath.CalculateRelativeWidgetBounds(transform, transform); }
@@ -86,32 +57,6 @@ public class UIScrollView : MonoBehaviour
 	public bool canMoveVertically
 	{
 		get { return movement == Movement.Vertical || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.y != 0f); }
-	}
-
-	public virtual bool shouldMoveHorizontally
-	{
-		get
-		{
-			float size = bounds.size.x;
-			if (panel.clipping == UIDrawCall.Clipping.SoftClip)
-			{
-				size += panel.clipSoftness.x * 2f;
-			}
-			return Mathf.RoundToInt(size - panel.finalClipRegion.z) > 0;
-		}
-	}
-
-	public virtual bool shouldMoveVertically
-	{
-		get
-		{
-			float size = bounds.size.y;
-			if (panel.clipping == UIDrawCall.Clipping.SoftClip)
-			{
-				size += panel.clipSoftness.y * 2f;
-			}
-			return Mathf.RoundToInt(size - panel.finalClipRegion.w) > 0;
-		}
 	}
 
 	void OnEnable()
@@ -162,15 +107,6 @@ public class UIScrollView : MonoBehaviour
 			return true;
 		}
 		return false;
-	}
-
-	public void DisableSpring()
-	{
-	}
-
-	public void UpdateScrollbars()
-	{
-		UpdateScrollbars(true);
 	}
 
 	public virtual void UpdateScrollbars(bool recalculateBounds)
@@ -234,10 +170,6 @@ public class UIScrollView : MonoBehaviour
 		}
 	}
 
-	public void InvalidateBounds()
-	{
-	}
-
 	public void ResetPosition()
 	{
 		if (NGUITools.GetActive(this))
@@ -266,21 +198,5 @@ public class UIScrollView : MonoBehaviour
 		co.x -= relative.x;
 		co.y -= relative.y;
 		panel.clipOffset = co;
-	}
-
-	public void MoveAbsolute(Vector3 absolute)
-	{
-		Vector3 a = transform.InverseTransformPoint(absolute);
-		Vector3 b = transform.InverseTransformPoint(Vector3.zero);
-		MoveRelative(a - b);
-	}
-
-	public void UpdatePosition()
-	{
-		if (restrictWithinPanel)
-		{
-			RestrictWithinBounds(true);
-		}
-		UpdateScrollbars(false);
 	}
 }

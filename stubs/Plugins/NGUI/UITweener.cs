@@ -2,16 +2,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace AnimationOrTween
-{
-	public enum Direction
-	{
-		Reverse = -1,
-		Toggle = 0,
-		Forward = 1,
-	}
-}
-
 public abstract class UITweener : MonoBehaviour
 {
 	public enum Method
@@ -67,11 +57,6 @@ public abstract class UITweener : MonoBehaviour
 	{
 		get { return mFactor; }
 		set { mFactor = Mathf.Clamp01(value); }
-	}
-
-	public AnimationOrTween.Direction direction
-	{
-		get { return amountPerDelta < 0f ? AnimationOrTween.Direction.Reverse : AnimationOrTween.Direction.Forward; }
 	}
 
 	void Start()
@@ -170,38 +155,6 @@ public abstract class UITweener : MonoBehaviour
 		finally
 		{
 			current = null;
-		}
-	}
-
-	public void SetOnFinished(EventDelegate.Callback del)
-	{
-		EventDelegate.Set(onFinished, del);
-	}
-
-	public void SetOnFinished(EventDelegate del)
-	{
-		EventDelegate.Set(onFinished, del);
-	}
-
-	public void AddOnFinished(EventDelegate.Callback del)
-	{
-		EventDelegate.Add(onFinished, del);
-	}
-
-	public void AddOnFinished(EventDelegate del)
-	{
-		EventDelegate.Add(onFinished, del);
-	}
-
-	public void RemoveOnFinished(EventDelegate del)
-	{
-		if (onFinished != null)
-		{
-			onFinished.Remove(del);
-		}
-		if (mTemp != null)
-		{
-			mTemp.Remove(del);
 		}
 	}
 
@@ -310,19 +263,6 @@ public abstract class UITweener : MonoBehaviour
 		mStarted = false;
 		mFactor = (amountPerDelta < 0f) ? 1f : 0f;
 		Sample(mFactor, false);
-	}
-
-	public void Toggle()
-	{
-		if (mFactor > 0f)
-		{
-			mAmountPerDelta = -amountPerDelta;
-		}
-		else
-		{
-			mAmountPerDelta = Mathf.Abs(amountPerDelta);
-		}
-		enabled = true;
 	}
 
 	public void Skip()

@@ -20,7 +20,6 @@ public class UIWidget : UIRect
 	protected Pivot mPivot = Pivot.Center;
 	protected int mWidth = 100;
 	protected int mHeight = 100;
-	protected int mDepth = 0;
 	protected Material mMat;
 	protected bool mChanged = true;
 	protected UIPanel mPanel;
@@ -60,11 +59,6 @@ public class UIWidget : UIRect
 			UIPanel p = mPanel != null ? mPanel : NGUITools.FindInParents<UIPanel>(transform);
 			return mColor.a * (p != null ? p.finalAlpha : 1f);
 		}
-	}
-
-	public bool isVisible
-	{
-		get { return enabled && gameObject.activeInHierarchy && finalAlpha > 0.001f; }
 	}
 
 	public Pivot pivot
@@ -135,24 +129,6 @@ public class UIWidget : UIRect
 	{
 		get { return Vector4.zero; }
 		set { }
-	}
-
-	public int depth
-	{
-		get { return mDepth; }
-		set
-		{
-			if (mDepth != value)
-			{
-				mDepth = value;
-				MarkAsChanged();
-			}
-		}
-	}
-
-	public Vector2 localSize
-	{
-		get { return new Vector2(mWidth, mHeight); }
 	}
 
 	public Vector3[] localCorners
@@ -250,11 +226,6 @@ public class UIWidget : UIRect
 		set { }
 	}
 
-	public bool hasChanged
-	{
-		get { return mChanged; }
-	}
-
 	public virtual void MarkAsChanged()
 	{
 		mChanged = true;
@@ -304,11 +275,6 @@ public class UIWidget : UIRect
 		t.localPosition = new Vector3(Mathf.Round(pos.x), Mathf.Round(pos.y), Mathf.Round(pos.z));
 		Vector3 ls = t.localScale;
 		t.localScale = new Vector3(Mathf.Sign(ls.x), Mathf.Sign(ls.y), 1f);
-	}
-
-	public Bounds CalculateBounds()
-	{
-		return CalculateBounds(null);
 	}
 
 	public Bounds CalculateBounds(Transform relativeParent)

@@ -34,11 +34,6 @@ public class UniRate
         }
     }
 
-    public static void ResetInstance()
-    {
-        s_instance = null;
-    }
-
     public void PromptIfNetworkAvailable()
     {
         if (Application.internetReachability == NetworkReachability.NotReachable)
@@ -60,24 +55,5 @@ public class UniRate
         }
         PromptsShown.Add(messageTitle + ": " + message);
         Debug.Log("UniRate: prompt shown: " + messageTitle + " / " + message + " [" + rateButtonLabel + "] [" + cancelButtonLabel + "] [" + remindButtonLabel + "]");
-    }
-
-    public void AnswerRate()
-    {
-        Debug.Log("UniRate: rate chosen; no store page is opened");
-        OnUserAttemptToRateDelegate handler = OnUserAttemptToRate;
-        if (handler != null)
-        {
-            handler();
-        }
-    }
-
-    public void AnswerDecline()
-    {
-        OnUserDeclinedToRateDelegate handler = OnUserDeclinedToRate;
-        if (handler != null)
-        {
-            handler();
-        }
     }
 }

@@ -17,14 +17,6 @@ namespace UnityEngine
         PlayNow = 2
     }
 
-    public enum AnimationCullingType
-    {
-        AlwaysAnimate = 0,
-        BasedOnRenderers = 1,
-        BasedOnClipBounds = 2,
-        BasedOnUserBounds = 3
-    }
-
     public class Animation : Behaviour, IEnumerable
     {
         List<AnimationState> m_states = new List<AnimationState>();
@@ -36,8 +28,6 @@ namespace UnityEngine
         internal WrapMode m_wrapMode = WrapMode.Default;
 
         public bool playAutomatically { get; set; } = true;
-        public bool animatePhysics { get; set; }
-        public AnimationCullingType cullingType { get; set; } = AnimationCullingType.BasedOnRenderers;
 
         public Animation()
         {
@@ -168,20 +158,6 @@ namespace UnityEngine
             }
         }
 
-        public WrapMode wrapMode
-        {
-            get { return m_wrapMode; }
-            set
-            {
-                Sync();
-                m_wrapMode = value;
-                foreach (AnimationState s in m_states)
-                {
-                    s.m_wrapMode = value;
-                }
-            }
-        }
-
         public AnimationState this[string name]
         {
             get
@@ -234,41 +210,6 @@ namespace UnityEngine
             m_states.Add(new AnimationState(this, clip, newName));
         }
 
-        public void RemoveClip(AnimationClip clip)
-        {
-            Remove(s => s.m_clip == clip);
-        }
-
-        public void RemoveClip(string clipName)
-        {
-            Remove(s => s.m_name == clipName);
-        }
-
-        void Remove(Predicate<AnimationState> match)
-        {
-            EnsureOwnStates();
-            foreach (AnimationState s in m_states.FindAll(match))
-            {
-                s.m_owner = null;
-                s.m_enabled = false;
-            }
-            m_states.RemoveAll(match);
-            m_queue.RemoveAll(match);
-        }
-
-        public AnimationClip GetClip(string name)
-        {
-            EnsureOwnStates();
-            AnimationState state = Find(name);
-            return state != null ? state.m_clip : null;
-        }
-
-        public int GetClipCount()
-        {
-            EnsureOwnStates();
-            return m_states.Count;
-        }
-
         public bool Play()
         {
             return Play(PlayMode.StopSameLayer);
@@ -302,31 +243,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation)
-        {
-            Play(animation, PlayMode.StopSameLayer);
-        }
-
-        public void CrossFade(string animation, float fadeLength)
-        {
-            Play(animation, PlayMode.StopSameLayer);
-        }
-
-        public void CrossFade(string animation, float fadeLength, PlayMode mode)
-        {
-            Play(animation, mode);
-        }
-
-        public void Blend(string animation)
-        {
-            Blend(animation, 1.0f, 0.3f);
-        }
-
-        public void Blend(string animation, float targetWeight)
-        {
-            Blend(animation, targetWeight, 0.3f);
-        }
-
         public void Blend(string animation, float targetWeight, float fadeLength)
         {
             Sync();
@@ -336,11 +252,6 @@ namespace UnityEngine
                 state.m_enabled = true;
                 state.m_weight = targetWeight;
             }
-        }
-
-        public AnimationState PlayQueued(string animation)
-        {
-            return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
         }
 
         public AnimationState PlayQueued(string animation, QueueMode queue)
@@ -370,21 +281,6 @@ namespace UnityEngine
             return state;
         }
 
-        public AnimationState CrossFadeQueued(string animation)
-        {
-            return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
-        }
-
-        public AnimationState CrossFadeQueued(string animation, float fadeLength)
-        {
-            return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
-        }
-
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue)
-        {
-            return PlayQueued(animation, queue, PlayMode.StopSameLayer);
-        }
-
         public void Stop()
         {
             Sync();
@@ -396,34 +292,12 @@ namespace UnityEngine
             m_queue.Clear();
         }
 
-        public void Stop(string name)
-        {
-            Sync();
-            AnimationState state = Find(name);
-            if (state != null)
-            {
-                state.m_enabled = false;
-                state.m_time = 0.0f;
-            }
-            m_queue.RemoveAll(s => s.m_name == name);
-        }
-
         public void Rewind()
         {
             Sync();
             foreach (AnimationState s in m_states)
             {
                 s.m_time = 0.0f;
-            }
-        }
-
-        public void Rewind(string name)
-        {
-            Sync();
-            AnimationState state = Find(name);
-            if (state != null)
-            {
-                state.m_time = 0.0f;
             }
         }
 

@@ -9,9 +9,6 @@ namespace UnityEngine
 
         /// <summary>Seconds the clip lasts; the host may set it, a blank placeholder lasts 0 seconds.</summary>
         public float length { get; set; }
-
-        public float frameRate { get; set; } = 60.0f;
         public WrapMode wrapMode { get; set; } = WrapMode.Default;
-        public bool legacy { get; set; } = true;
     }
 }

@@ -137,16 +137,6 @@ namespace UnityEngine
             }
         }
 
-        public float normalizedSpeed
-        {
-            get
-            {
-                float len = length;
-                return len > 0.0f ? speed / len : 0.0f;
-            }
-            set { speed = value * length; }
-        }
-
         public float weight
         {
             get
@@ -175,22 +165,6 @@ namespace UnityEngine
         {
             get { return m_name; }
             set { m_name = value; }
-        }
-
-        public int layer
-        {
-            get { return m_layer; }
-            set { m_layer = value; }
-        }
-
-        public WrapMode wrapMode
-        {
-            get { return m_wrapMode; }
-            set
-            {
-                Sync();
-                m_wrapMode = value;
-            }
         }
 
         public AnimationBlendMode blendMode

@@ -39,40 +39,9 @@ namespace UnityEngine
             get { return m_nameHash; }
         }
 
-        public int shortNameHash
-        {
-            get { return m_shortNameHash; }
-        }
-
-        public int tagHash
-        {
-            get { return m_tagHash; }
-        }
-
         public float normalizedTime
         {
             get { return m_normalizedTime; }
-        }
-
-        public float length
-        {
-            get { return m_length; }
-        }
-
-        public bool loop
-        {
-            get { return m_loop; }
-        }
-
-        public bool IsName(string name)
-        {
-            int hash = Animator.StringToHash(name);
-            return hash == m_nameHash || hash == m_shortNameHash;
-        }
-
-        public bool IsTag(string tag)
-        {
-            return Animator.StringToHash(tag) == m_tagHash;
         }
     }
 
@@ -106,8 +75,6 @@ namespace UnityEngine
 
         internal Vector3 m_lookAtPosition;
         internal float m_lookAtWeight;
-
-        public bool applyRootMotion { get; set; }
         public bool isMatchingTarget { get; private set; }
 
         public Animator()
@@ -165,43 +132,11 @@ namespace UnityEngine
             }
         }
 
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-
-        public bool GetBool(int id)
-        {
-            bool value;
-            return Params.m_bools.TryGetValue(id, out value) && value;
-        }
-
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { Params.m_bools[id] = value; }
 
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-
-        public float GetFloat(int id)
-        {
-            float value;
-            return Params.m_floats.TryGetValue(id, out value) ? value : 0.0f;
-        }
-
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
         public void SetFloat(int id, float value) { Params.m_floats[id] = value; }
-
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-
-        public int GetInteger(int id)
-        {
-            int value;
-            return Params.m_ints.TryGetValue(id, out value) ? value : 0;
-        }
-
-        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-        public void SetInteger(int id, int value) { Params.m_ints[id] = value; }
-
-        public void SetTrigger(string name) { SetBool(name, true); }
-        public void SetTrigger(int id) { SetBool(id, true); }
-        public void ResetTrigger(string name) { SetBool(name, false); }
-        public void ResetTrigger(int id) { SetBool(id, false); }
 
         public void Play(string stateName)
         {
@@ -218,21 +153,6 @@ namespace UnityEngine
             Sync();
             m_stateName = stateName ?? "";
             m_stateTime = float.IsNegativeInfinity(normalizedTime) ? 0.0f : normalizedTime * StateLength;
-        }
-
-        public void CrossFade(string stateName, float transitionDuration)
-        {
-            Play(stateName, -1, 0.0f);
-        }
-
-        public void CrossFade(string stateName, float transitionDuration, int layer)
-        {
-            Play(stateName, layer, 0.0f);
-        }
-
-        public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime)
-        {
-            Play(stateName, layer, normalizedTime);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -264,11 +184,6 @@ namespace UnityEngine
             return false;
         }
 
-        public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime)
-        {
-            MatchTarget(matchPosition, matchRotation, targetBodyPart, weightMask, startNormalizedTime, 1.0f);
-        }
-
         public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime, float targetNormalizedTime)
         {
             Transform t = transform;
@@ -289,11 +204,6 @@ namespace UnityEngine
             isMatchingTarget = false;
         }
 
-        public void InterruptMatchTarget()
-        {
-            InterruptMatchTarget(true);
-        }
-
         public void InterruptMatchTarget(bool completeMatch)
         {
             isMatchingTarget = false;
@@ -305,26 +215,6 @@ namespace UnityEngine
         }
 
         public void SetLookAtWeight(float weight)
-        {
-            m_lookAtWeight = weight;
-        }
-
-        public void SetLookAtWeight(float weight, float bodyWeight)
-        {
-            m_lookAtWeight = weight;
-        }
-
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight)
-        {
-            m_lookAtWeight = weight;
-        }
-
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight)
-        {
-            m_lookAtWeight = weight;
-        }
-
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight)
         {
             m_lookAtWeight = weight;
         }

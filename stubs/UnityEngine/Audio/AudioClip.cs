@@ -9,18 +9,5 @@ namespace UnityEngine
 
         /// <summary>Seconds the clip lasts; the host may set it, a blank placeholder lasts 0 seconds.</summary>
         public float length { get; set; }
-
-        public int channels { get; set; } = 1;
-        public int frequency { get; set; } = 44100;
-
-        public int samples
-        {
-            get { return (int)(length * frequency); }
-        }
-
-        public bool isReadyToPlay
-        {
-            get { return true; }
-        }
     }
 }

@@ -10,7 +10,5 @@ namespace UnityEngine
             get { return s_volume; }
             set { s_volume = Mathf.Clamp01(value); }
         }
-
-        public static bool pause { get; set; }
     }
 }

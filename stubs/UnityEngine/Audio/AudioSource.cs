@@ -18,8 +18,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float pitch { get; set; } = 1.0f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public bool ignoreListenerVolume { get; set; }
 
         public float volume
@@ -57,29 +55,6 @@ namespace UnityEngine
                     return false;
                 }
                 return true;
-            }
-        }
-
-        public float time
-        {
-            get
-            {
-                if (!m_playing || clip == null)
-                {
-                    return 0.0f;
-                }
-                float elapsed = Elapsed;
-                float length = ClipLength;
-                if (length <= 0.0f)
-                {
-                    return 0.0f;
-                }
-                return loop ? elapsed % length : Mathf.Min(elapsed, length);
-            }
-            set
-            {
-                float p = Mathf.Abs(pitch) > 0.0f ? Mathf.Abs(pitch) : 1.0f;
-                m_startTime = (m_paused ? m_pausedAt : Now) - value / p;
             }
         }
 
@@ -134,15 +109,6 @@ namespace UnityEngine
         {
             m_playing = false;
             m_paused = false;
-        }
-
-        public void Pause()
-        {
-            if (m_playing && !m_paused)
-            {
-                m_paused = true;
-                m_pausedAt = Now;
-            }
         }
     }
 }

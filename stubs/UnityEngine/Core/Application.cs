@@ -40,11 +40,6 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
@@ -52,8 +47,6 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
 
         public static string persistentDataPath
         {
@@ -79,16 +72,6 @@ namespace UnityEngine
             s_persistentDataPath = null;
         }
 
-        public static string dataPath
-        {
-            get { return AppContext.BaseDirectory; }
-        }
-
-        public static string temporaryCachePath
-        {
-            get { return persistentDataPath; }
-        }
-
         public static void LoadLevel(string name)
         {
             EngineLoop.RequestLoad(name, false);
@@ -102,11 +85,6 @@ namespace UnityEngine
         public static AsyncOperation LoadLevelAsync(string name)
         {
             return EngineLoop.RequestLoad(name, false);
-        }
-
-        public static AsyncOperation LoadLevelAdditiveAsync(string name)
-        {
-            return EngineLoop.RequestLoad(name, true);
         }
 
         public static bool CanStreamedLevelBeLoaded(string name)

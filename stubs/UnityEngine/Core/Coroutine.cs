@@ -25,10 +25,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_isDone;
@@ -38,13 +34,5 @@ namespace UnityEngine
         {
             get { return m_isDone; }
         }
-
-        public float progress
-        {
-            get { return m_progress; }
-        }
-
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
 
         public GameObject() : this("New Game Object")
         {
@@ -83,20 +82,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetActiveRecursively(bool state)
-        {
-            SetActive(state);
-            foreach (Transform child in m_transform)
-            {
-                child.gameObject.SetActiveRecursively(state);
-            }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
         public Component AddComponent(Type componentType)
         {
             Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -132,12 +117,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return (T)(object)GetComponent(typeof(T));
-        }
-
-        public Component GetComponent(string type)
-        {
-            Type t = EngineLoop.FindType(type);
-            return t != null ? GetComponent(t) : null;
         }
 
         public Component[] GetComponents(Type type)
@@ -238,11 +217,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T GetComponentInParent<T>()
-        {
-            return (T)(object)GetComponentInParent(typeof(T));
-        }
-
         public void SendMessage(string methodName)
         {
             SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
@@ -267,64 +241,9 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            for (Transform t = m_transform; t != null; t = t.parent)
-            {
-                received |= EngineLoop.SendMessage(t.gameObject, methodName, value);
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-            }
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            if (!activeInHierarchy)
-            {
-                return;
-            }
-            EngineLoop.SendMessage(this, methodName, parameter);
-            foreach (Transform child in m_transform)
-            {
-                child.gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            }
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
-        }
-
         public static GameObject Find(string name)
         {
             return EngineLoop.Find(name);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindWithTag(tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> found = new List<GameObject>();
-            foreach (GameObject go in EngineLoop.SceneObjects())
-            {
-                if (go.activeInHierarchy && go.tag == tag)
-                {
-                    found.Add(go);
-                }
-            }
-            return found.ToArray();
         }
 
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -333,7 +252,6 @@ namespace UnityEngine
         public Animation animation { get { return GetComponent<Animation>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
-        public Light light { get { return GetComponent<Light>(); } }
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
     }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -27,19 +25,10 @@ namespace UnityEngine
         public static int width { get; set; } = 1136;
         public static int height { get; set; } = 640;
         public static float dpi { get; set; } = 326.0f;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
 
         public static Resolution currentResolution
         {
             get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
-        }
-
-        public static void SetResolution(int w, int h, bool full)
-        {
-            width = w;
-            height = h;
-            fullScreen = full;
         }
     }
 
@@ -51,8 +40,6 @@ namespace UnityEngine
         static readonly List<Touch> s_touches = new List<Touch>();
 
         public static Vector3 mousePosition { get; set; }
-        public static Vector3 acceleration { get; set; }
-        public static bool multiTouchEnabled { get; set; } = true;
 
         public static int touchCount
         {
@@ -63,25 +50,7 @@ namespace UnityEngine
         {
             get { return s_touches.ToArray(); }
         }
-
-        public static Touch GetTouch(int index)
-        {
-            return s_touches[index];
-        }
-
-        public static bool anyKey
-        {
-            get { return s_held.Count > 0; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return s_down.Count > 0; }
-        }
-
-        public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
         public static bool GetMouseButton(int button) { return s_held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return s_down.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return s_up.Contains(KeyCode.Mouse0 + button); }

@@ -6,7 +6,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 
     public class Object
     {
@@ -26,8 +25,6 @@ namespace UnityEngine
             get { return m_name; }
             set { m_name = value ?? ""; }
         }
-
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID()
         {

@@ -47,15 +47,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            return (ScriptableObject)Activator.CreateInstance(type, true);
-        }
-
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
     }
 
     public static class Resources
@@ -71,11 +62,6 @@ namespace UnityEngine
         public static Object Load(string path)
         {
             return Load(path, typeof(Object));
-        }
-
-        public static T Load<T>(string path) where T : Object
-        {
-            return Load(path, typeof(T)) as T;
         }
 
         public static Object Load(string path, Type systemTypeInstance)
@@ -135,11 +121,6 @@ namespace UnityEngine
             return (Object)Activator.CreateInstance(type);
         }
 
-        public static Object[] LoadAll(string path)
-        {
-            return new Object[0];
-        }
-
         public static Object[] FindObjectsOfTypeAll(Type type)
         {
             return Object.FindObjectsOfType(type);
@@ -151,10 +132,6 @@ namespace UnityEngine
             op.m_isDone = true;
             op.m_progress = 1.0f;
             return op;
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
         }
     }
 }

@@ -20,32 +20,9 @@ namespace UnityEngine
             SetKeys(keys);
         }
 
-        public Keyframe[] keys
-        {
-            get { return m_Keys.ToArray(); }
-            set { SetKeys(value); }
-        }
-
         public Keyframe this[int index]
         {
             get { return m_Keys[index]; }
-        }
-
-        public int length
-        {
-            get { return m_Keys.Count; }
-        }
-
-        public WrapMode preWrapMode
-        {
-            get { return m_PreWrapMode; }
-            set { m_PreWrapMode = value; }
-        }
-
-        public WrapMode postWrapMode
-        {
-            get { return m_PostWrapMode; }
-            set { m_PostWrapMode = value; }
         }
 
         private void SetKeys(Keyframe[] keys)
@@ -136,114 +113,6 @@ namespace UnityEngine
             float c = t3 - t2;
             float d = -2F * t3 + 3F * t2;
             return a * k0.value + b * m0 + c * m1 + d * k1.value;
-        }
-
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index >= 0)
-            {
-                SmoothTangents(index, 0F);
-            }
-            return index;
-        }
-
-        public int AddKey(Keyframe key)
-        {
-            int index = 0;
-            while (index < m_Keys.Count && m_Keys[index].time < key.time)
-            {
-                index++;
-            }
-            if (index < m_Keys.Count && m_Keys[index].time == key.time)
-            {
-                return -1;
-            }
-            m_Keys.Insert(index, key);
-            return index;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            m_Keys.RemoveAt(index);
-            int newIndex = AddKey(key);
-            if (newIndex < 0)
-            {
-                m_Keys.Insert(index, key);
-                return index;
-            }
-            return newIndex;
-        }
-
-        public void RemoveKey(int index)
-        {
-            m_Keys.RemoveAt(index);
-        }
-
-        public void SmoothTangents(int index, float weight)
-        {
-            int count = m_Keys.Count;
-            if (index < 0 || index >= count || count < 2)
-            {
-                return;
-            }
-            Keyframe key = m_Keys[index];
-            float slope;
-            if (index == 0)
-            {
-                slope = Slope(key, m_Keys[1]);
-            }
-            else if (index == count - 1)
-            {
-                slope = Slope(m_Keys[index - 1], key);
-            }
-            else
-            {
-                float m1 = Slope(m_Keys[index - 1], key);
-                float m2 = Slope(key, m_Keys[index + 1]);
-                slope = (1F + weight) * 0.5F * m1 + (1F - weight) * 0.5F * m2;
-            }
-            key.inTangent = slope;
-            key.outTangent = slope;
-            m_Keys[index] = key;
-        }
-
-        private static float Slope(Keyframe a, Keyframe b)
-        {
-            float dx = b.time - a.time;
-            if (Math.Abs(dx) < 1e-12F)
-            {
-                return 0F;
-            }
-            return (b.value - a.value) / dx;
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return Linear(timeStart, value, timeEnd, value);
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd)
-            {
-                return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            }
-            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(
-                new Keyframe(timeStart, valueStart, 0.0F, tangent),
-                new Keyframe(timeEnd, valueEnd, tangent, 0.0F));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd)
-            {
-                return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            }
-            return new AnimationCurve(
-                new Keyframe(timeStart, valueStart, 0.0F, 0.0F),
-                new Keyframe(timeEnd, valueEnd, 0.0F, 0.0F));
         }
 
         public override bool Equals(object o)

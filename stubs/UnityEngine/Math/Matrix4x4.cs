@@ -167,68 +167,9 @@ namespace UnityEngine
             }
         }
 
-        public bool isIdentity
-        {
-            get { return this == identity; }
-        }
-
         public Matrix4x4 inverse
         {
             get { return Inverse(this); }
-        }
-
-        public Matrix4x4 transpose
-        {
-            get { return Transpose(this); }
-        }
-
-        public float determinant
-        {
-            get { return Determinant(this); }
-        }
-
-        public Quaternion rotation
-        {
-            get
-            {
-                Vector3 c0 = GetColumn(0);
-                Vector3 c1 = GetColumn(1);
-                Vector3 c2 = GetColumn(2);
-                float s0 = c0.magnitude;
-                float s1 = c1.magnitude;
-                float s2 = c2.magnitude;
-                if (s0 < Vector3.kEpsilon || s1 < Vector3.kEpsilon || s2 < Vector3.kEpsilon)
-                {
-                    return Quaternion.identity;
-                }
-                if (Determinant(this) < 0F)
-                {
-                    s0 = -s0;
-                }
-                c0 /= s0;
-                c1 /= s1;
-                c2 /= s2;
-                return Quaternion.FromRotationMatrix(
-                    c0.x, c1.x, c2.x,
-                    c0.y, c1.y, c2.y,
-                    c0.z, c1.z, c2.z);
-            }
-        }
-
-        public Vector3 lossyScale
-        {
-            get
-            {
-                Vector3 c0 = GetColumn(0);
-                Vector3 c1 = GetColumn(1);
-                Vector3 c2 = GetColumn(2);
-                float sx = c0.magnitude;
-                if (Determinant(this) < 0F)
-                {
-                    sx = -sx;
-                }
-                return new Vector3(sx, c1.magnitude, c2.magnitude);
-            }
         }
 
         public Vector4 GetColumn(int index)
@@ -265,32 +206,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 GetPosition()
-        {
-            return new Vector3(m03, m13, m23);
-        }
-
-        public void SetColumn(int index, Vector4 column)
-        {
-            this[0, index] = column.x;
-            this[1, index] = column.y;
-            this[2, index] = column.z;
-            this[3, index] = column.w;
-        }
-
-        public void SetRow(int index, Vector4 row)
-        {
-            this[index, 0] = row.x;
-            this[index, 1] = row.y;
-            this[index, 2] = row.z;
-            this[index, 3] = row.w;
-        }
-
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            this = TRS(pos, q, s);
-        }
-
         public Vector3 MultiplyPoint(Vector3 point)
         {
             Vector3 res;
@@ -322,15 +237,6 @@ namespace UnityEngine
             res.y = m10 * vector.x + m11 * vector.y + m12 * vector.z;
             res.z = m20 * vector.x + m21 * vector.y + m22 * vector.z;
             return res;
-        }
-
-        public static Matrix4x4 Translate(Vector3 vector)
-        {
-            Matrix4x4 m = identity;
-            m.m03 = vector.x;
-            m.m13 = vector.y;
-            m.m23 = vector.z;
-            return m;
         }
 
         public static Matrix4x4 Scale(Vector3 vector)
@@ -395,11 +301,6 @@ namespace UnityEngine
             return m;
         }
 
-        public static Matrix4x4 LookAt(Vector3 from, Vector3 to, Vector3 up)
-        {
-            return TRS(from, Quaternion.LookRotation(to - from, up), Vector3.one);
-        }
-
         public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
         {
             double cotangent = 1.0 / Math.Tan(fov * (Math.PI / 360.0));
@@ -427,55 +328,6 @@ namespace UnityEngine
             m.m22 = (float)(-2.0 / deltaz);
             m.m23 = (float)(-(zFar + zNear) / deltaz);
             return m;
-        }
-
-        public static Matrix4x4 Frustum(float left, float right, float bottom, float top, float zNear, float zFar)
-        {
-            Matrix4x4 m = new Matrix4x4();
-            double x = 2.0 * zNear / (right - left);
-            double y = 2.0 * zNear / (top - bottom);
-            double a = (double)(right + left) / (right - left);
-            double b = (double)(top + bottom) / (top - bottom);
-            double c = -(double)(zFar + zNear) / (zFar - zNear);
-            double d = -(2.0 * zFar * zNear) / (zFar - zNear);
-            m.m00 = (float)x;
-            m.m02 = (float)a;
-            m.m11 = (float)y;
-            m.m12 = (float)b;
-            m.m22 = (float)c;
-            m.m23 = (float)d;
-            m.m32 = -1F;
-            return m;
-        }
-
-        public static Matrix4x4 Transpose(Matrix4x4 m)
-        {
-            Matrix4x4 r;
-            r.m00 = m.m00;
-            r.m01 = m.m10;
-            r.m02 = m.m20;
-            r.m03 = m.m30;
-            r.m10 = m.m01;
-            r.m11 = m.m11;
-            r.m12 = m.m21;
-            r.m13 = m.m31;
-            r.m20 = m.m02;
-            r.m21 = m.m12;
-            r.m22 = m.m22;
-            r.m23 = m.m32;
-            r.m30 = m.m03;
-            r.m31 = m.m13;
-            r.m32 = m.m23;
-            r.m33 = m.m33;
-            return r;
-        }
-
-        public static float Determinant(Matrix4x4 m)
-        {
-            double[] inv;
-            double det;
-            Cofactors(m, out inv, out det);
-            return (float)det;
         }
 
         public static Matrix4x4 Inverse(Matrix4x4 m)

@@ -72,24 +72,6 @@ namespace UnityEngine
             set { this = Euler(value); }
         }
 
-        public Quaternion normalized
-        {
-            get { return Normalize(this); }
-        }
-
-        public void Set(float newX, float newY, float newZ, float newW)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-            w = newW;
-        }
-
-        public void Normalize()
-        {
-            this = Normalize(this);
-        }
-
         public void SetLookRotation(Vector3 view)
         {
             this = LookRotation(view, Vector3.up);
@@ -100,37 +82,6 @@ namespace UnityEngine
             this = LookRotation(view, up);
         }
 
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
-        {
-            this = FromToRotation(fromDirection, toDirection);
-        }
-
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            double halfAngle = Math.Acos(Math.Max(-1.0, Math.Min(1.0, (double)q.w)));
-            angle = (float)(halfAngle * 2.0 * (180.0 / Math.PI));
-            double s = Math.Sin(halfAngle);
-            if (s > 0.00001)
-            {
-                axis = new Vector3((float)(q.x / s), (float)(q.y / s), (float)(q.z / s));
-            }
-            else
-            {
-                axis = new Vector3(1F, 0F, 0F);
-            }
-        }
-
-        public static Quaternion Normalize(Quaternion q)
-        {
-            float mag = (float)Math.Sqrt(Dot(q, q));
-            if (mag < Mathf.Epsilon)
-            {
-                return identity;
-            }
-            return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
-        }
-
         public static float Dot(Quaternion a, Quaternion b)
         {
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
@@ -139,12 +90,6 @@ namespace UnityEngine
         private static bool IsEqualUsingDot(float dot)
         {
             return dot > 1.0f - kEpsilon;
-        }
-
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Min(Math.Abs(Dot(a, b)), 1.0F);
-            return IsEqualUsingDot(dot) ? 0.0f : (float)Math.Acos(dot) * 2.0F * Mathf.Rad2Deg;
         }
 
         public static Quaternion Inverse(Quaternion rotation)
@@ -437,34 +382,6 @@ namespace UnityEngine
                 return identity;
             }
             return new Quaternion((float)(rx / len), (float)(ry / len), (float)(rz / len), (float)(rw / len));
-        }
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            return LerpUnclamped(a, b, Mathf.Clamp01(t));
-        }
-
-        public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            float sign = Dot(a, b) < 0F ? -1F : 1F;
-            float kb = t * sign;
-            float ka = 1F - t;
-            Quaternion r = new Quaternion(
-                a.x * ka + b.x * kb,
-                a.y * ka + b.y * kb,
-                a.z * ka + b.z * kb,
-                a.w * ka + b.w * kb);
-            return Normalize(r);
-        }
-
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0.0f)
-            {
-                return to;
-            }
-            return SlerpUnclamped(from, to, Math.Min(1.0f, maxDegreesDelta / angle));
         }
 
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)

@@ -41,14 +41,6 @@ namespace UnityEngine
             }
         }
 
-        private static int NextInt(int maxExclusive)
-        {
-            lock (s_Lock)
-            {
-                return s_Rng.Next(maxExclusive);
-            }
-        }
-
         public static float value
         {
             get { return NextInclusive01(); }
@@ -90,59 +82,6 @@ namespace UnityEngine
                 float radius = Mathf.Sqrt(value);
                 return new Vector2(radius * Mathf.Cos(angle), radius * Mathf.Sin(angle));
             }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = Range(-1F, 1F);
-                float angle = Range(0F, Mathf.PI * 2F);
-                float r = Mathf.Sqrt(Math.Max(0F, 1F - z * z));
-                return new Vector3(r * Mathf.Cos(angle), r * Mathf.Sin(angle), z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                float radius = (float)Math.Pow(value, 1.0 / 3.0);
-                return onUnitSphere * radius;
-            }
-        }
-
-        public static Quaternion rotation
-        {
-            get
-            {
-                float u1 = value;
-                float u2 = Range(0F, Mathf.PI * 2F);
-                float u3 = Range(0F, Mathf.PI * 2F);
-                float a = Mathf.Sqrt(1F - u1);
-                float b = Mathf.Sqrt(u1);
-                return new Quaternion(a * Mathf.Sin(u2), a * Mathf.Cos(u2), b * Mathf.Sin(u3), b * Mathf.Cos(u3));
-            }
-        }
-
-        public static Quaternion rotationUniform
-        {
-            get { return rotation; }
-        }
-
-        public static Color ColorHSV()
-        {
-            return ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
-        }
-
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)
-        {
-            float h = Mathf.Lerp(hueMin, hueMax, value);
-            float s = Mathf.Lerp(saturationMin, saturationMax, value);
-            float v = Mathf.Lerp(valueMin, valueMax, value);
-            Color result = Color.HSVToRGB(h, s, v, true);
-            result.a = Mathf.Lerp(alphaMin, alphaMax, value);
-            return result;
         }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
     public struct Vector2 : IEquatable<Vector2>
     {
         public const float kEpsilon = 0.00001F;
-        public const float kEpsilonNormalSqrt = 1e-15f;
 
         public float x;
         public float y;
@@ -53,41 +52,6 @@ namespace UnityEngine
             get { return new Vector2(0F, 0F); }
         }
 
-        public static Vector2 one
-        {
-            get { return new Vector2(1F, 1F); }
-        }
-
-        public static Vector2 up
-        {
-            get { return new Vector2(0F, 1F); }
-        }
-
-        public static Vector2 down
-        {
-            get { return new Vector2(0F, -1F); }
-        }
-
-        public static Vector2 left
-        {
-            get { return new Vector2(-1F, 0F); }
-        }
-
-        public static Vector2 right
-        {
-            get { return new Vector2(1F, 0F); }
-        }
-
-        public static Vector2 positiveInfinity
-        {
-            get { return new Vector2(float.PositiveInfinity, float.PositiveInfinity); }
-        }
-
-        public static Vector2 negativeInfinity
-        {
-            get { return new Vector2(float.NegativeInfinity, float.NegativeInfinity); }
-        }
-
         public float magnitude
         {
             get { return (float)Math.Sqrt(x * x + y * y); }
@@ -96,22 +60,6 @@ namespace UnityEngine
         public float sqrMagnitude
         {
             get { return x * x + y * y; }
-        }
-
-        public Vector2 normalized
-        {
-            get
-            {
-                Vector2 v = new Vector2(x, y);
-                v.Normalize();
-                return v;
-            }
-        }
-
-        public void Set(float newX, float newY)
-        {
-            x = newX;
-            y = newY;
         }
 
         public void Normalize()
@@ -127,96 +75,10 @@ namespace UnityEngine
             }
         }
 
-        public void Scale(Vector2 scale)
-        {
-            x *= scale.x;
-            y *= scale.y;
-        }
-
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
         {
             t = Mathf.Clamp01(t);
             return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-        }
-
-        public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t)
-        {
-            return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-        }
-
-        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-        {
-            float toX = target.x - current.x;
-            float toY = target.y - current.y;
-            float sqDist = toX * toX + toY * toY;
-            if (sqDist == 0 || (maxDistanceDelta >= 0 && sqDist <= maxDistanceDelta * maxDistanceDelta))
-            {
-                return target;
-            }
-            float dist = (float)Math.Sqrt(sqDist);
-            return new Vector2(current.x + toX / dist * maxDistanceDelta, current.y + toY / dist * maxDistanceDelta);
-        }
-
-        public static Vector2 Scale(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x * b.x, a.y * b.y);
-        }
-
-        public static Vector2 Reflect(Vector2 inDirection, Vector2 inNormal)
-        {
-            float factor = -2F * Dot(inNormal, inDirection);
-            return new Vector2(factor * inNormal.x + inDirection.x, factor * inNormal.y + inDirection.y);
-        }
-
-        public static Vector2 Perpendicular(Vector2 inDirection)
-        {
-            return new Vector2(-inDirection.y, inDirection.x);
-        }
-
-        public static float Dot(Vector2 lhs, Vector2 rhs)
-        {
-            return lhs.x * rhs.x + lhs.y * rhs.y;
-        }
-
-        public static float Angle(Vector2 from, Vector2 to)
-        {
-            float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (denominator < kEpsilonNormalSqrt)
-            {
-                return 0F;
-            }
-            float dot = Mathf.Clamp(Dot(from, to) / denominator, -1F, 1F);
-            return (float)Math.Acos(dot) * Mathf.Rad2Deg;
-        }
-
-        public static float SignedAngle(Vector2 from, Vector2 to)
-        {
-            float unsignedAngle = Angle(from, to);
-            float sign = Mathf.Sign(from.x * to.y - from.y * to.x);
-            return unsignedAngle * sign;
-        }
-
-        public static float Distance(Vector2 a, Vector2 b)
-        {
-            float diffX = a.x - b.x;
-            float diffY = a.y - b.y;
-            return (float)Math.Sqrt(diffX * diffX + diffY * diffY);
-        }
-
-        public static Vector2 ClampMagnitude(Vector2 vector, float maxLength)
-        {
-            float sqrMag = vector.sqrMagnitude;
-            if (sqrMag > maxLength * maxLength)
-            {
-                float mag = (float)Math.Sqrt(sqrMag);
-                return new Vector2(vector.x / mag * maxLength, vector.y / mag * maxLength);
-            }
-            return vector;
-        }
-
-        public static float SqrMagnitude(Vector2 a)
-        {
-            return a.x * a.x + a.y * a.y;
         }
 
         public static Vector2 Min(Vector2 lhs, Vector2 rhs)
@@ -227,46 +89,6 @@ namespace UnityEngine
         public static Vector2 Max(Vector2 lhs, Vector2 rhs)
         {
             return new Vector2(Mathf.Max(lhs.x, rhs.x), Mathf.Max(lhs.y, rhs.y));
-        }
-
-        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            smoothTime = Mathf.Max(0.0001F, smoothTime);
-            float omega = 2F / smoothTime;
-            float x = omega * deltaTime;
-            float exp = 1F / (1F + x + 0.48F * x * x + 0.235F * x * x * x);
-            float changeX = current.x - target.x;
-            float changeY = current.y - target.y;
-            Vector2 originalTo = target;
-            float maxChange = maxSpeed * smoothTime;
-            float maxChangeSq = maxChange * maxChange;
-            float sqDist = changeX * changeX + changeY * changeY;
-            if (sqDist > maxChangeSq)
-            {
-                float mag = (float)Math.Sqrt(sqDist);
-                changeX = changeX / mag * maxChange;
-                changeY = changeY / mag * maxChange;
-            }
-            target.x = current.x - changeX;
-            target.y = current.y - changeY;
-            float tempX = (currentVelocity.x + omega * changeX) * deltaTime;
-            float tempY = (currentVelocity.y + omega * changeY) * deltaTime;
-            currentVelocity.x = (currentVelocity.x - omega * tempX) * exp;
-            currentVelocity.y = (currentVelocity.y - omega * tempY) * exp;
-            float outputX = target.x + (changeX + tempX) * exp;
-            float outputY = target.y + (changeY + tempY) * exp;
-            float origMinusCurrentX = originalTo.x - current.x;
-            float origMinusCurrentY = originalTo.y - current.y;
-            float outMinusOrigX = outputX - originalTo.x;
-            float outMinusOrigY = outputY - originalTo.y;
-            if (origMinusCurrentX * outMinusOrigX + origMinusCurrentY * outMinusOrigY > 0)
-            {
-                outputX = originalTo.x;
-                outputY = originalTo.y;
-                currentVelocity.x = (outputX - originalTo.x) / deltaTime;
-                currentVelocity.y = (outputY - originalTo.y) / deltaTime;
-            }
-            return new Vector2(outputX, outputY);
         }
 
         public static Vector2 operator +(Vector2 a, Vector2 b)

@@ -30,20 +30,6 @@ namespace UnityEngine
         {
         }
 
-        public ReturnType Call<ReturnType>(string methodName, params object[] args)
-        {
-            return Blank<ReturnType>(m_className + "." + methodName);
-        }
-
-        public void CallStatic(string methodName, params object[] args)
-        {
-        }
-
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
-        {
-            return Blank<ReturnType>(m_className + "." + methodName);
-        }
-
         public FieldType GetStatic<FieldType>(string fieldName)
         {
             return Blank<FieldType>(m_className + "." + fieldName);

@@ -14,26 +14,5 @@ namespace UnityEngine
         {
             return Clamp(GC.GetTotalMemory(false));
         }
-
-        public static uint GetTotalReservedMemory()
-        {
-            return Clamp(GC.GetGCMemoryInfo().HeapSizeBytes);
-        }
-
-        public static uint GetTotalUnusedReservedMemory()
-        {
-            long reserved = GetTotalReservedMemory();
-            return Clamp(reserved - GetTotalAllocatedMemory());
-        }
-
-        public static uint GetMonoHeapSize()
-        {
-            return GetTotalReservedMemory();
-        }
-
-        public static uint GetMonoUsedSize()
-        {
-            return GetTotalAllocatedMemory();
-        }
     }
 }

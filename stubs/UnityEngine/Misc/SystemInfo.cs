@@ -12,16 +12,13 @@ namespace UnityEngine
         static string s_deviceUniqueIdentifier;
 
         public static string deviceModel { get; set; } = "Stand-in Device";
-        public static string deviceName { get; set; } = Environment.MachineName;
         public static string operatingSystem { get; set; } = RuntimeInformation.OSDescription;
         public static int processorCount { get; set; } = Environment.ProcessorCount;
         public static int systemMemorySize { get; set; } = (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024L * 1024L));
         public static int graphicsMemorySize { get; set; } = 512;
         public static int graphicsPixelFillrate { get; set; } = -1;
         public static int graphicsShaderLevel { get; set; } = 30;
-        public static string graphicsDeviceName { get; set; } = "Stand-in Renderer";
         public static bool supportsRenderTextures { get; set; } = true;
-        public static bool supportsImageEffects { get; set; } = true;
 
         public static string deviceUniqueIdentifier
         {

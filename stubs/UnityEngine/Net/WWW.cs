@@ -57,11 +57,6 @@ namespace UnityEngine
             get { return m_task.IsCompleted; }
         }
 
-        public float progress
-        {
-            get { return isDone ? 1.0f : 0.0f; }
-        }
-
         public string error
         {
             get { return isDone ? m_error : null; }
@@ -115,10 +110,6 @@ namespace UnityEngine
             Object asset = (Object)Activator.CreateInstance(type);
             asset.name = name;
             return asset;
-        }
-
-        public void Unload(bool unloadAllLoadedObjects)
-        {
         }
     }
 }

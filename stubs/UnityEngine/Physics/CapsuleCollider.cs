@@ -8,30 +8,6 @@ namespace UnityEngine
         float m_height = 2.0f;
         int m_direction = 1;
 
-        public Vector3 center
-        {
-            get { return m_center; }
-            set { m_center = value; }
-        }
-
-        public float radius
-        {
-            get { return m_radius; }
-            set { m_radius = value; }
-        }
-
-        public float height
-        {
-            get { return m_height; }
-            set { m_height = value; }
-        }
-
-        public int direction
-        {
-            get { return m_direction; }
-            set { m_direction = value; }
-        }
-
         void WorldSegment(out Vector3 a, out Vector3 b, out float radius)
         {
             Transform t = transform;

@@ -20,16 +20,6 @@ namespace UnityEngine
             get { return m_gameObject != null ? (Rigidbody)m_gameObject.GetComponentInParent(typeof(Rigidbody)) : null; }
         }
 
-        public PhysicMaterial sharedMaterial
-        {
-            get { return m_sharedMaterial; }
-            set
-            {
-                m_sharedMaterial = value;
-                m_instanceMaterial = null;
-            }
-        }
-
         public PhysicMaterial material
         {
             get
@@ -57,16 +47,6 @@ namespace UnityEngine
                 WorldExtents(out center, out extents);
                 return new Bounds(center, extents * 2.0f);
             }
-        }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position)
-        {
-            Vector3 center;
-            Vector3 extents;
-            WorldExtents(out center, out extents);
-            Vector3 min = center - extents;
-            Vector3 max = center + extents;
-            return new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
         }
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)

@@ -25,16 +25,6 @@ namespace UnityEngine
         {
             get { return m_normal; }
         }
-
-        public Collider thisCollider
-        {
-            get { return m_thisCollider; }
-        }
-
-        public Collider otherCollider
-        {
-            get { return m_otherCollider; }
-        }
     }
 
     public class Collision
@@ -54,16 +44,6 @@ namespace UnityEngine
             m_collider = collider;
             m_relativeVelocity = relativeVelocity;
             m_contacts = contacts ?? new ContactPoint[0];
-        }
-
-        public Vector3 relativeVelocity
-        {
-            get { return m_relativeVelocity; }
-        }
-
-        public Collider collider
-        {
-            get { return m_collider; }
         }
 
         public Rigidbody rigidbody

@@ -4,20 +4,11 @@ namespace UnityEngine
     public class Joint : Component
     {
         float m_breakForce = float.PositiveInfinity;
-        float m_breakTorque = float.PositiveInfinity;
-
-        public Rigidbody connectedBody { get; set; }
 
         public float breakForce
         {
             get { return m_breakForce; }
             set { m_breakForce = value; }
-        }
-
-        public float breakTorque
-        {
-            get { return m_breakTorque; }
-            set { m_breakTorque = value; }
         }
     }
 

@@ -40,20 +40,6 @@ namespace UnityEngine
             return names;
         }
 
-        /// <summary>Names a user layer (8 to 31) as the project's tag manager would. Set by the host.</summary>
-        public static void SetLayerName(int layer, string name)
-        {
-            if (layer >= 0 && layer < s_names.Length)
-            {
-                s_names[layer] = name ?? "";
-            }
-        }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < s_names.Length ? s_names[layer] : "";
-        }
-
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName))

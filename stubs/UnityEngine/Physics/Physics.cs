@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         static readonly int[] s_ignoredLayers = new int[32];
 
@@ -35,21 +34,6 @@ namespace UnityEngine
                 s_ignoredLayers[layer1] &= ~(1 << layer2);
                 s_ignoredLayers[layer2] &= ~(1 << layer1);
             }
-        }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
-        {
-            if (layer1 < 0 || layer1 > 31 || layer2 < 0 || layer2 > 31)
-            {
-                return false;
-            }
-            return (s_ignoredLayers[layer1] & (1 << layer2)) != 0;
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Nearest(origin, direction, distance, layerMask, out hit);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
@@ -97,19 +81,6 @@ namespace UnityEngine
                 }
             }
             return false;
-        }
-
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
-        {
-            List<Collider> found = new List<Collider>();
-            foreach (Collider c in LiveColliders(layerMask))
-            {
-                if (c.OverlapsSphere(position, radius))
-                {
-                    found.Add(c);
-                }
-            }
-            return found.ToArray();
         }
 
         static bool Nearest(Vector3 origin, Vector3 direction, float distance, int layerMask, out RaycastHit hitInfo)

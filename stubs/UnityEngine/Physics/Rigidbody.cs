@@ -114,11 +114,6 @@ namespace UnityEngine
             m_sleeping = true;
         }
 
-        public bool IsSleeping()
-        {
-            return m_sleeping;
-        }
-
         Vector3 Change(Vector3 amount, ForceMode mode)
         {
             float inverseMass = m_mass > 0.0f ? 1.0f / m_mass : 0.0f;

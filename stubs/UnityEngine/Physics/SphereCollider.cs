@@ -6,12 +6,6 @@ namespace UnityEngine
         Vector3 m_center = Vector3.zero;
         float m_radius = 0.5f;
 
-        public Vector3 center
-        {
-            get { return m_center; }
-            set { m_center = value; }
-        }
-
         public float radius
         {
             get { return m_radius; }

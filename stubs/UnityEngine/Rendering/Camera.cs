@@ -55,11 +55,6 @@ namespace UnityEngine
             }
         }
 
-        public static Camera current
-        {
-            get { return null; }
-        }
-
         public static Camera[] allCameras
         {
             get
@@ -119,16 +114,6 @@ namespace UnityEngine
             }
         }
 
-        public int pixelWidth
-        {
-            get { return Mathf.RoundToInt(pixelRect.width); }
-        }
-
-        public int pixelHeight
-        {
-            get { return Mathf.RoundToInt(pixelRect.height); }
-        }
-
         public float aspect
         {
             get
@@ -145,11 +130,6 @@ namespace UnityEngine
                 m_aspect = value;
                 m_customAspect = true;
             }
-        }
-
-        public void ResetAspect()
-        {
-            m_customAspect = false;
         }
 
         public Matrix4x4 worldToCameraMatrix
@@ -169,11 +149,6 @@ namespace UnityEngine
                 m_worldToCamera = value;
                 m_customWorldToCamera = true;
             }
-        }
-
-        public void ResetWorldToCameraMatrix()
-        {
-            m_customWorldToCamera = false;
         }
 
         public Matrix4x4 cameraToWorldMatrix
@@ -201,11 +176,6 @@ namespace UnityEngine
                 m_projection = value;
                 m_customProjection = true;
             }
-        }
-
-        public void ResetProjectionMatrix()
-        {
-            m_customProjection = false;
         }
 
         public Vector3 WorldToViewportPoint(Vector3 position)

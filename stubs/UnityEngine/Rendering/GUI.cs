@@ -59,40 +59,14 @@ namespace UnityEngine
         }
 
         public EventType type { get; set; } = EventType.Layout;
-        public Vector2 mousePosition { get; set; }
-        public int button { get; set; }
-        public int clickCount { get; set; }
-        public KeyCode keyCode { get; set; }
-
-        public void Use()
-        {
-            type = EventType.Used;
-        }
     }
 
     public static class GUI
     {
         public static Color color { get; set; } = Color.white;
-        public static Color backgroundColor { get; set; } = Color.white;
-        public static Color contentColor { get; set; } = Color.white;
-        public static int depth { get; set; }
         public static bool enabled { get; set; } = true;
-        public static bool changed { get; set; }
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-
-        public static void DrawTexture(Rect position, Texture image)
-        {
-        }
-
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode)
-        {
-        }
 
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend)
-        {
-        }
-
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect)
         {
         }
     }

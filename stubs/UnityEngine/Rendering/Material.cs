@@ -88,30 +88,10 @@ namespace UnityEngine
             set { SetTexture(MainTexture, value); }
         }
 
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset(MainTexture); }
-            set { SetTextureOffset(MainTexture, value); }
-        }
-
-        public Vector2 mainTextureScale
-        {
-            get { return GetTextureScale(MainTexture); }
-            set { SetTextureScale(MainTexture, value); }
-        }
-
-        public int renderQueue
-        {
-            get { return m_renderQueue >= 0 ? m_renderQueue : (shader != null ? shader.renderQueue : 2000); }
-            set { m_renderQueue = value; }
-        }
-
         public void SetColor(string propertyName, Color color) { Props.m_colors[propertyName] = color; }
         public void SetFloat(string propertyName, float value) { Props.m_floats[propertyName] = value; }
         public void SetVector(string propertyName, Vector4 vector) { Props.m_vectors[propertyName] = vector; }
         public void SetTexture(string propertyName, Texture texture) { Props.m_textures[propertyName] = texture; }
-        public void SetTextureOffset(string propertyName, Vector2 offset) { Props.m_offsets[propertyName] = offset; }
-        public void SetTextureScale(string propertyName, Vector2 scale) { Props.m_scales[propertyName] = scale; }
 
         public Color GetColor(string propertyName)
         {
@@ -128,61 +108,15 @@ namespace UnityEngine
             return propertyName == MainColor ? Color.white : new Color(0.0f, 0.0f, 0.0f, 0.0f);
         }
 
-        public float GetFloat(string propertyName)
-        {
-            float value;
-            return Props.m_floats.TryGetValue(propertyName, out value) ? value : 0.0f;
-        }
-
-        public Vector4 GetVector(string propertyName)
-        {
-            Vector4 value;
-            if (Props.m_vectors.TryGetValue(propertyName, out value))
-            {
-                return value;
-            }
-            Color c = GetColor(propertyName);
-            return new Vector4(c.r, c.g, c.b, c.a);
-        }
-
         public Texture GetTexture(string propertyName)
         {
             Texture value;
             return Props.m_textures.TryGetValue(propertyName, out value) ? value : null;
         }
 
-        public Vector2 GetTextureOffset(string propertyName)
-        {
-            Vector2 value;
-            return Props.m_offsets.TryGetValue(propertyName, out value) ? value : Vector2.zero;
-        }
-
-        public Vector2 GetTextureScale(string propertyName)
-        {
-            Vector2 value;
-            return Props.m_scales.TryGetValue(propertyName, out value) ? value : Vector2.one;
-        }
-
-        public bool HasProperty(string propertyName)
-        {
-            Properties p = Props;
-            return propertyName == MainColor || propertyName == MainTexture
-                || p.m_colors.ContainsKey(propertyName) || p.m_floats.ContainsKey(propertyName)
-                || p.m_vectors.ContainsKey(propertyName) || p.m_textures.ContainsKey(propertyName);
-        }
-
         public bool SetPass(int pass)
         {
             return true;
-        }
-
-        public void CopyPropertiesFromMaterial(Material mat)
-        {
-            if (mat != null)
-            {
-                m_properties = mat.Props.Copy();
-                m_propertiesOwner = this;
-            }
         }
     }
 }

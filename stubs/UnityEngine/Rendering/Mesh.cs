@@ -13,8 +13,6 @@ namespace UnityEngine
         List<int[]> m_subMeshes = new List<int[]> { new int[0] };
         Bounds m_bounds;
 
-        internal MeshFilter m_instanceOwner;
-
         public Mesh()
         {
         }
@@ -28,12 +26,6 @@ namespace UnityEngine
         {
             get { return Copy(m_vertices); }
             set { m_vertices = Copy(value); }
-        }
-
-        public Vector3[] normals
-        {
-            get { return Copy(m_normals); }
-            set { m_normals = Copy(value); }
         }
 
         public Vector2[] uv
@@ -117,11 +109,6 @@ namespace UnityEngine
             return true;
         }
 
-        public int[] GetTriangles(int submesh)
-        {
-            return Copy(m_subMeshes[submesh]);
-        }
-
         public void SetTriangles(int[] triangles, int submesh)
         {
             if (!CheckIndices(triangles, "SetTriangles"))
@@ -136,21 +123,6 @@ namespace UnityEngine
             subMeshes[submesh] = Copy(triangles);
             m_subMeshes = subMeshes;
             RecalculateBounds();
-        }
-
-        public void Clear()
-        {
-            Clear(true);
-        }
-
-        public void Clear(bool keepVertexLayout)
-        {
-            m_vertices = new Vector3[0];
-            m_normals = new Vector3[0];
-            m_uv = new Vector2[0];
-            m_colors = new Color[0];
-            m_subMeshes = new List<int[]> { new int[0] };
-            m_bounds = new Bounds(Vector3.zero, Vector3.zero);
         }
 
         public void RecalculateBounds()
@@ -192,19 +164,6 @@ namespace UnityEngine
             }
             m_normals = normals;
         }
-
-        internal Mesh Duplicate()
-        {
-            Mesh copy = new Mesh();
-            copy.name = name + " Instance";
-            copy.m_vertices = m_vertices;
-            copy.m_normals = m_normals;
-            copy.m_uv = m_uv;
-            copy.m_colors = m_colors;
-            copy.m_subMeshes = new List<int[]>(m_subMeshes);
-            copy.m_bounds = m_bounds;
-            return copy;
-        }
     }
 
     public sealed class MeshFilter : Component
@@ -214,25 +173,6 @@ namespace UnityEngine
         public Mesh sharedMesh
         {
             get { return m_mesh; }
-            set { m_mesh = value; }
-        }
-
-        public Mesh mesh
-        {
-            get
-            {
-                if (m_mesh == null)
-                {
-                    m_mesh = new Mesh();
-                    m_mesh.m_instanceOwner = this;
-                }
-                else if (!ReferenceEquals(m_mesh.m_instanceOwner, this))
-                {
-                    m_mesh = m_mesh.Duplicate();
-                    m_mesh.m_instanceOwner = this;
-                }
-                return m_mesh;
-            }
             set { m_mesh = value; }
         }
     }

@@ -7,14 +7,8 @@ namespace UnityEngine
         bool m_paused;
         float m_time;
         float m_lastSync;
-
-        public float emissionRate { get; set; } = 10.0f;
-        public bool enableEmission { get; set; } = true;
-        public Color startColor { get; set; } = Color.white;
-        public float startSize { get; set; } = 1.0f;
         public float playbackSpeed { get; set; } = 1.0f;
         public bool loop { get; set; } = true;
-        public bool playOnAwake { get; set; } = true;
         public float duration { get; set; } = 5.0f;
 
         public int particleCount
@@ -43,44 +37,12 @@ namespace UnityEngine
             }
         }
 
-        public float time
-        {
-            get
-            {
-                Sync();
-                return loop && duration > 0.0f ? m_time % duration : Mathf.Min(m_time, duration);
-            }
-            set
-            {
-                Sync();
-                m_time = value;
-            }
-        }
-
         public bool isPlaying
         {
             get
             {
                 Sync();
                 return m_playing && !m_paused;
-            }
-        }
-
-        public bool isPaused
-        {
-            get
-            {
-                Sync();
-                return m_playing && m_paused;
-            }
-        }
-
-        public bool isStopped
-        {
-            get
-            {
-                Sync();
-                return !m_playing;
             }
         }
 
@@ -112,36 +74,6 @@ namespace UnityEngine
             }
         }
 
-        public void Stop()
-        {
-            Stop(true);
-        }
-
-        public void Stop(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren))
-            {
-                ps.Sync();
-                ps.m_playing = false;
-                ps.m_paused = false;
-            }
-        }
-
-        public void Pause()
-        {
-            Pause(true);
-        }
-
-        public void Pause(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Targets(withChildren))
-            {
-                ps.Sync();
-                ps.m_playing = true;
-                ps.m_paused = true;
-            }
-        }
-
         public void Clear()
         {
             Clear(true);
@@ -149,16 +81,6 @@ namespace UnityEngine
 
         public void Clear(bool withChildren)
         {
-        }
-
-        public void Simulate(float t)
-        {
-            Simulate(t, true, true);
-        }
-
-        public void Simulate(float t, bool withChildren)
-        {
-            Simulate(t, withChildren, true);
         }
 
         public void Simulate(float t, bool withChildren, bool restart)

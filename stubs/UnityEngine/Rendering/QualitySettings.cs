@@ -13,27 +13,11 @@ namespace UnityEngine
         static readonly string[] s_names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
         static int s_level = 3;
 
-        public static string[] names
-        {
-            get { return (string[])s_names.Clone(); }
-        }
-
         public static BlendWeights blendWeights { get; set; } = BlendWeights.TwoBones;
         public static float lodBias { get; set; } = 1.0f;
         public static int masterTextureLimit { get; set; }
         public static int maximumLODLevel { get; set; }
         public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
-
-        public static int GetQualityLevel()
-        {
-            return s_level;
-        }
-
-        public static void SetQualityLevel(int index)
-        {
-            SetQualityLevel(index, true);
-        }
 
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {

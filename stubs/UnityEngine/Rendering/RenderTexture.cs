@@ -28,9 +28,6 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        static readonly List<RenderTexture> s_temporaryPool = new List<RenderTexture>();
-
-        bool m_created;
 
         public static RenderTexture active { get; set; }
 
@@ -58,70 +55,8 @@ namespace UnityEngine
             this.format = format;
         }
 
-        public bool Create()
-        {
-            m_created = true;
-            return true;
-        }
-
-        public void Release()
-        {
-            m_created = false;
-        }
-
-        public bool IsCreated()
-        {
-            return m_created;
-        }
-
         public void DiscardContents()
         {
-        }
-
-        public static RenderTexture GetTemporary(int width, int height)
-        {
-            return GetTemporary(width, height, 0, RenderTextureFormat.Default, RenderTextureReadWrite.Default, 1);
-        }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer)
-        {
-            return GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default, RenderTextureReadWrite.Default, 1);
-        }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
-        {
-            return GetTemporary(width, height, depthBuffer, format, RenderTextureReadWrite.Default, 1);
-        }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite)
-        {
-            return GetTemporary(width, height, depthBuffer, format, readWrite, 1);
-        }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite, int antiAliasing)
-        {
-            for (int i = 0; i < s_temporaryPool.Count; i++)
-            {
-                RenderTexture rt = s_temporaryPool[i];
-                if (rt != null && rt.width == width && rt.height == height && rt.depth == depthBuffer && rt.format == format && rt.antiAliasing == antiAliasing)
-                {
-                    s_temporaryPool.RemoveAt(i);
-                    return rt;
-                }
-            }
-            RenderTexture created = new RenderTexture(width, height, depthBuffer, format, readWrite);
-            created.antiAliasing = antiAliasing;
-            created.name = "TempBuffer";
-            created.Create();
-            return created;
-        }
-
-        public static void ReleaseTemporary(RenderTexture temp)
-        {
-            if (temp != null && !s_temporaryPool.Contains(temp))
-            {
-                s_temporaryPool.Add(temp);
-            }
         }
     }
 }

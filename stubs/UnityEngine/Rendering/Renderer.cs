@@ -8,8 +8,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool castShadows { get; set; } = true;
         public bool receiveShadows { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
 
         Material[] Slots
         {
@@ -161,7 +159,6 @@ namespace UnityEngine
         bool m_hasLocalBounds;
 
         public Mesh sharedMesh { get; set; }
-        public Transform[] bones { get; set; } = new Transform[0];
 
         public Bounds localBounds
         {

@@ -6,9 +6,5 @@ namespace UnityEngine
         public static void Combine(GameObject staticBatchRoot)
         {
         }
-
-        public static void Combine(GameObject[] gos, GameObject staticBatchRoot)
-        {
-        }
     }
 }

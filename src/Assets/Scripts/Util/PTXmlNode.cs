@@ -96,11 +96,6 @@ public class PTXmlNode
 		return list;
 	}
 
-	public bool HasAttribute(string strName)
-	{
-		return m_Element.HasAttribute(strName);
-	}
-
 	// The attribute's value, or null if it is not there
 	public string GetAttribute(string strName)
 	{
