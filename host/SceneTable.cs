@@ -5,7 +5,7 @@ using UnityEngine;
 
 // What each scene of the game holds: the named objects that the code looks up and the game's own start
 // components, as Unity's scene files would. The game's code decides which scene comes next.
-public static class SceneTable
+public static partial class SceneTable
 {
 	public const string FirstScene = "OBBScene";
 
