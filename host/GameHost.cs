@@ -6,11 +6,17 @@ using UnityEngine;
 // Starts the game as the Unity player would and passes a player's typed input to it.
 public static class GameHost
 {
+    // the stand-in server's address, or null when it is not started
+    public static string ServerAddress;
+
     public static void Start()
     {
         EngineLoop.Reset();
         Application.ResetDataPath();
         PlayerPrefs.Reload();
+        string server = ServerAddress ?? "http://127.0.0.1:9";
+        PlayerPrefs.SetString(ServerAddressRoot.SAVERADDRESS, server);
+        PlayerPrefs.SetString(ServerAddressRoot.TIMEADDRESS, server + "/get_stamp_time");
         EngineLoop.SceneBuilder = SceneTable.Build;
         EngineLoop.LoadNow(SceneTable.FirstScene, false);
     }
@@ -166,10 +172,17 @@ public static class GameHost
             case "screen":
                 Console.WriteLine(Screen());
                 break;
+            case "open":
+                UIScreenManager.GetInstance().ActivateScreen(rest);
+                EngineLoop.Step();
+                break;
+            case "network":
+                Application.internetReachability = rest == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+                break;
             case "quit":
                 return false;
             default:
-                Console.WriteLine("> commands: wait <seconds>, click <name or path>, touch <x> <y>, drag <x1> <y1> <x2> <y2>, key <name>, screen, quit");
+                Console.WriteLine("> commands: wait <seconds>, click <name or path>, touch <x> <y>, drag <x1> <y1> <x2> <y2>, key <name>, screen, open <screen>, network on|off, quit");
                 break;
         }
         return !EngineLoop.QuitRequested;

@@ -5,6 +5,12 @@ public static class Program
 {
     public static int Main(string[] args)
     {
+        int server = Array.IndexOf(args, "--server");
+        if (server >= 0)
+        {
+            GameHost.ServerAddress = StandInServer.Start(server + 1 < args.Length ? args[server + 1] : StandInServer.DefaultFolder);
+            Console.WriteLine("Stand-in server at " + GameHost.ServerAddress);
+        }
         GameHost.Start();
         GameHost.Wait(0.1f);
         string line;

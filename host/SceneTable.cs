@@ -31,6 +31,7 @@ public static partial class SceneTable
 		{ "Achievements", "UIScreen_WPAchievements" },
 		{ "Credits", "UIScreen_Credits" },
 		{ "Announcement", "UIScreen_Announcement" },
+		{ "SignEveryday", "UIScreen_SignEveryday" },
 		{ "OnlineChallenges", "UIScreen_OnlineChallenges" },
 		{ "DailyChallenge", "UIScreen_DailyChallenge" },
 		{ "CoopChallenge", "UIScreen_CoopChallenge" },
@@ -103,6 +104,7 @@ public static partial class SceneTable
 	{
 		GameObject booter = Make("[Booter]", "BootManager");
 		Child(booter, "Splash", "UITexture", "PlatformSplashScreen");
+		BuildPlatformServices();
 	}
 
 	static void BuildFrontEnd()
@@ -118,6 +120,7 @@ public static partial class SceneTable
 		Screens(root, s_FrontEndScreens);
 		ChallengeMapLayout(root.transform.Find("ChallengeMap"));
 		ScreenButtons(root);
+		OnlineLayout(frontEnd, root);
 
 		GameObject map = Make("[MapScene]");
 		Child(map, "Origin");

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections;
 using System.IO;
 
 
@@ -56,7 +57,20 @@ class PTServerSettings : MonoBehaviour
 		{
 			bool bRefreshNeeded = m_CurrentSettings == null && !m_bDownloading;
 			bool bTimePassed = PTServerTime.GetDeviceDateTimeUTC() > m_dtTimeOfLastDownload + m_SettingsRefreshTimeSpan;
+			if((bRefreshNeeded || bTimePassed) && !m_bDownloading)
+			{
+				m_bDownloading = true;
+				StartCoroutine(DownloadSettings());
+			}
 		}
+	}
+
+	private IEnumerator DownloadSettings()
+	{
+		WWW request = new WWW(ServerAddressRoot.URL + "/" + GetS3FileName());
+		yield return request;
+		UpdateSettings(request);
+		m_bFirstDownload = false;
 	}
 
 	// singleton

@@ -28,6 +28,16 @@ namespace Umeng
             LogEnabled = value;
         }
 
+        public static void Event(string eventId, Dictionary<string, string> attributes)
+        {
+            List<string> pairs = new List<string>();
+            foreach (KeyValuePair<string, string> attribute in attributes)
+            {
+                pairs.Add(attribute.Key + "=" + attribute.Value);
+            }
+            Record("Event " + eventId + " " + string.Join(",", pairs));
+        }
+
         protected static void Record(string entry)
         {
             lock (RecordedEvents)

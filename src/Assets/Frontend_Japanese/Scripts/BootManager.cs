@@ -42,6 +42,7 @@ public class BootManager : MonoBehaviour
 	void Start()
 	{
 		GameData.GetInstance();
+		FileUtility.SaveFileToPersistentDataPath("SignEverydayData.xml", "SignEverydayData.xml");
 		Log("game data loaded");
 	}
 

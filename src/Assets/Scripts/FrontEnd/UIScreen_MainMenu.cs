@@ -1,10 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// The first front-end screen: the way on to the challenge map, and the dev menu in debug builds.
+/// The first front-end screen: the new-version prompt, the way on to the challenge map, and the dev menu in debug builds.
 /// </summary>
 public class UIScreen_MainMenu : UIScreen
 {
+	public override void Enter()
+	{
+		NewVersionAvailableDialog.NewVersionDialogCreation();
+	}
+
 	public override void ButtonPressed(string strButton)
 	{
 		if (strButton == "Play")

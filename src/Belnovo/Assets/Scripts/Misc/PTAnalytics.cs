@@ -188,6 +188,7 @@ public class PTAnalytics : MonoBehaviour
 		Dictionary<string, string> eventParams = new Dictionary<string, string>();
 		
 		eventParams.Add("Time", DateTime.UtcNow.ToString("yyyyMMdd HH:mm:ss"));
+		Umeng.Analytics.Event(strEventName, eventParams);
 	}
 
 	public static void LogEventWithParameters(string strEventName, Dictionary<string, string> eventParams)
@@ -207,6 +208,7 @@ public class PTAnalytics : MonoBehaviour
 		}
 		
 		Log(strEventName);
+		Umeng.Analytics.Event(strEventName, workingParams);
 	}
 
 	public static void UJEvent(string strEventName, Dictionary<string, string> eventParams = null)

@@ -7,6 +7,7 @@ public class ServerAddressRoot
     public static string url_2 = "http://files.service.example:8051/stfile/live/android/gunfinger/Other/1.0.3";
     public static string url_1 = "http://172.16.15.26:8080/GunFinger/Android/1.0.3";
     public static string SAVERADDRESS = "ServerAddress";
+    public static string TIMEADDRESS = "TimeServerAddress";
 
     public static string URL
     {
@@ -26,7 +27,7 @@ public class ServerAddressRoot
     {
         get
         {
-            return timeurl;
+            return PlayerPrefs.GetString(TIMEADDRESS, timeurl);
         }
     }
 }
