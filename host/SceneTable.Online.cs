@@ -9,7 +9,7 @@ public static partial class SceneTable
 	// the platform services and the network clock, which the boot scene starts and which stay for the whole run
 	static void BuildPlatformServices()
 	{
-		Make("[Platform]", "PTAnalytics", "UmengInit", "adviewInit", "PTRating", "PTMemoryManager", "PTCheatDetection", "NetTimeUtil");
+		Make("[Platform]", "PTAnalytics", "UmengInit", "adviewInit", "PTRating", "PTMemoryManager", "PTCheatDetection", "PTLeaderboards", "NetTimeUtil");
 	}
 
 	static void OnlineLayout(GameObject frontEnd, GameObject root)
@@ -25,6 +25,7 @@ public static partial class SceneTable
 			Wire(Add(mapScreen.m_DailyChallengeButton, Type("OnlineChallengesButton")), 0);
 			OnClick(mapScreen.m_DailyChallengeButton, map.gameObject, "OnlineChallengesPressed");
 			MethodButton(map.gameObject, "Announcement", frontEnd, "showAnnouncement");
+			Child(mapScreen.m_FacebookButton, "FacebookLabel", "UILabel", "FacebookLoginButton");
 		}
 
 		Transform announcement = root.transform.Find("Announcement");
@@ -58,6 +59,7 @@ public static partial class SceneTable
 				OnClick(go.transform.Find("m_PlayButton").gameObject, go, "OnPlayPressed");
 				OnClick(go.transform.Find("m_PlayImageButton").gameObject, go, "OnPlayPressed");
 			}
+			Child(online.gameObject, "GlobalKillCount", "PTBackEndKillCountDisplay");
 		}
 
 		Transform daily = root.transform.Find("DailyChallenge");
@@ -67,6 +69,7 @@ public static partial class SceneTable
 			OnClick(dailyScreen.m_PlayButtonGlowing, daily.gameObject, "PlayButtonPressed");
 			OnClick(dailyScreen.m_RewardsButton, daily.gameObject, "RewardsButtonPressed");
 			Button(daily.gameObject, "Back", "DailyChallenge", "Back");
+			LeaderboardDisplay(dailyScreen.m_LeaderboardPanel, dailyScreen.m_LeaderboardView);
 		}
 
 		Transform coop = root.transform.Find("CoopChallenge");
@@ -76,6 +79,7 @@ public static partial class SceneTable
 			OnClick(coopScreen.m_PlayPriorityMissionButton, coop.gameObject, "PlayButtonPressed");
 			OnClick(coopScreen.m_MorePriorityMissionsButton, coop.gameObject, "FindPriorityMissionsButtonPressed");
 			OnClick(coopScreen.m_RewardsButton, coop.gameObject, "RewardsButtonPressed");
+			LeaderboardDisplay(coop.gameObject, coopScreen.m_LeaderboardView);
 		}
 
 		Transform scan = root.transform.Find("ScanForPriorityMissions");
@@ -91,6 +95,11 @@ public static partial class SceneTable
 		{
 			MethodButton(rewards.gameObject, "OKButton", rewards.gameObject, "OKButtonPressed");
 		}
+	}
+
+	static void LeaderboardDisplay(GameObject parent, PTLeaderboardView view)
+	{
+		Child(parent, "LeaderboardDisplay", "PTLeaderboardDisplay").GetComponent<PTLeaderboardDisplay>().m_LBView = view;
 	}
 
 	// makes a scene object a button whose click calls a method on a target, as UIScreenButton's onClickTarget does
