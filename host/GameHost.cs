@@ -12,6 +12,7 @@ public static class GameHost
         Application.ResetDataPath();
         PlayerPrefs.Reload();
         EngineLoop.SceneBuilder = SceneTable.Build;
+        EngineLoop.AssetProvider = SceneTable.Asset;
         EngineLoop.LoadNow(SceneTable.FirstScene, false);
     }
 
@@ -20,21 +21,44 @@ public static class GameHost
         EngineLoop.Run(seconds);
     }
 
+    // "name#n/rest" is the n-th of the active objects of that name (copies made of one object included), then rest inside it
     public static GameObject FindActive(string nameOrPath)
     {
-        GameObject go = GameObject.Find(nameOrPath);
-        if (go != null)
+        int hash = nameOrPath.IndexOf('#');
+        if (hash > 0)
         {
-            return go;
+            int slash = nameOrPath.IndexOf('/', hash);
+            string rest = slash < 0 ? null : nameOrPath.Substring(slash + 1);
+            int nth = int.Parse(nameOrPath.Substring(hash + 1, (slash < 0 ? nameOrPath.Length : slash) - hash - 1));
+            GameObject copy = FindActive(nameOrPath.Substring(0, hash), nth, null);
+            return rest == null || copy == null ? copy : FindActive(rest, 1, copy.transform);
         }
+        return GameObject.Find(nameOrPath) ?? FindActive(nameOrPath, 1, null);
+    }
+
+    static GameObject FindActive(string nameOrPath, int nth, Transform inside)
+    {
         foreach (GameObject candidate in EngineLoop.SceneObjects())
         {
-            if (candidate.activeInHierarchy && (candidate.name == nameOrPath || PathOf(candidate).EndsWith("/" + nameOrPath)))
+            if (candidate.activeInHierarchy && Within(candidate.transform, inside)
+                && (candidate.name == nameOrPath || candidate.name == nameOrPath + "(Clone)" || PathOf(candidate).EndsWith("/" + nameOrPath)) && --nth == 0)
             {
                 return candidate;
             }
         }
         return null;
+    }
+
+    static bool Within(Transform t, Transform inside)
+    {
+        for (; t != null; t = t.parent)
+        {
+            if (t == inside)
+            {
+                return true;
+            }
+        }
+        return inside == null;
     }
 
     static string PathOf(GameObject go)

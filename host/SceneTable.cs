@@ -68,11 +68,13 @@ public static partial class SceneTable
 	static readonly string[][] s_ScreenButtons =
 	{
 		new[] { "MainMenu", "Play", "FrontEnd_MainMenu_DevMenu:DevMenu" },
-		new[] { "ChallengeMap", "Back", "EnergyRefill", "GotoShop" },
+		new[] { "ChallengeMap", "Back", "EnergyRefill", "GotoShop", "WeaponsButton:WeaponsButtonPressed" },
 		new[] { "CurrencyDealInterstitial", "ActionButton:ActionButtonPressed", "IgnoreButton:IgnoreButtonPressed" },
 		new[] { "EnergyRefill", "Back", "GotoShop", "BuyButton:BuyButtonPressed" },
 		new[] { "PlayerProfile", "Back" },
 		new[] { "ShopSelect", "Back" },
+		new[] { "WeaponSelect", "Back", "GotoShop", "EnergyRefill" },
+		new[] { "WeaponDetails", "Back", "GotoShop", "EnergyRefill" },
 		new[] { "VIP", "Back" },
 		new[] { "OnlineChallenges", "Back" },
 		new[] { "Liveness", "Back" },
@@ -87,6 +89,26 @@ public static partial class SceneTable
 		{ "HUD", BuildHUD },
 		{ "InGameUI", BuildInGameUI },
 	};
+
+	// prefabs that the code loads by name: path prefix, and the components that the code gets from them
+	static readonly string[,] s_Assets =
+	{
+		{ "GunPrefabs/GunModels/GunModel_", "GunModel" },
+		{ "GunPrefabs/", "Weapon" },
+	};
+
+	public static UnityEngine.Object Asset(string path, Type type)
+	{
+		for (int i = 0; i < s_Assets.GetLength(0) && type.IsAssignableFrom(typeof(GameObject)); i++)
+		{
+			if (path.StartsWith(s_Assets[i, 0]))
+			{
+				string component = s_Assets[i, 1];
+				return EngineLoop.BuildAsset(() => Make(path.Substring(path.LastIndexOf('/') + 1), component));
+			}
+		}
+		return null;
+	}
 
 	public static bool Build(string scene)
 	{
@@ -117,6 +139,7 @@ public static partial class SceneTable
 		blurBackground.SetActive(false);
 		Screens(root, s_FrontEndScreens);
 		ChallengeMapLayout(root.transform.Find("ChallengeMap"));
+		ArmouryLayout(root);
 		ScreenButtons(root);
 
 		GameObject map = Make("[MapScene]");

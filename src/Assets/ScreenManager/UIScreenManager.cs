@@ -257,6 +257,13 @@ public class UIScreenManager
 		}
 		m_CurrentScreen = screen;
 		screen.InternalEnter(eActivateType == EUIScreenActivate.SkipFadeIn, eActivateType != EUIScreenActivate.DoNotAddToBackStack);
+
+		// the info bar (wallet, energy, back and buy buttons) stands over each screen
+		PTGlobalInfoBar infoBar = PTGlobalInfoBar.GetInstance();
+		if (infoBar != null)
+		{
+			infoBar.Show(true, screen.InfoBuyButton);
+		}
 	}
 
 	// a screen leaves by itself (a pop-up whose time is up, a dialog that closes)
