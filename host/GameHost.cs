@@ -109,6 +109,12 @@ public static class GameHost
                 }
             }
         }
+        GameObject banner = FindActive("Global_Dialog_Achievement");
+        if (banner != null)
+        {
+            Dialog_Achievement dialog = banner.GetComponent<Dialog_Achievement>();
+            sb.Append("\nbanner: ").Append(dialog.m_title.text).Append(" / ").Append(dialog.m_message.text);
+        }
         UIScreen modal = manager.GetCurrentModalDialog();
         if (modal != null)
         {

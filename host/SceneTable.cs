@@ -30,6 +30,7 @@ public static partial class SceneTable
 		{ "FreeGold", "UIScreen_FreeGold" },
 		{ "Achievements", "UIScreen_WPAchievements" },
 		{ "Credits", "UIScreen_Credits" },
+		{ "Options", "UIScreen_Options" },
 		{ "Announcement", "UIScreen_Announcement" },
 		{ "OnlineChallenges", "UIScreen_OnlineChallenges" },
 		{ "DailyChallenge", "UIScreen_DailyChallenge" },
@@ -67,11 +68,15 @@ public static partial class SceneTable
 	// buttons of the screens: "Name" reaches the screen's ButtonPressed("Name"), "Name:Method" calls the method
 	static readonly string[][] s_ScreenButtons =
 	{
-		new[] { "MainMenu", "Play", "FrontEnd_MainMenu_DevMenu:DevMenu" },
+		new[] { "MainMenu", "Play", "Options", "FrontEnd_MainMenu_DevMenu:DevMenu" },
 		new[] { "ChallengeMap", "Back", "EnergyRefill", "GotoShop" },
 		new[] { "CurrencyDealInterstitial", "ActionButton:ActionButtonPressed", "IgnoreButton:IgnoreButtonPressed" },
 		new[] { "EnergyRefill", "Back", "GotoShop", "BuyButton:BuyButtonPressed" },
-		new[] { "PlayerProfile", "Back" },
+		new[] { "PlayerProfile", "Back", "OkButton:OkButtonPressed" },
+		new[] { "ChallengeMap", "ProfileButton:ProfileButtonPressed" },
+		new[] { "Options", "Back", "Credits", "Achievements" },
+		new[] { "Credits", "ExitEarly" },
+		new[] { "Achievements", "Back" },
 		new[] { "ShopSelect", "Back" },
 		new[] { "VIP", "Back" },
 		new[] { "OnlineChallenges", "Back" },
@@ -118,6 +123,7 @@ public static partial class SceneTable
 		Screens(root, s_FrontEndScreens);
 		ChallengeMapLayout(root.transform.Find("ChallengeMap"));
 		ScreenButtons(root);
+		ExtrasFrontEnd(root);
 
 		GameObject map = Make("[MapScene]");
 		Child(map, "Origin");
@@ -136,6 +142,7 @@ public static partial class SceneTable
 		Child(global, "GlobalInfoBar", "PTGlobalInfoBar");
 		Child(global, "GlobalButtonBar", "PTGlobalButtonBar");
 		MessageBoxButtons(root);
+		ExtrasGlobal(global, root);
 	}
 
 	static void BuildHUD()

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The first front-end screen: the way on to the challenge map, and the dev menu in debug builds.
+/// The first front-end screen: the way on to the challenge map and the options, and the dev menu in debug builds.
 /// </summary>
 public class UIScreen_MainMenu : UIScreen
 {
@@ -10,6 +10,10 @@ public class UIScreen_MainMenu : UIScreen
 		if (strButton == "Play")
 		{
 			m_ScreenManager.ActivateScreen("ChallengeMap");
+		}
+		else if (strButton == "Options")
+		{
+			m_ScreenManager.ActivateScreen("Options");
 		}
 		else if (strButton == "DevMenu")
 		{

@@ -38,7 +38,7 @@ public class UIScreen_WPAchievements : UIScreen
     public static UIScreen_WPAchievements GetInstance() { return s_Instance; }
 
     public override void Process(float fTimeStep) { }
-    public override void Enter() { PopulateAchievementsList(); }
+    public override void Enter() { populated = false; }
 
     private void PopulateScores()
     {
