@@ -30,6 +30,7 @@ public static partial class SceneTable
 		{ "FreeGold", "UIScreen_FreeGold" },
 		{ "Achievements", "UIScreen_WPAchievements" },
 		{ "Credits", "UIScreen_Credits" },
+		{ "Options", "UIScreen_Options" },
 		{ "Announcement", "UIScreen_Announcement" },
 		{ "SignEveryday", "UIScreen_SignEveryday" },
 		{ "OnlineChallenges", "UIScreen_OnlineChallenges" },
@@ -68,11 +69,15 @@ public static partial class SceneTable
 	// buttons of the screens: "Name" reaches the screen's ButtonPressed("Name"), "Name:Method" calls the method
 	static readonly string[][] s_ScreenButtons =
 	{
-		new[] { "MainMenu", "Play", "FrontEnd_MainMenu_DevMenu:DevMenu" },
+		new[] { "MainMenu", "Play", "Options", "FrontEnd_MainMenu_DevMenu:DevMenu" },
 		new[] { "ChallengeMap", "Back", "EnergyRefill", "GotoShop", "WeaponsButton:WeaponsButtonPressed" },
 		new[] { "CurrencyDealInterstitial", "ActionButton:ActionButtonPressed", "IgnoreButton:IgnoreButtonPressed" },
 		new[] { "EnergyRefill", "Back", "GotoShop", "BuyButton:BuyButtonPressed" },
-		new[] { "PlayerProfile", "Back" },
+		new[] { "PlayerProfile", "Back", "OkButton:OkButtonPressed" },
+		new[] { "ChallengeMap", "ProfileButton:ProfileButtonPressed" },
+		new[] { "Options", "Back", "Credits", "Achievements" },
+		new[] { "Credits", "ExitEarly" },
+		new[] { "Achievements", "Back" },
 		new[] { "ShopSelect", "Back" },
 		new[] { "WeaponSelect", "Back", "GotoShop", "EnergyRefill" },
 		new[] { "WeaponDetails", "Back", "GotoShop", "EnergyRefill" },
@@ -144,6 +149,7 @@ public static partial class SceneTable
 		ArmouryLayout(root);
 		ScreenButtons(root);
 		OnlineLayout(frontEnd, root);
+		ExtrasFrontEnd(root);
 
 		GameObject map = Make("[MapScene]");
 		Child(map, "Origin");
@@ -162,6 +168,7 @@ public static partial class SceneTable
 		Child(global, "GlobalInfoBar", "PTGlobalInfoBar");
 		Child(global, "GlobalButtonBar", "PTGlobalButtonBar");
 		MessageBoxButtons(root);
+		ExtrasGlobal(global, root);
 	}
 
 	static void BuildHUD()
