@@ -103,6 +103,7 @@ public static partial class SceneTable
 	{
 		GameObject booter = Make("[Booter]", "BootManager");
 		Child(booter, "Splash", "UITexture", "PlatformSplashScreen");
+		Make("[Initialisers]", "Sky_setting", "PTInAppPurchasing");
 	}
 
 	static void BuildFrontEnd()
@@ -118,6 +119,7 @@ public static partial class SceneTable
 		Screens(root, s_FrontEndScreens);
 		ChallengeMapLayout(root.transform.Find("ChallengeMap"));
 		ScreenButtons(root);
+		ShopLayout(root);
 
 		GameObject map = Make("[MapScene]");
 		Child(map, "Origin");

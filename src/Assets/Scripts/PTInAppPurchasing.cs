@@ -277,6 +277,38 @@ public class PTInAppPurchasing : MonoBehaviour
         IapNameCn.Add("Deal_3", "超能礼包");
         IapNameCn.Add("CrazyDeal_1", "超值礼包");
         IapNameCn.Add("CrazyDeal_2", "疯狂大礼包");
+        AndroidInterface.PurchaseFinished += AndroidPurchaseFinished;
+    }
+
+    // The Android billing bridge answers each AndroiaStartPurchase here. A paid answer grants the item, and the
+    // first pack of gold or of coins bought ends the first-buy doubling of that currency.
+    private static void AndroidPurchaseFinished(string strGameID, bool bPaid)
+    {
+        s_Purchase = strGameID;
+        s_PurchaseID = strGameID;
+        PurchaseResult(bPaid ? EPurchaseResult.Succeeded : EPurchaseResult.Failed, strGameID);
+
+        string strMessage = Text.Get("STR_PURCHASE_FAILED");
+        if (bPaid)
+        {
+            ECurrencyType eType = GetIAPItem(strGameID).Type;
+            GameData.GetInstance().PurchaseMade(strGameID);
+            if (eType == ECurrencyType.Gold)
+            {
+                Sky_setting.buy_gold_double = 1;
+                relaseItem("Gold");
+            }
+            else if (eType == ECurrencyType.Cash)
+            {
+                Sky_setting.buy_coin_double = 1;
+                relaseItem("Coins");
+            }
+            GameData.GetInstance().Save();
+            strMessage = Text.Get("STR_PURCHASE_SUCCEEDED") + GetProductTitle(strGameID);
+        }
+
+        UIScreen_Dialog_MessageBoxMedium.GetInstance().Setup(GetProductTitle(strGameID), strMessage, true, true, null, null);
+        UIScreenManager.GetInstance().ActivateScreen("Dialog_MessageBoxMedium", EUIScreenActivate.ActivateModalDialog);
     }
 
 

@@ -39,10 +39,17 @@ public class BootManager : MonoBehaviour
 		Log("boot started");
 	}
 
+	// data files that the game reads from the persistent data path, copied there from Resources
+	static readonly string[] s_DataFiles = { "LuckDrawData.xml", "LivenessData.xml", "ModPriceData.xml" };
+
 	void Start()
 	{
 		GameData.GetInstance();
 		Log("game data loaded");
+		foreach (string strFile in s_DataFiles)
+		{
+			FileUtility.SaveFileToPersistentDataPath(strFile, strFile);
+		}
 	}
 
 	void Update()

@@ -1687,7 +1687,7 @@ public class GameData
     public void PurchaseMade(string strID, bool restorePurchase = false)
     {
         IAPItem item = PTInAppPurchasing.GetIAPItem(strID);
-        if (item.Type == ECurrencyType.Cash)
+        if (item.Type == ECurrencyType.Invalid)
         {
             if (item.SubType == EIAPSubType.Deal)
             {
