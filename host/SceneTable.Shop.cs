@@ -34,16 +34,25 @@ public static partial class SceneTable
 		}
 	}
 
-	// the shop bar: six gold and six coin packs, the limited-time deal, and the ways on to the other shops
+	// the shop bar: six gold and six coin packs with their art (its own sticker and ribbon), the limited-time
+	// deal, and the ways on to the other shops
 	static void ShopSelectLayout(Transform screen)
 	{
 		UIScreen_ShopSelect shop = screen.GetComponent<UIScreen_ShopSelect>();
+		GameObject art = EngineLoop.BuildAsset(() => Make("ShopTileArt", "ShopPanelAssetOveride"));
+		art.GetComponent<ShopPanelAssetOveride>().m_OverideSticker = true;
+		art.GetComponent<ShopPanelAssetOveride>().m_OverideRibbon = true;
 		shop.m_GoldPanels = new ShopPanel[6];
 		shop.m_CoinPanels = new ShopPanel[6];
 		for (int i = 0; i < 6; i++)
 		{
 			shop.m_GoldPanels[i] = ShopTile(shop.m_ShopBar, "Gold_" + i, "PurchasePressed").GetComponent<ShopPanel>();
 			shop.m_CoinPanels[i] = ShopTile(shop.m_ShopBar, "Coins_" + i, "PurchasePressed").GetComponent<ShopPanel>();
+			foreach (ShopPanel panel in new[] { shop.m_GoldPanels[i], shop.m_CoinPanels[i] })
+			{
+				Object.DestroyImmediate(panel.m_ItemPrefab);
+				panel.m_ItemPrefab = art;
+			}
 		}
 		Clickable(shop.m_DealPanel.gameObject, shop.m_DealPanel.gameObject, "PurchasePressed");
 		Child(screen.gameObject, "DoubleLable", "Sky_DoubleLable");
@@ -69,6 +78,8 @@ public static partial class SceneTable
 		Clickable(tile, tile, method);
 		Clickable(panel.m_MainButton, tile, method);
 		Child(panel.m_InviteFriends, "Label", "UILabel");
+		Object.DestroyImmediate(panel.m_ItemGameObject);
+		panel.m_ItemGameObject = null;
 		return tile;
 	}
 
