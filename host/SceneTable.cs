@@ -132,6 +132,7 @@ public static partial class SceneTable
 		GameObject booter = Make("[Booter]", "BootManager");
 		Child(booter, "Splash", "UITexture", "PlatformSplashScreen");
 		BuildPlatformServices();
+		Make("[Initialisers]", "Sky_setting", "PTInAppPurchasing");
 	}
 
 	static void BuildFrontEnd()
@@ -150,6 +151,7 @@ public static partial class SceneTable
 		ScreenButtons(root);
 		OnlineLayout(frontEnd, root);
 		ExtrasFrontEnd(root);
+		ShopLayout(root);
 
 		GameObject map = Make("[MapScene]");
 		Child(map, "Origin");
