@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -54,11 +55,48 @@ public static class GameHost
         {
             return false;
         }
+        Vector2 point;
+        if (!TakesClicks(go) && SeenAt(go, out point))
+        {
+            // an object of a 3D scene, such as a map pin, takes the touch that the game's code tests for
+            Touch(point, point, 0);
+            return true;
+        }
         go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         EngineLoop.Step();
         return true;
+    }
+
+    static bool TakesClicks(GameObject go)
+    {
+        foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
+        {
+            BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            if (b.GetType().GetMethod("OnClick", flags) != null || b.GetType().GetMethod("OnPress", flags) != null)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    // the screen point where a camera's ray meets the object's collider before any other
+    static bool SeenAt(GameObject go, out Vector2 point)
+    {
+        foreach (Camera camera in Camera.allCameras)
+        {
+            Vector3 p = camera.WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
+            RaycastHit hit;
+            if (p.z > 0.0f && Physics.Raycast(camera.ScreenPointToRay(p), out hit) && hit.collider.gameObject == go)
+            {
+                point = p;
+                return true;
+            }
+        }
+        point = Vector2.zero;
+        return false;
     }
 
     public static void Touch(Vector2 from, Vector2 to, int frames)
@@ -96,6 +134,10 @@ public static class GameHost
         {
             sb.Append("\nscreen: ").Append(current.GetName()).Append(" (").Append(current.GetState()).Append(")");
             AppendLabels(sb, current);
+            if (current is UIScreen_ChallengeMap)
+            {
+                AppendMap(sb, ((UIScreen_ChallengeMap)current).m_MainMenuCamera.GetComponent<Camera>());
+            }
         }
         PTGlobalInfoBar infoBar = PTGlobalInfoBar.GetInstance();
         if (infoBar != null && infoBar.IsVisible() && infoBar.m_RootObject.activeInHierarchy)
@@ -125,6 +167,27 @@ public static class GameHost
             if (label.enabled && !string.IsNullOrEmpty(label.text))
             {
                 sb.Append("\n  ").Append(label.name).Append(": ").Append(label.text);
+            }
+        }
+    }
+
+    // the map's pins and star gates as the player sees them: where to touch them, locks, stars, gate counts
+    static void AppendMap(StringBuilder sb, Camera camera)
+    {
+        foreach (FrontEndMapChallenge pin in UnityEngine.Object.FindObjectsOfType<FrontEndMapChallenge>())
+        {
+            Vector3 p = camera.WorldToScreenPoint(pin.transform.position);
+            int stars = Array.FindAll(pin.m_aStars, s => s.gameObject.activeSelf && s.spriteName == "Star_Filled").Length;
+            sb.AppendFormat(CultureInfo.InvariantCulture, "\n  pin {0} at {1:0} {2:0}: ", pin.name, p.x, p.y);
+            sb.Append(pin.m_Lock.gameObject.activeSelf ? "locked" : pin.m_Label.text + ", stars " + stars);
+        }
+        foreach (FrontEndMapStargate gate in UnityEngine.Object.FindObjectsOfType<FrontEndMapStargate>())
+        {
+            if (gate.m_AssociatedLink != null && gate.m_AssociatedLink.m_Stargate == gate)
+            {
+                Vector3 p = camera.WorldToScreenPoint(gate.transform.position);
+                sb.AppendFormat(CultureInfo.InvariantCulture, "\n  gate {0} at {1:0} {2:0}: ", gate.name, p.x, p.y);
+                sb.Append(gate.IsUnlocked() ? "open" : (gate.m_Label.gameObject.activeSelf ? gate.m_Label.text : "closed") + (gate.collider.enabled ? ", unlock now" : ""));
             }
         }
     }

@@ -86,6 +86,7 @@ public static partial class SceneTable
 		{ "Global", BuildGlobal },
 		{ "HUD", BuildHUD },
 		{ "InGameUI", BuildInGameUI },
+		{ Globals.SCENE_LOADING_SCREEN, () => Make("[LoadingScreen]", "LoadingScreen") },
 	};
 
 	public static bool Build(string scene)
@@ -116,14 +117,8 @@ public static partial class SceneTable
 		Child(blurBackground, "ScreenBlurQuad", "UITexture");
 		blurBackground.SetActive(false);
 		Screens(root, s_FrontEndScreens);
-		ChallengeMapLayout(root.transform.Find("ChallengeMap"));
 		ScreenButtons(root);
-
-		GameObject map = Make("[MapScene]");
-		Child(map, "Origin");
-		Child(map, "MapBG");
-		GameObject mapCamera = Child(map, "MapCamera", "Camera", "FEScreenBlur");
-		mapCamera.tag = "MainCamera";
+		MapScene(root);
 	}
 
 	static void BuildGlobal()
@@ -153,38 +148,6 @@ public static partial class SceneTable
 		Child(inGame, "InGameUI_BlurredScreenCapture", "UITexture");
 		Screens(root, s_InGameScreens);
 		root.SetActive(false);
-	}
-
-	// the map's layout: its challenge pins in map order, the sounds and buttons that the screen looks up
-	static readonly string[] s_MapChallenges = { "BarnI", "BarnII", "FarmI", "FarmII", "StablesIII" };
-
-	static void ChallengeMapLayout(Transform screen)
-	{
-		if (screen == null)
-		{
-			return;
-		}
-		UIScreen_ChallengeMap map = screen.GetComponent<UIScreen_ChallengeMap>();
-		screen.gameObject.AddComponent<AudioSource>();
-		screen.gameObject.AddComponent<AudioSource>();
-		Wire(Add(map.m_MapRoot, Type("UIRoot")), 0);
-		map.m_MapRoot.GetComponent<UIRoot>().manualHeight = 640;
-		for (int i = 0; i < s_MapChallenges.Length; i++)
-		{
-			GameObject pin = Child(map.m_MapRoot, s_MapChallenges[i], "FrontEndMapChallenge");
-			pin.transform.localPosition = new Vector3(i * 300.0f, 0.0f, 0.0f);
-			FrontEndMapChallenge challenge = pin.GetComponent<FrontEndMapChallenge>();
-			challenge.m_ChallengeID = s_MapChallenges[i];
-			challenge.m_MapCameraTransform = map.m_MapCameraTransform;
-			challenge.m_Lock.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-			challenge.m_aStars = new UISprite[3];
-			for (int star = 0; star < 3; star++)
-			{
-				challenge.m_aStars[star] = Child(pin, "Star" + star, "UISprite").GetComponent<UISprite>();
-			}
-		}
-		Wire(Add(map.m_SignboardButton, Type("UIScreenButton")), 0);
-		map.m_MapScrollBounds.AddComponent<BoxCollider>().size = new Vector3(s_MapChallenges.Length * 300.0f + 600.0f, 640.0f, 1.0f);
 	}
 
 	// the buttons of the message boxes call their screen's methods, as UIScreenButton does
