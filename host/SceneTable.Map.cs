@@ -8,7 +8,7 @@ public static partial class SceneTable
 {
 	// the map's pins in map order, and the stars that the gate on the link to the next pin asks for
 	static readonly string[] s_MapChallenges = { "BarnI", "BarnII", "FarmI", "FarmII", "StablesIII" };
-	static readonly int[] s_MapGateStars = { 1, 3, 6, 9 };
+	static readonly int[] s_MapGateStars = { 1, 7, 9, 12 };
 
 	const float c_fMapPinSpacing = 600.0f;
 
@@ -23,8 +23,11 @@ public static partial class SceneTable
 		mapCamera.GetComponent<TweenTransformByObjects>().enabled = false;
 		mapCamera.GetComponent<MainMenuCamera>().m_MapCamera = cameraTransform;
 
-		GameObject origin = Child(map, "Origin", "UIRoot");
+		GameObject origin = Child(map, "Origin", "UIRoot", "ChallengeMapGrid");
 		origin.GetComponent<UIRoot>().manualHeight = 640;
+		ChallengeMapGrid grid = origin.GetComponent<ChallengeMapGrid>();
+		grid.m_NewFeaturePicNames = new[] { "MachineGun" };
+		grid.m_NewFeaturePicTexts = new[] { Resources.Load("MachineGun", typeof(Texture2D)) as Texture2D };
 		MapBackground(map, cameraTransform);
 
 		Transform screen = frontEndRoot.transform.Find("ChallengeMap");
@@ -78,6 +81,7 @@ public static partial class SceneTable
 		mapScreen.m_LinksRoot = links;
 
 		ChallengeDetailsLayout(frontEndRoot.transform.Find("ChallengeDetails"));
+		InterstitialButtons(frontEndRoot.transform.Find("Interstitial"));
 
 		// away from the 2D screens, so that the map camera's rays only meet the map
 		map.transform.position = new Vector3(0.0f, 100.0f, 0.0f);
@@ -105,7 +109,7 @@ public static partial class SceneTable
 		}
 		// a new feature's picture and its changing text, shown while the mission is unplayed
 		pin.m_NewFeaturePanel = Child(go, "NewFeature");
-		Child(pin.m_NewFeaturePanel, "Picture", "UITexture");
+		Child(pin.m_NewFeaturePanel, "Picture", "UITexture").GetComponent<UITexture>().material = new Material();
 		Child(pin.m_NewFeaturePanel, "Text", "UILabel", "NewFeatureChangingText");
 		pin.m_newFeatureGlow = Child(go, "NewFeatureGlow", "UISprite");
 		Wire(pin, 0);
@@ -148,5 +152,14 @@ public static partial class SceneTable
 		}
 		Button(screen.gameObject, "Back", "ChallengeDetails", "Back");
 		Button(screen.gameObject, "EnergyRefill", "ChallengeDetails", "EnergyRefill");
+	}
+
+	// the story snippet's page buttons
+	static void InterstitialButtons(Transform screen)
+	{
+		UIScreen_Interstitial interstitial = screen.GetComponent<UIScreen_Interstitial>();
+		MethodButton(interstitial.m_NextButton, "NextButton", screen.gameObject, "NextButtonPressed");
+		MethodButton(interstitial.m_ActionButton, "ActionButton", screen.gameObject, "ActionButtonPressed");
+		MethodButton(interstitial.m_CloseButton, "CloseButton", screen.gameObject, "CloseButtonPressed");
 	}
 }

@@ -1,0 +1,243 @@
+using UnityEngine;
+using Xunit;
+
+public class MapTests
+{
+    static UIScreenManager Manager
+    {
+        get { return UIScreenManager.GetInstance(); }
+    }
+
+    static GameDataChallenge Challenge(string id)
+    {
+        return GameData.GetInstance().FindChallengeByID(id);
+    }
+
+    static string Current()
+    {
+        return Manager.GetCurrentScreen() == null ? null : Manager.GetCurrentScreen().GetName();
+    }
+
+    static string Modal()
+    {
+        return Manager.GetCurrentModalDialog() == null ? null : Manager.GetCurrentModalDialog().GetName();
+    }
+
+    // a player's way from the main menu to the map, turning down the deals on the way
+    static void ToMap()
+    {
+        GameHost.Click("Play");
+        for (int i = 0; i < 10 && Current() != "ChallengeMap"; i++)
+        {
+            GameHost.Wait(1.0f);
+            GameHost.Click("IgnoreButton");
+        }
+        GameHost.Wait(2.0f);
+        Assert.Equal("ChallengeMap", Current());
+    }
+
+    // where the player sees a map object, through the map camera
+    static void TouchOnMap(string name)
+    {
+        Camera camera = UIScreen_ChallengeMap.GetInstance().m_MainMenuCamera.GetComponent<Camera>();
+        Vector3 p = camera.WorldToScreenPoint(GameObject.Find(name).transform.position);
+        GameHost.Touch(p, p, 0);
+        GameHost.Wait(1.0f);
+    }
+
+    // back from a mission that earned three stars in each named challenge: the loading screen, then the map
+    // runs its unlock show, with its reward boxes, story snippets and deals answered as a player would
+    static void ReturnFromMissions(TestGame game, params string[] ids)
+    {
+        foreach (string id in ids)
+        {
+            Challenge(id).SkipChallenge();
+        }
+        Globals.SetNextScene(Globals.SCENE_FRONT_END);
+        Globals.RunLoadingScreen();
+        GameHost.Wait(3.0f);
+        for (int i = 0; i < 20; i++)
+        {
+            GameHost.Click("OkButton");
+            GameHost.Click("CloseButton");
+            GameHost.Click("IgnoreButton");
+            GameHost.Wait(1.0f);
+        }
+        Assert.Equal("ChallengeMap", Current());
+    }
+
+    // the line of the screen printout that shows a map object
+    static string MapLine(string start)
+    {
+        foreach (string line in GameHost.Screen().Split('\n'))
+        {
+            if (line.Trim().StartsWith(start))
+            {
+                return line.Trim();
+            }
+        }
+        return null;
+    }
+
+    [Fact]
+    public void ATouchOnAPinOpensItsDetailsAndALockedPinDoesNot()
+    {
+        Fresh.Run(TouchPins);
+    }
+
+    static void TouchPins()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            ToMap();
+            TouchOnMap("BarnII");
+            Assert.Equal("ChallengeMap", Current());
+
+            TouchOnMap("BarnI");
+            Assert.Equal("ChallengeDetails", Current());
+            Assert.Contains(Challenge("BarnI").GetName().ToUpper(), UIScreen_ChallengeDetails.GetInstance().m_NameLabel.text);
+            Assert.Contains("ChallengeDetails", GameHost.Screen());
+        }
+    }
+
+    [Fact]
+    public void ReturningWithANewStarUnlocksTheNextMission()
+    {
+        Fresh.Run(NewStarUnlocks);
+    }
+
+    static void NewStarUnlocks()
+    {
+        using (TestGame game = TestGame.AtFrontEnd())
+        {
+            ToMap();
+            Assert.False(Challenge("BarnII").IsUnlocked());
+
+            ReturnFromMissions(game, "BarnI");
+            Assert.True(Challenge("BarnII").IsUnlocked());
+            Assert.EndsWith(Challenge("BarnI").GetName().ToUpper() + ", stars 3", MapLine("pin BarnI "));
+            Assert.EndsWith(Challenge("BarnII").GetName().ToUpper() + ", stars 0", MapLine("pin BarnII "));
+            Assert.EndsWith("locked", MapLine("pin FarmI "));
+            Assert.EndsWith("open", MapLine("gate Stargate: SG001 "));
+        }
+    }
+
+    [Fact]
+    public void AStarGateOpensByStarsAndEarlyForGold()
+    {
+        Fresh.Run(StarGates);
+    }
+
+    static void StarGates()
+    {
+        using (TestGame game = TestGame.AtFrontEnd())
+        {
+            GameDataPlayer player = GameData.GetInstance().GetPlayerData();
+            ToMap();
+            ReturnFromMissions(game, "BarnI", "BarnII");
+            Assert.True(GameData.GetInstance().GetStarGate(0).IsUnlocked());
+            Assert.False(GameData.GetInstance().GetStarGate(1).IsUnlocked());
+            Assert.False(Challenge("FarmI").IsUnlocked());
+
+            // 6 stars of the 7 that the second gate asks: the rest for gold, at 2 a star but 5 at least
+            player.AddCurrency(ECurrencyType.Gold, 10);
+            int gold = player.GetCurrentCurrency(ECurrencyType.Gold);
+            TouchOnMap("Stargate: SG007");
+            Assert.Equal("MessageBox", Modal());
+            Assert.True(GameHost.Click("YesButton"));
+            for (int i = 0; i < 10; i++)
+            {
+                GameHost.Wait(1.0f);
+                GameHost.Click("OkButton");
+            }
+            Assert.Equal(gold - 5, player.GetCurrentCurrency(ECurrencyType.Gold));
+            Assert.True(GameData.GetInstance().GetStarGate(1).IsUnlocked());
+            Assert.True(Challenge("FarmI").IsUnlocked());
+        }
+    }
+
+    [Fact]
+    public void StartChecksEnergyAndLoadsTheLevelElseOffersARefill()
+    {
+        Fresh.Run(StartMission);
+    }
+
+    static void StartMission()
+    {
+        using (TestGame game = TestGame.AtFrontEnd())
+        {
+            Energy energy = GameData.GetInstance().GetEnergy();
+            ToMap();
+            TouchOnMap("BarnI");
+            int full = energy.GetCurrentEnergy();
+            energy.UseEnergy(full);
+            Assert.True(GameHost.Click("PlayButton"));
+            GameHost.Wait(1.0f);
+            Assert.Equal("EnergyRefill", Modal());
+            Assert.Equal("ChallengeDetails", Current());
+
+            Manager.ActivateScreen(null, EUIScreenActivate.CloseModalDialog);
+            energy.AddEnergy(full);
+            GameHost.Wait(1.0f);
+            Assert.True(GameHost.Click("PlayButton"));
+            GameHost.Wait(4.0f);
+            Assert.True(game.Logged("Loading level LoadingScreen"));
+            Assert.True(game.Logged("Loading level Barn"));
+            Assert.Equal("Barn", Application.loadedLevelName);
+            Assert.Equal(Challenge("BarnI"), GameData.GetInstance().GetCurrentChallenge());
+        }
+    }
+
+    [Fact]
+    public void AStorySnippetWhoseConditionIsMetShowsOnce()
+    {
+        Fresh.Run(SnippetOnce);
+    }
+
+    static void SnippetOnce()
+    {
+        using (TestGame game = TestGame.AtFrontEnd())
+        {
+            ToMap();
+            Challenge("BarnI").SkipChallenge();
+            Globals.SetNextScene(Globals.SCENE_FRONT_END);
+            Globals.RunLoadingScreen();
+            for (int i = 0; i < 20 && Current() != "Interstitial"; i++)
+            {
+                GameHost.Wait(1.0f);
+                GameHost.Click("OkButton");
+            }
+            Assert.Equal("Interstitial", Current());
+            Assert.Contains(Text.Get("STR_SNIPPET_PREMIUMWEAPONS_BODY"), GameHost.Screen());
+            Assert.True(GameHost.Click("CloseButton"));
+            GameHost.Wait(2.0f);
+            Assert.True(GameData.GetInstance().HasSnippetBeenDisplayed("PremiumWeaponsStory"));
+
+            game.Log.Clear();
+            ReturnFromMissions(game, "BarnI");
+            Assert.False(game.Logged("Interstitial"));
+        }
+    }
+
+    [Fact]
+    public void TheLoadingScreenShowsATipThenLoadsTheNextScene()
+    {
+        Fresh.Run(LoadingTip);
+    }
+
+    static void LoadingTip()
+    {
+        using (TestGame game = TestGame.AtFrontEnd())
+        {
+            Globals.SetNextLevel(Challenge("FarmI"));
+            Globals.RunLoadingScreen();
+            GameHost.Wait(0.1f);
+            Assert.True(game.Logged("Loading level LoadingScreen"));
+            string tip = game.Log.Find(l => l.StartsWith("Loading tip: "));
+            Assert.NotNull(tip);
+            Assert.DoesNotContain("[MISSING!]", tip);
+            Assert.True(game.Logged("Loading level Farm"));
+            Assert.Equal("Farm", Globals.GetCurrentScene());
+        }
+    }
+}
