@@ -50,7 +50,11 @@ public static class GameHost
 
     public static bool Click(string nameOrPath)
     {
-        GameObject go = FindActive(nameOrPath);
+        return Click(FindActive(nameOrPath));
+    }
+
+    public static bool Click(GameObject go)
+    {
         if (go == null || go.GetComponent<Collider>() == null || !go.GetComponent<Collider>().enabled)
         {
             return false;

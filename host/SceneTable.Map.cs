@@ -162,4 +162,19 @@ public static partial class SceneTable
 		MethodButton(interstitial.m_ActionButton, "ActionButton", screen.gameObject, "ActionButtonPressed");
 		MethodButton(interstitial.m_CloseButton, "CloseButton", screen.gameObject, "CloseButtonPressed");
 	}
+
+	// the perk choice before a mission: the panel that the dialog copies for each unlocked perk, the
+	// blessing's panel and the start button
+	static void PerkSelectLayout(Transform screen)
+	{
+		UIScreen_Dialog_PerkSelect dialog = screen.GetComponent<UIScreen_Dialog_PerkSelect>();
+		PerkPanel template = dialog.PerkItemTemplate.AddComponent<PerkPanel>();
+		template.m_PerkPanelType = PerkPanelType.Perk;
+		template.SelectButton = MethodButton(template.gameObject, "SelectButton", template.gameObject, "SelectButtonPressed");
+		template.DeselectButton = MethodButton(template.gameObject, "DeselectButton", template.gameObject, "DeselectButtonPressed");
+		MethodButton(template.gameObject, "BuyButton", template.gameObject, "BuyButtonPressed");
+		Wire(template, 0);
+		MethodButton(dialog.BlessPricePanel.gameObject, "BlessButton", dialog.BlessPricePanel.gameObject, "BlessBuyButtonPressed");
+		MethodButton(dialog.Button_LetsGo, "LetsGoButton", screen.gameObject, "ContinueButtonPressed");
+	}
 }

@@ -147,6 +147,7 @@ public static partial class SceneTable
 		Child(inGame, "InGameUI_Camera", "Camera");
 		Child(inGame, "InGameUI_BlurredScreenCapture", "UITexture");
 		Screens(root, s_InGameScreens);
+		PerkSelectLayout(root.transform.Find("Dialog_PerkSelect"));
 		root.SetActive(false);
 	}
 

@@ -241,3 +241,53 @@ public class MapTests
         }
     }
 }
+
+public class PerkSelectTests
+{
+    [Fact]
+    public void APerkAndABlessingChosenBeforeTheMissionAreInTheDataThatItsStartEquips()
+    {
+        Fresh.Run(PerkChoice);
+    }
+
+    // the level's Gameplay opens the choice over the in-game UI, as Gameplay.Initialize and InGameUI do; the
+    // level's weapon manager (which the level scene holds, and its gun none here) sets the perk slots
+    static void PerkChoice()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            GameData data = GameData.GetInstance();
+            GameDataPlayer player = data.GetPlayerData();
+            UIScreenManager manager = UIScreenManager.GetInstance();
+            Globals.SetNextLevel(data.FindChallengeByID("BarnI"));
+            new GameObject("[WeaponManager]");
+            GameObject root = GameObject.Find("[InGameUI]").transform.Find("InGameUI_Root").gameObject;
+            root.SetActive(true);
+            manager.AddScreens(root, null);
+            data.GetPerkData().PreparePerks(data.GetCurrentChallenge());
+            manager.ActivateScreen("Dialog_PerkSelect", EUIScreenActivate.SkipFadeIn);
+            GameHost.Wait(1.0f);
+            Assert.Equal("Dialog_PerkSelect", manager.GetCurrentScreen().GetName());
+            PerkPanel[] panels = System.Array.FindAll(Object.FindObjectsOfType<PerkPanel>(), p => p.gameObject.activeInHierarchy && p.m_PerkPanelType == PerkPanelType.Perk);
+            Assert.Equal(new[] { "能量饮料", "手雷" }, System.Array.ConvertAll(panels, p => p.NameLabel.text));
+
+            GameDataPerk drinks = data.GetPerkData().GetPerk(EPerk.EnergyDrinks);
+            int cash = player.GetCurrentCurrency(ECurrencyType.Cash);
+            Assert.True(GameHost.Click(panels[0].transform.Find("BuyButton").gameObject));
+            Assert.Equal(cash - drinks.GetPrice(), player.GetCurrentCurrency(ECurrencyType.Cash));
+            Assert.True(GameHost.Click(panels[0].SelectButton));
+            Assert.True(drinks.IsSelected());
+            Assert.Equal(1, data.GetPerkData().GetNumSelected());
+            Assert.True(panels[0].DeselectButton.activeSelf);
+            Assert.False(panels[1].SelectButton.GetComponent<UIScreenButton>().isEnabled);
+
+            // the blessing: a random boost to the weapon, bought for cash, that the start applies
+            cash = player.GetCurrentCurrency(ECurrencyType.Cash);
+            PerkPanel blessing = UIScreen_Dialog_PerkSelect.GetInstance().BlessPricePanel;
+            Assert.True(GameHost.Click("BlessButton"));
+            Assert.Equal(cash - 100, player.GetCurrentCurrency(ECurrencyType.Cash));
+            Assert.Equal(blessing.m_TypeName + blessing.m_StrengthNum + "%", blessing.blessingText.text);
+            Assert.InRange(blessing.m_StrengthNum, 5.0f, 14.0f);
+        }
+    }
+}
