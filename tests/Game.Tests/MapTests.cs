@@ -207,6 +207,7 @@ public class MapTests
                 GameHost.Wait(1.0f);
                 GameHost.Click("OkButton");
             }
+            GameHost.Wait(1.0f);
             Assert.Equal("Interstitial", Current());
             Assert.Contains(Text.Get("STR_SNIPPET_PREMIUMWEAPONS_BODY"), GameHost.Screen());
             Assert.True(GameHost.Click("CloseButton"));
