@@ -137,6 +137,7 @@ public static partial class SceneTable
 	static void ChallengeDetailsLayout(Transform screen)
 	{
 		UIScreen_ChallengeDetails details = screen.GetComponent<UIScreen_ChallengeDetails>();
+		details.m_StoryFace.material = new Material();
 		details.m_Stars = new UISprite[3];
 		for (int star = 0; star < 3; star++)
 		{
