@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 // The challenge map's 3D scene ([MapScene]: camera, pins, links, star gates, backdrop), the mission details

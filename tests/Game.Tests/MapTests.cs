@@ -153,6 +153,13 @@ public class MapTests
             Assert.Equal(gold - 5, player.GetCurrentCurrency(ECurrencyType.Gold));
             Assert.True(GameData.GetInstance().GetStarGate(1).IsUnlocked());
             Assert.True(Challenge("FarmI").IsUnlocked());
+
+            // all twelve stars open the last two gates by stars; the one of index 3 unlocks the second deal
+            IAPDealItem deal = (IAPDealItem)PTInAppPurchasing.GetIAPItem("Deal_2");
+            Assert.False(deal.HasBeenUnlocked());
+            ReturnFromMissions(game, "FarmI", "FarmII");
+            Assert.True(GameData.GetInstance().GetStarGate(3).IsUnlocked());
+            Assert.True(deal.HasBeenUnlocked());
         }
     }
 
