@@ -19,6 +19,7 @@ public static class GameHost
         PlayerPrefs.SetString(ServerAddressRoot.SAVERADDRESS, server);
         PlayerPrefs.SetString(ServerAddressRoot.TIMEADDRESS, server + "/get_stamp_time");
         EngineLoop.SceneBuilder = SceneTable.Build;
+        EngineLoop.SceneKnown = SceneTable.Has;
         EngineLoop.AssetProvider = SceneTable.Asset;
         EngineLoop.LoadNow(SceneTable.FirstScene, false);
     }
@@ -232,6 +233,90 @@ public static class GameHost
         }
     }
 
+    // an active object by name or path, else an inactive one (a pooled or hidden object)
+    static GameObject FindAny(string nameOrPath)
+    {
+        GameObject go = FindActive(nameOrPath);
+        foreach (GameObject candidate in EngineLoop.SceneObjects())
+        {
+            if (go == null && (candidate.name == nameOrPath || PathOf(candidate).EndsWith("/" + nameOrPath)))
+            {
+                go = candidate;
+            }
+        }
+        return go;
+    }
+
+    static bool Shown(Type type)
+    {
+        return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(Vector3) || type == typeof(Color);
+    }
+
+    /// <summary>An object as a behaviour leaves it: its transform, its widgets' and renderers' colours, and the
+    /// public values of the game's own components.</summary>
+    public static string Show(GameObject go)
+    {
+        if (go == null)
+        {
+            return null;
+        }
+        Transform t = go.transform;
+        StringBuilder sb = new StringBuilder(PathOf(go));
+        sb.Append(go.activeInHierarchy ? " (active)" : " (inactive)").Append(" position ").Append(t.localPosition).Append(" rotation ").Append(t.localRotation.eulerAngles).Append(" scale ").Append(t.localScale);
+        foreach (Component c in go.GetComponents<Component>())
+        {
+            if (c is Transform)
+            {
+                continue;
+            }
+            sb.Append("\n  ").Append(c.GetType().Name);
+            if (c is Camera)
+            {
+                sb.Append(" enabled ").Append(((Camera)c).enabled).Append(" pixelRect ").Append(((Camera)c).pixelRect);
+            }
+            if (c is UIWidget)
+            {
+                sb.Append(" colour ").Append(((UIWidget)c).color).Append(" width ").Append(((UIWidget)c).width);
+            }
+            if (c is UILabel)
+            {
+                sb.Append(" text ").Append(((UILabel)c).text);
+            }
+            if (c is Renderer)
+            {
+                sb.Append(" colour ").Append(((Renderer)c).material.color).Append(" castShadows ").Append(((Renderer)c).castShadows).Append(" receiveShadows ").Append(((Renderer)c).receiveShadows);
+            }
+            for (Type type = c.GetType(); type.Assembly == typeof(PTOBBManager).Assembly; type = type.BaseType)
+            {
+                foreach (MemberInfo m in type.GetMembers(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    FieldInfo f = m as FieldInfo;
+                    PropertyInfo p = m as PropertyInfo;
+                    if (f != null && Shown(f.FieldType) || p != null && p.CanRead && p.GetIndexParameters().Length == 0 && Shown(p.PropertyType))
+                    {
+                        sb.Append(' ').Append(m.Name).Append('=').Append(Convert.ToString(f != null ? f.GetValue(c) : p.GetValue(c), CultureInfo.InvariantCulture).Replace("\n", "\\n"));
+                    }
+                }
+            }
+        }
+        return sb.ToString();
+    }
+
+    /// <summary>Sets a public field of one of the object's game components, as the inspector does; returns the object shown.</summary>
+    public static string Set(GameObject go, string field, string value)
+    {
+        foreach (Component c in go == null ? new Component[0] : go.GetComponents<Component>())
+        {
+            FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public);
+            if (f != null && c.GetType().Assembly == typeof(PTOBBManager).Assembly)
+            {
+                f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : Convert.ChangeType(value, f.FieldType, CultureInfo.InvariantCulture));
+                return Show(go);
+            }
+        }
+        return null;
+    }
+
     static float F(string s)
     {
         return float.Parse(s, CultureInfo.InvariantCulture);
@@ -273,13 +358,23 @@ public static class GameHost
                 UIScreenManager.GetInstance().ActivateScreen(rest);
                 EngineLoop.Step();
                 break;
+            case "resize":
+                UnityEngine.Screen.width = int.Parse(words[1]);
+                UnityEngine.Screen.height = int.Parse(words[2]);
+                break;
+            case "show":
+                Console.WriteLine(Show(FindAny(rest)) ?? "> nothing named " + rest);
+                break;
+            case "set":
+                Console.WriteLine(Set(FindAny(words[1]), words[2], string.Join(" ", words, 3, words.Length - 3)) ?? "> no field " + words[2] + " on " + words[1]);
+                break;
             case "network":
                 Application.internetReachability = rest == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
                 break;
             case "quit":
                 return false;
             default:
-                Console.WriteLine("> commands: wait <seconds>, click <name or path>, touch <x> <y>, drag <x1> <y1> <x2> <y2>, key <name>, screen, open <screen>, network on|off, quit");
+                Console.WriteLine("> commands: wait <seconds>, click <name or path>, touch <x> <y>, drag <x1> <y1> <x2> <y2>, key <name>, screen, open <screen>, network on|off, resize <width> <height>, show <name or path>, set <name or path> <field> <value>, quit");
                 break;
         }
         return !EngineLoop.QuitRequested;

@@ -94,7 +94,7 @@ public static partial class SceneTable
 		{ "Global", BuildGlobal },
 		{ "HUD", BuildHUD },
 		{ "InGameUI", BuildInGameUI },
-		{ Globals.SCENE_LOADING_SCREEN, () => Make("[LoadingScreen]", "LoadingScreen") },
+		{ Globals.SCENE_LOADING_SCREEN, () => LoadingScreenBehaviours(Make("[LoadingScreen]", "LoadingScreen")) },
 	};
 
 	// prefabs that the code loads by name: path prefix, and the components that the code gets from them
@@ -117,6 +117,11 @@ public static partial class SceneTable
 		return null;
 	}
 
+	public static bool Has(string scene)
+	{
+		return s_Scenes.ContainsKey(scene);
+	}
+
 	public static bool Build(string scene)
 	{
 		Action build;
@@ -134,6 +139,7 @@ public static partial class SceneTable
 		Child(booter, "Splash", "UITexture", "PlatformSplashScreen");
 		BuildPlatformServices();
 		Make("[Initialisers]", "Sky_setting", "PTInAppPurchasing");
+		Make("font_ch", "font_ch");
 	}
 
 	static void BuildFrontEnd()
@@ -153,6 +159,7 @@ public static partial class SceneTable
 		OnlineLayout(frontEnd, root);
 		ExtrasFrontEnd(root);
 		ShopLayout(root);
+		BehavioursFrontEnd(root);
 	}
 
 	static void BuildGlobal()
@@ -166,6 +173,7 @@ public static partial class SceneTable
 		Child(global, "GlobalButtonBar", "PTGlobalButtonBar");
 		MessageBoxButtons(root);
 		ExtrasGlobal(global, root);
+		BehavioursGlobal(global, root);
 	}
 
 	static void BuildHUD()
@@ -183,6 +191,7 @@ public static partial class SceneTable
 		Child(inGame, "InGameUI_BlurredScreenCapture", "UITexture");
 		Screens(root, s_InGameScreens);
 		PerkSelectLayout(root.transform.Find("Dialog_PerkSelect"));
+		BehavioursInGameUI(root);
 		root.SetActive(false);
 	}
 

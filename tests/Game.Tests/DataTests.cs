@@ -217,11 +217,12 @@ public class DataTests
         }
     }
 
+    // with no "DevMenu" scene in the build, the language comes from the device, not from the saved "Lang"
     [Fact]
-    public void TextComesInTheSavedLanguage()
+    public void TextComesInTheDevicesLanguageAndNotInASavedOne()
     {
         Fresh.Run(Chinese);
-        Fresh.Run(DebugLanguage);
+        Fresh.Run(SavedLanguageIsNotTaken);
     }
 
     static void Chinese()
@@ -234,14 +235,17 @@ public class DataTests
         }
     }
 
-    static void DebugLanguage()
+    static void SavedLanguageIsNotTaken()
     {
+        Application.systemLanguage = SystemLanguage.Chinese;
         using (TestGame game = new TestGame())
         {
             PlayerPrefs.SetInt("Lang", 1);
             PlayerPrefs.Save();
             GameHost.Wait(3.0f);
-            Assert.Equal("STR_ENERGYFULL", Text.Get("STR_ENERGYFULL"));
+            Assert.False(Application.CanStreamedLevelBeLoaded("DevMenu"));
+            Assert.True(game.Logged("Found key for device locale, setting language Chinese"));
+            Assert.Equal("体力已满", Text.Get("STR_ENERGYFULL"));
         }
     }
 

@@ -24,7 +24,7 @@ public class MapTests
     }
 
     // a player's way from the main menu to the map, turning down the deals on the way
-    static void ToMap()
+    internal static void ToMap()
     {
         GameHost.Click("Play");
         for (int i = 0; i < 10 && Current() != "ChallengeMap"; i++)

@@ -44,4 +44,9 @@ public class BetterList<T>
 		}
 		buffer[size++] = item;
 	}
+
+	public void Clear()
+	{
+		size = 0;
+	}
 }

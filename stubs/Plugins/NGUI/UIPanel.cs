@@ -258,7 +258,7 @@ public class UIPanel : UIRect
 			}
 			else
 			{
-				w.ClearChanged();
+				w.UpdateGeometry();
 			}
 		}
 	}

@@ -24,6 +24,8 @@ public class UIWidget : UIRect
 	protected bool mChanged = true;
 	protected UIPanel mPanel;
 
+	public UIGeometry geometry = new UIGeometry();
+
 	UIDrawCall mDrawCall;
 
 	public Color color
@@ -299,8 +301,14 @@ public class UIWidget : UIRect
 	{
 	}
 
-	internal void ClearChanged()
+	// the panel fills a changed widget's geometry, as NGUI does before it draws
+	internal void UpdateGeometry()
 	{
+		if (mChanged)
+		{
+			geometry.Clear();
+			OnFill(geometry.verts, geometry.uvs, geometry.cols);
+		}
 		mChanged = false;
 	}
 

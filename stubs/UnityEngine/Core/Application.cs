@@ -89,7 +89,7 @@ namespace UnityEngine
 
         public static bool CanStreamedLevelBeLoaded(string name)
         {
-            return true;
+            return EngineLoop.SceneKnown != null && EngineLoop.SceneKnown(name);
         }
 
         public static void OpenURL(string url)
