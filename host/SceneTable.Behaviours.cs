@@ -163,6 +163,10 @@ public static partial class SceneTable
 		}
 		foreach (FrontEndMapStargate gate in map.GetComponentsInChildren<FrontEndMapStargate>(true))
 		{
+			if (gate.name != "StargateTemplate" && (gate.m_AssociatedLink == null || gate.m_AssociatedLink.m_Stargate != gate))
+			{
+				continue;
+			}
 			gate.m_aFragments = new StargateFragment[4];
 			for (int i = 0; i < gate.m_aFragments.Length; i++)
 			{
