@@ -173,6 +173,10 @@ public static class GameHost
                 AppendMap(sb, ((UIScreen_ChallengeMap)current).m_MainMenuCamera.GetComponent<Camera>());
             }
         }
+        if (Gameplay.GetInstance() != null && Gameplay.GetInstance().GetHUD() != null)
+        {
+            AppendLevel(sb, Gameplay.GetInstance());
+        }
         PTGlobalInfoBar infoBar = PTGlobalInfoBar.GetInstance();
         if (infoBar != null && infoBar.IsVisible() && infoBar.m_RootObject.activeInHierarchy)
         {
@@ -228,6 +232,27 @@ public static class GameHost
                 Vector3 p = camera.WorldToScreenPoint(gate.transform.position);
                 sb.AppendFormat(CultureInfo.InvariantCulture, "\n  gate {0} at {1:0} {2:0}: ", gate.name, p.x, p.y);
                 sb.Append(gate.IsUnlocked() ? "open" : (gate.m_Label.gameObject.activeSelf ? gate.m_Label.text : "closed") + (gate.collider.enabled ? ", unlock now" : ""));
+            }
+        }
+    }
+
+    // the mission as the player sees it: stage, hearts, score, and where each zombie stands on the screen
+    static void AppendLevel(StringBuilder sb, Gameplay gameplay)
+    {
+        ScoreData score = ScoreData.GetInstance();
+        GameMode mode = gameplay.GetGameMode();
+        Weapon weapon = gameplay.GetPlayer().GetWeapon();
+        sb.AppendFormat("\nplay: stage {0}/{1}, hit points {2}, score {3}, ammo {4}{5}", mode.GetCurrentStage() + 1, mode.GetNumStages(),
+            score.GetHitpoints(), score.GetTotalScore(), weapon.GetLoadedAmmo(), weapon.IsReloading() ? " (reloading)" : "");
+        Camera camera = gameplay.GetCamera();
+        foreach (PTShootableWaypointedCharacter zombie in UnityEngine.Object.FindObjectsOfType<PTShootableWaypointedCharacter>())
+        {
+            if (zombie.IsAlive())
+            {
+                Vector3 body = camera.WorldToScreenPoint(zombie.GetCenterPosInWorldCoords());
+                Vector3 head = camera.WorldToScreenPoint(zombie.transform.Find("Hips/Spine1/Head").position);
+                sb.AppendFormat(CultureInfo.InvariantCulture, "\n  zombie {0} at {1:0} {2:0} (head {3:0} {4:0}), {5:0.#} m away, {6}",
+                    zombie.name, body.x, body.y, head.x, head.y, body.z, zombie.GetHealthBarHPText());
             }
         }
     }

@@ -59,6 +59,7 @@ public static partial class SceneTable
 	{
 		{ "PauseMenu", "UIScreen_PauseMenu" },
 		{ "ChallengeResults", "UIScreen_ChallengeResults" },
+		{ "StageResults", "UIScreen_ChallengeResults" },
 		{ "ChallengeFailed", "UIScreen_ChallengeFailed" },
 		{ "LevelUp", "UIScreen_LevelUp" },
 		{ "Dialog_Tutorial", "UIScreen_Dialog_Tutorial" },
@@ -95,23 +96,33 @@ public static partial class SceneTable
 		{ "HUD", BuildHUD },
 		{ "InGameUI", BuildInGameUI },
 		{ Globals.SCENE_LOADING_SCREEN, () => Make("[LoadingScreen]", "LoadingScreen") },
+		{ "Barn", BuildLevel },
+		{ "Farm", BuildLevel },
+		{ "Stables", BuildLevel },
 	};
 
 	// prefabs that the code loads by name: path prefix, and the components that the code gets from them
 	static readonly string[,] s_Assets =
 	{
-		{ "GunPrefabs/GunModels/GunModel_", "GunModel" },
+		{ "GunPrefabs/GunModels/GunModel_", "GunModel,Animation" },
 		{ "GunPrefabs/", "Weapon" },
 	};
 
 	public static UnityEngine.Object Asset(string path, Type type)
 	{
+		UnityEngine.Object level = LevelAsset(path);
+		if (level != null)
+		{
+			return level;
+		}
 		for (int i = 0; i < s_Assets.GetLength(0) && type.IsAssignableFrom(typeof(GameObject)); i++)
 		{
 			if (path.StartsWith(s_Assets[i, 0]))
 			{
-				string component = s_Assets[i, 1];
-				return EngineLoop.BuildAsset(() => Make(path.Substring(path.LastIndexOf('/') + 1), component));
+				string[] components = s_Assets[i, 1].Split(',');
+				GameObject asset = EngineLoop.BuildAsset(() => Make(path.Substring(path.LastIndexOf('/') + 1), components));
+				GunInPlay(asset.GetComponent<Weapon>());
+				return asset;
 			}
 		}
 		return null;
@@ -166,6 +177,7 @@ public static partial class SceneTable
 		Child(global, "GlobalButtonBar", "PTGlobalButtonBar");
 		MessageBoxButtons(root);
 		ExtrasGlobal(global, root);
+		PlayPrefabs(global);
 	}
 
 	static void BuildHUD()
@@ -173,16 +185,18 @@ public static partial class SceneTable
 		GameObject hud = Make("[HUD]");
 		Child(hud, "HUD_2DRoot");
 		Child(hud, "HUD_3DRoot");
+		HUDLayout(hud);
 	}
 
 	static void BuildInGameUI()
 	{
 		GameObject inGame = Make("[InGameUI]");
 		GameObject root = Child(inGame, "InGameUI_Root", "UIRoot");
-		Child(inGame, "InGameUI_Camera", "Camera");
+		Child(inGame, "InGameUI_Camera", "Camera", "ScreenBlur");
 		Child(inGame, "InGameUI_BlurredScreenCapture", "UITexture");
 		Screens(root, s_InGameScreens);
 		PerkSelectLayout(root.transform.Find("Dialog_PerkSelect"));
+		ChallengeFailedLayout(root.transform.Find("ChallengeFailed"));
 		root.SetActive(false);
 	}
 

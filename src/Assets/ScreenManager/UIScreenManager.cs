@@ -190,6 +190,7 @@ public class UIScreenManager
 			Debug.LogError("UIScreenManager: no screen named '" + strName + "'");
 			return;
 		}
+		m_bActive = true;
 
 		if (eActivateType == EUIScreenActivate.ActivateModalDialog || eActivateType == EUIScreenActivate.ActivateAchievementPopUp)
 		{

@@ -7,7 +7,7 @@ public class ComboSystem
 	{
 	}
 
-	private ComboActionDef[] m_aComboActionDefs = new ComboActionDef[41];
+	private ComboActionDef[] m_aComboActionDefs = new ComboActionDef[(int)EComboAction.Count];
 	private ComboElementList m_CurrentCombo = new ComboElementList();
 	private int m_iCurrentComboScore = 0;
 	private int m_iCurrentComboMultiplier = 0;

@@ -66,12 +66,17 @@ namespace UnityEngine
         /// <summary>Seconds that a state lasts for its normalized time, as no clips are known.</summary>
         public const float StateLength = 1.0f;
 
+        /// <summary>Metres a second that root motion moves the body forward at a "Speed" parameter of 1 (a run).</summary>
+        public const float RootMotionSpeed = 5.0f;
+
         Parameters m_parameters = new Parameters();
         int m_parametersOwnerID;
         string m_stateName = "";
         float m_stateTime;
         float m_lastSync;
         float m_speed = 1.0f;
+        string m_action;
+        float m_actionStart;
 
         internal Vector3 m_lookAtPosition;
         internal float m_lookAtWeight;
@@ -92,6 +97,7 @@ namespace UnityEngine
                 m_stateName = "";
                 m_stateTime = 0.0f;
                 m_lastSync = Time.time;
+                m_action = null;
                 isMatchingTarget = false;
             }
         }
@@ -132,11 +138,44 @@ namespace UnityEngine
             }
         }
 
-        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
+        public void SetBool(string name, bool value)
+        {
+            SetBool(StringToHash(name), value);
+            string end;
+            if (value && runtimeAnimatorController != null && runtimeAnimatorController.actions.TryGetValue(name, out end))
+            {
+                m_action = name;
+                m_actionStart = Time.time;
+            }
+            else if (value && m_action != null && runtimeAnimatorController.actions[m_action] == name)
+            {
+                m_action = null;
+            }
+        }
         public void SetBool(int id, bool value) { Params.m_bools[id] = value; }
 
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
         public void SetFloat(int id, float value) { Params.m_floats[id] = value; }
+
+        public bool applyRootMotion { get; set; } = true;
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        // the locomotion clips' root motion: forward by the "Speed" parameter, as the frame's animation update does;
+        // none while an action plays, and a disabled animator starts again from locomotion
+        internal void ApplyRootMotion(float deltaTime)
+        {
+            EnsureOwnParameters();
+            if (!enabled || (m_action != null && runtimeAnimatorController.actions[m_action] == null && Time.time - m_actionStart >= StateLength))
+            {
+                m_action = null;
+            }
+            float locomotion;
+            if (enabled && m_action == null && applyRootMotion && Params.m_floats.TryGetValue(StringToHash("Speed"), out locomotion))
+            {
+                transform.position += transform.forward * (locomotion * RootMotionSpeed * m_speed * deltaTime);
+            }
+        }
 
         public void Play(string stateName)
         {

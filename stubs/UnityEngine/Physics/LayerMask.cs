@@ -37,6 +37,9 @@ namespace UnityEngine
             names[2] = "Ignore Raycast";
             names[4] = "Water";
             names[5] = "UI";
+            // user layers of the project's settings that gameplay code tells apart
+            names[12] = "Ragdoll";
+            names[13] = "EnemyPhysicsBox";
             return names;
         }
 
