@@ -285,10 +285,12 @@ public static partial class SceneTable
 		}
 	}
 
-	// the failed screen's buttons, in its two bars: with the revive for gold (after the first stage) and without
+	// the failed screen's window that its tween sequence brings in, and its buttons in their two bars: with the
+	// revive for gold (after the first stage) and without
 	static void ChallengeFailedLayout(Transform screen)
 	{
 		UIScreen_ChallengeFailed failed = screen.GetComponent<UIScreen_ChallengeFailed>();
+		failed.m_TweenSequencer.m_TweenObjects = new[] { Child(screen.gameObject, "Window", "TweenScale") };
 		MethodButton(failed.m_ButtonsWithRevive, "ReviveButton", screen.gameObject, "ReviveButtonPressed");
 		foreach (GameObject bar in new[] { failed.m_ButtonsWithRevive, failed.m_ButtonsWithoutRevive })
 		{
@@ -297,10 +299,15 @@ public static partial class SceneTable
 		}
 	}
 
-	// prefabs that play spawns by name: the zombies' foot shadows, the kill-cam's bullet, and the weapons' effects
+	// prefabs that play spawns by name (the zombies' foot shadows, the kill-cam's bullet, the weapons' effects),
+	// and the loading message that the fader shows on a restart
 	static void PlayPrefabs(GameObject global)
 	{
-		GameObject holder = Child(global, "GlobalPrefabs", "GlobalPrefabs", "GlobalWeaponEffects", "AnimManager");
+		GameObject holder = Child(global, "GlobalPrefabs", "GlobalPrefabs", "GlobalWeaponEffects", "GlobalResources", "AnimManager");
+		GlobalResources.GlobalResourceDef loading = new GlobalResources.GlobalResourceDef();
+		loading.Name = "LoadingTexture";
+		loading.Obj = new Texture2D();
+		holder.GetComponent<GlobalResources>().ResourceList = new[] { loading };
 		GlobalPrefabs prefabs = holder.GetComponent<GlobalPrefabs>();
 		prefabs.PrefabList = new[]
 		{

@@ -47,7 +47,7 @@ public class UIScreenManager
 		m_NextScreen = null;
 		m_PrevScreen = null;
 		m_ExitingScreen = null;
-		m_bActive = true;
+		m_bActive = false;
 		m_bExitingUI = false;
 	}
 
@@ -62,7 +62,6 @@ public class UIScreenManager
 			}
 		}
 		Init();
-		m_bActive = false;
 	}
 
 	public void AddScreens(GameObject root, GameObject uiRoot)
