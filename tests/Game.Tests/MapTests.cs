@@ -24,7 +24,7 @@ public class MapTests
     }
 
     // a player's way from the main menu to the map, turning down the deals on the way
-    static void ToMap()
+    internal static void ToMap()
     {
         GameHost.Click("Play");
         for (int i = 0; i < 10 && Current() != "ChallengeMap"; i++)
@@ -37,7 +37,7 @@ public class MapTests
     }
 
     // where the player sees a map object, through the map camera
-    static void TouchOnMap(string name)
+    internal static void TouchOnMap(string name)
     {
         Camera camera = UIScreen_ChallengeMap.GetInstance().m_MainMenuCamera.GetComponent<Camera>();
         Vector3 p = camera.WorldToScreenPoint(GameObject.Find(name).transform.position);
@@ -192,6 +192,13 @@ public class MapTests
             Assert.True(game.Logged("Loading level Barn"));
             Assert.Equal("Barn", Application.loadedLevelName);
             Assert.Equal(Challenge("BarnI"), GameData.GetInstance().GetCurrentChallenge());
+
+            // the level's perk choice starts the mission, and the start spends the energy
+            Assert.Equal("Dialog_PerkSelect", Current());
+            Assert.Equal(full, energy.GetCurrentEnergy());
+            Assert.True(GameHost.Click("LetsGoButton"));
+            GameHost.Wait(1.0f);
+            Assert.Equal(full - Challenge("BarnI").GetEnergyCost(), energy.GetCurrentEnergy());
         }
     }
 
@@ -258,8 +265,7 @@ public class PerkSelectTests
         Fresh.Run(PerkChoice);
     }
 
-    // the level's Gameplay opens the choice over the in-game UI, as Gameplay.Initialize and InGameUI do; the
-    // level's weapon manager (which the level scene holds, and its gun none here) sets the perk slots
+    // the mission's start from the map loads the level, whose Gameplay opens the choice over the in-game UI
     static void PerkChoice()
     {
         using (TestGame.AtFrontEnd())
@@ -267,14 +273,11 @@ public class PerkSelectTests
             GameData data = GameData.GetInstance();
             GameDataPlayer player = data.GetPlayerData();
             UIScreenManager manager = UIScreenManager.GetInstance();
-            Globals.SetNextLevel(data.FindChallengeByID("BarnI"));
-            new GameObject("[WeaponManager]");
-            GameObject root = GameObject.Find("[InGameUI]").transform.Find("InGameUI_Root").gameObject;
-            root.SetActive(true);
-            manager.AddScreens(root, null);
-            data.GetPerkData().PreparePerks(data.GetCurrentChallenge());
-            manager.ActivateScreen("Dialog_PerkSelect", EUIScreenActivate.SkipFadeIn);
-            GameHost.Wait(1.0f);
+            MapTests.ToMap();
+            MapTests.TouchOnMap("BarnI");
+            Assert.True(GameHost.Click("PlayButton"));
+            GameHost.Wait(4.0f);
+            Assert.Equal("Barn", Application.loadedLevelName);
             Assert.Equal("Dialog_PerkSelect", manager.GetCurrentScreen().GetName());
             PerkPanel[] panels = System.Array.FindAll(Object.FindObjectsOfType<PerkPanel>(), p => p.gameObject.activeInHierarchy && p.m_PerkPanelType == PerkPanelType.Perk);
             Assert.Equal(new[] { "能量饮料", "手雷" }, System.Array.ConvertAll(panels, p => p.NameLabel.text));
@@ -296,6 +299,12 @@ public class PerkSelectTests
             Assert.Equal(cash - 100, player.GetCurrentCurrency(ECurrencyType.Cash));
             Assert.Equal(blessing.m_TypeName + blessing.m_StrengthNum + "%", blessing.blessingText.text);
             Assert.InRange(blessing.m_StrengthNum, 5.0f, 14.0f);
+
+            // the start equips the chosen perk for the mission
+            Assert.True(GameHost.Click("LetsGoButton"));
+            GameHost.Wait(1.0f);
+            Assert.True(drinks.GetEquippedQuantity() > 0);
+            Assert.Equal(0, data.GetPerkData().GetPerk(EPerk.Grenades).GetEquippedQuantity());
         }
     }
 }

@@ -337,10 +337,8 @@ public class UIScreenManager
 		}
 		if (m_bExitingUI && m_ExitingScreen == null && (m_CurrentScreen == null || m_CurrentScreen.GetState() == EUIScreenState.Inactive))
 		{
-			if (m_CurrentScreen != null)
-			{
-				m_PrevScreen = m_CurrentScreen;
-			}
+			// the next screen that the UI opens has none before it
+			m_PrevScreen = null;
 			m_CurrentScreen = null;
 			m_bExitingUI = false;
 			m_bActive = false;
