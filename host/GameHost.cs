@@ -247,9 +247,9 @@ public static class GameHost
         Camera camera = gameplay.GetCamera();
         foreach (PTShootableWaypointedCharacter zombie in UnityEngine.Object.FindObjectsOfType<PTShootableWaypointedCharacter>())
         {
-            if (zombie.IsAlive())
+            Vector3 body = camera.WorldToScreenPoint(zombie.GetCenterPosInWorldCoords());
+            if (zombie.IsAlive() && body.z > 0.0f)
             {
-                Vector3 body = camera.WorldToScreenPoint(zombie.GetCenterPosInWorldCoords());
                 Vector3 head = camera.WorldToScreenPoint(zombie.transform.Find("Hips/Spine1/Head").position);
                 sb.AppendFormat(CultureInfo.InvariantCulture, "\n  zombie {0} at {1:0} {2:0} (head {3:0} {4:0}), {5:0.#} m away, {6}",
                     zombie.name, body.x, body.y, head.x, head.y, body.z, zombie.GetHealthBarHPText());
