@@ -7,7 +7,7 @@ using UnityEngine;
 // the prefabs and effects that play spawns by name, which the preloaded "Global" scene holds.
 public static partial class SceneTable
 {
-	public const string ZombiePrefab = "Zombie_Farmer";
+	const string ZombiePrefab = "Zombie_Farmer";
 
 	// the player stands at the stage camera; each spawner stands away from it, facing it, with one waypoint near it
 	static readonly Vector3 s_vPlayerCamera = new Vector3(0.0f, 1.7f, 0.0f);
@@ -239,7 +239,8 @@ public static partial class SceneTable
 		"-HUD_2DRoot/HUD_ScoreFloater_BadHit:HUDScoreFloater", "-HUD_2DRoot/HUD_ScoreFloater_Miss:HUDScoreFloater",
 		"-HUD_2DRoot/HUD_ScoreFloater_HPDebug:HUDScoreFloater", "HUD_2DRoot/HUD_ScoreFloater/m_LabelObj:UILabel",
 		"HUD_2DRoot/HUD_ScoreFloater_Coin/m_LabelObj:UILabel", "HUD_2DRoot/HUD_ScoreFloater_BadHit/m_LabelObj:UILabel",
-		"HUD_2DRoot/HUD_ScoreFloater_Miss/m_LabelObj:UILabel", "HUD_2DRoot/HUD_ScoreFloater_HPDebug/m_LabelObj:UILabel", "HUD_2DRoot/HUD_HealthBars", "-HUD_2DRoot/HUD_HealthBar:HUDHealthBar",
+		"HUD_2DRoot/HUD_ScoreFloater_Miss/m_LabelObj:UILabel", "HUD_2DRoot/HUD_ScoreFloater_HPDebug/m_LabelObj:UILabel",
+		"HUD_2DRoot/HUD_HealthBars", "-HUD_2DRoot/HUD_HealthBar:HUDHealthBar",
 		"HUD_2DRoot/HUD_TargetIndicators", "-HUD_2DRoot/HUD_TargetIndicator:HUDTargetIndicator",
 		"HUD_2DRoot/HUD_ClawmarksAnim", "HUD_2DRoot/HUD_ClawmarksAnim/HUD_Clawmarks:UISprite",
 		"HUD_2DRoot/HUD_BloodSplats/HUD_BloodSplat1:UISprite,HUDBloodSplat", "HUD_2DRoot/HUD_BloodSplats/HUD_BloodSplat2:UISprite,HUDBloodSplat",
