@@ -293,7 +293,8 @@ public static partial class SceneTable
 	{
 		UIScreen_ChallengeFailed failed = screen.GetComponent<UIScreen_ChallengeFailed>();
 		failed.m_TweenSequencer.m_TweenObjects = new[] { Child(screen.gameObject, "Window", "TweenScale") };
-		MethodButton(failed.m_ButtonsWithRevive, "ReviveButton", screen.gameObject, "ReviveButtonPressed");
+		GameObject revive = MethodButton(failed.m_ButtonsWithRevive, "ReviveButton", screen.gameObject, "ReviveButtonPressed");
+		failed.m_ReviveButtonLabel.transform.SetParent(revive.transform, false);
 		foreach (GameObject bar in new[] { failed.m_ButtonsWithRevive, failed.m_ButtonsWithoutRevive })
 		{
 			MethodButton(bar, "RetryButton", screen.gameObject, "RetryButtonPressed");
