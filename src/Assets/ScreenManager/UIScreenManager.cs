@@ -47,7 +47,7 @@ public class UIScreenManager
 		m_NextScreen = null;
 		m_PrevScreen = null;
 		m_ExitingScreen = null;
-		m_bActive = true;
+		m_bActive = false;
 		m_bExitingUI = false;
 	}
 
@@ -62,7 +62,6 @@ public class UIScreenManager
 			}
 		}
 		Init();
-		m_bActive = false;
 	}
 
 	public void AddScreens(GameObject root, GameObject uiRoot)
@@ -190,6 +189,7 @@ public class UIScreenManager
 			Debug.LogError("UIScreenManager: no screen named '" + strName + "'");
 			return;
 		}
+		m_bActive = true;
 
 		if (eActivateType == EUIScreenActivate.ActivateModalDialog || eActivateType == EUIScreenActivate.ActivateAchievementPopUp)
 		{
@@ -337,10 +337,8 @@ public class UIScreenManager
 		}
 		if (m_bExitingUI && m_ExitingScreen == null && (m_CurrentScreen == null || m_CurrentScreen.GetState() == EUIScreenState.Inactive))
 		{
-			if (m_CurrentScreen != null)
-			{
-				m_PrevScreen = m_CurrentScreen;
-			}
+			// the next screen that the UI opens has none before it
+			m_PrevScreen = null;
 			m_CurrentScreen = null;
 			m_bExitingUI = false;
 			m_bActive = false;
