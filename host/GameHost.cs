@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
@@ -33,11 +34,11 @@ public static class GameHost
     public static GameObject FindActive(string nameOrPath)
     {
         int hash = nameOrPath.IndexOf('#');
-        if (hash > 0)
+        int slash = hash < 0 ? -1 : nameOrPath.IndexOf('/', hash);
+        int nth;
+        if (hash > 0 && int.TryParse(nameOrPath.Substring(hash + 1, (slash < 0 ? nameOrPath.Length : slash) - hash - 1), out nth))
         {
-            int slash = nameOrPath.IndexOf('/', hash);
             string rest = slash < 0 ? null : nameOrPath.Substring(slash + 1);
-            int nth = int.Parse(nameOrPath.Substring(hash + 1, (slash < 0 ? nameOrPath.Length : slash) - hash - 1));
             GameObject copy = FindActive(nameOrPath.Substring(0, hash), nth, null);
             return rest == null || copy == null ? copy : FindActive(rest, 1, copy.transform);
         }
@@ -288,7 +289,26 @@ public static class GameHost
             }
             if (c is Renderer)
             {
-                sb.Append(" colour ").Append(((Renderer)c).material.color).Append(" castShadows ").Append(((Renderer)c).castShadows).Append(" receiveShadows ").Append(((Renderer)c).receiveShadows);
+                sb.Append(" colour ").Append(((Renderer)c).material.color).Append(" castShadows ").Append(((Renderer)c).castShadows).Append(" receiveShadows ").Append(((Renderer)c).receiveShadows).Append(" enabled ").Append(((Renderer)c).enabled);
+                foreach (Material m in ((Renderer)c).sharedMaterials)
+                {
+                    sb.Append("\n    material ").Append(m.name).Append(m.mainTexture != null ? " texture " + m.mainTexture.name : "");
+                    foreach (KeyValuePair<string, float> f in m.Floats)
+                    {
+                        sb.Append(' ').Append(f.Key).Append('=').Append(f.Value.ToString("0.###", CultureInfo.InvariantCulture));
+                    }
+                }
+            }
+            if (c is AudioSource)
+            {
+                sb.Append(" clip ").Append(((AudioSource)c).clip != null ? ((AudioSource)c).clip.name : "none").Append(((AudioSource)c).isPlaying ? " playing" : " stopped");
+            }
+            if (c is Animation)
+            {
+                foreach (AnimationState state in (Animation)c)
+                {
+                    sb.Append(' ').Append(state.name).Append(state.enabled ? " playing" : " stopped").Append(" at ").Append(state.time.ToString("0.##", CultureInfo.InvariantCulture)).Append(" speed ").Append(state.speed);
+                }
             }
             for (Type type = c.GetType(); type.Assembly == typeof(PTOBBManager).Assembly; type = type.BaseType)
             {

@@ -70,6 +70,7 @@ public static partial class SceneTable
 		}
 		Make("[OptionalObjects]");
 		Make("[Cutscenes]");
+		LevelBehaviours();
 	}
 
 	// a stage's zone as the level XML names it: its camera, and spawners whose waypoints lead to the player
@@ -87,7 +88,7 @@ public static partial class SceneTable
 			spawner.transform.position = new Vector3(x, 0.0f, fDistance);
 			spawner.transform.rotation = Quaternion.LookRotation(-Vector3.forward);
 			spawner.GetComponent<PTWaypoint>().NextWaypoint = last.GetComponent<PTWaypoint>();
-			// what to spawn comes from the level XML; the spawners spawn no effect and trigger nothing
+			// what to spawn comes from the level XML; the level's behaviours give the spawners their effect and trigger
 			PTShootableSpawner spawnerScript = spawner.GetComponent<PTShootableSpawner>();
 			spawnerScript.m_ObjectToSpawn = spawnerScript.m_EffectToSpawn = spawnerScript.m_TriggerOnSpawn = null;
 		}
@@ -101,7 +102,7 @@ public static partial class SceneTable
 			PTSpawnablePrefabDef zombie = new PTSpawnablePrefabDef();
 			zombie.ResourceFileName = "Zombies/" + ZombiePrefab;
 			zombie.NumToPreInstantiate = 3;
-			zombie.TextureSwappers = new PTSpawnablePrefabTextureSwapper[0];
+			zombie.TextureSwappers = ZombieTextureSwaps();
 			list.SpawnableResources = new[] { zombie };
 			return list;
 		}
@@ -166,6 +167,7 @@ public static partial class SceneTable
 		PTShootableWaypointedCharacter pawn = zombie.AddComponent<PTShootableWaypointedCharacter>();
 		pawn.m_InitialHitPoints = 25;
 		pawn.m_PerfectHitScore = 150;
+		ZombieLooks(zombie);
 		foreach (MonoBehaviour b in zombie.GetComponentsInChildren<MonoBehaviour>())
 		{
 			EngineLoop.FillSerializedFields(b);

@@ -186,6 +186,7 @@ public static partial class SceneTable
 		ExtrasGlobal(global, root);
 		BehavioursGlobal(global, root);
 		PlayPrefabs(global);
+		GlobalLevelBehaviours(global);
 	}
 
 	static void BuildHUD()

@@ -9,6 +9,7 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 
         static readonly int[] s_ignoredLayers = new int[32];
+        static HashSet<long> s_touching = new HashSet<long>();
 
         public static Vector3 gravity { get; set; } = new Vector3(0.0f, -9.81f, 0.0f);
 
@@ -115,6 +116,37 @@ namespace UnityEngine
             }
             hitInfo = new RaycastHit(c, origin + unit * distance, normal, distance);
             return true;
+        }
+
+        /// <summary>The physics step's trigger events: a trigger collider that another collider has come into since the
+        /// last step, one of the two with a rigidbody, tells the behaviours of both objects (OnTriggerEnter).</summary>
+        internal static void Triggers()
+        {
+            List<Collider> colliders = new List<Collider>(LiveColliders(~0));
+            HashSet<long> touching = new HashSet<long>();
+            foreach (Collider trigger in colliders.FindAll(c => c.isTrigger))
+            {
+                Bounds a = trigger.bounds;
+                foreach (Collider other in colliders)
+                {
+                    Bounds b = other.bounds;
+                    if (other.gameObject == trigger.gameObject || (trigger.attachedRigidbody == null && other.attachedRigidbody == null)
+                        || Mathf.Abs(a.center.x - b.center.x) > a.extents.x + b.extents.x || Mathf.Abs(a.center.y - b.center.y) > a.extents.y + b.extents.y
+                        || Mathf.Abs(a.center.z - b.center.z) > a.extents.z + b.extents.z)
+                    {
+                        continue;
+                    }
+                    int id = trigger.GetInstanceID();
+                    int otherID = other.GetInstanceID();
+                    long pair = ((long)Mathf.Min(id, otherID) << 32) ^ (uint)Mathf.Max(id, otherID);
+                    if (touching.Add(pair) && !s_touching.Contains(pair))
+                    {
+                        EngineLoop.SendMessage(trigger.gameObject, "OnTriggerEnter", other);
+                        EngineLoop.SendMessage(other.gameObject, "OnTriggerEnter", trigger);
+                    }
+                }
+            }
+            s_touching = touching;
         }
 
         static IEnumerable<Collider> LiveColliders(int layerMask)

@@ -93,6 +93,12 @@ namespace UnityEngine
         public void SetVector(string propertyName, Vector4 vector) { Props.m_vectors[propertyName] = vector; }
         public void SetTexture(string propertyName, Texture texture) { Props.m_textures[propertyName] = texture; }
 
+        /// <summary>The float properties given to the material, so that the host and tests can see what its shader was given.</summary>
+        public IDictionary<string, float> Floats
+        {
+            get { return new Dictionary<string, float>(m_properties.m_floats); }
+        }
+
         public Color GetColor(string propertyName)
         {
             Color value;
