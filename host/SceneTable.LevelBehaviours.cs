@@ -78,6 +78,9 @@ public static partial class SceneTable
 		scarecrow.transform.position = new Vector3(-4.0f, 0.0f, 9.0f);
 		scarecrow.GetComponent<SwitchablePrefab>().SwitchablePrefabID = "Scarecrow";
 		Add(Child(scarecrow, "Outline", "MeshRenderer"), typeof(PTOutlinePushBack));
+		GameObject sign = Child(scarecrow, "Sign");
+		sign.transform.localPosition = new Vector3(0.0f, 2.2f, 0.0f);
+		Add(Child(sign, "Label", "MeshRenderer"), typeof(CameraFacingUIElement));
 		GameObject crows = Child(environment, "Crows");
 		GameObject flock = Child(crows, "CrowFlock", "MeshRenderer", "DeactivateOnLoad");
 		TimeDelayedActivate flyIn = (TimeDelayedActivate)Add(crows, typeof(TimeDelayedActivate));
@@ -102,6 +105,7 @@ public static partial class SceneTable
 			splinter.SetActive(false);
 		}
 		GameObject fenceDust = Child(fence, "Dust", "ParticleSystem", "ParticleAutoDestroy");
+		fenceDust.transform.localPosition = Vector3.zero;
 		fenceDust.GetComponent<ParticleAutoDestroy>().m_ManuallySetLifeTime = 1.5f;
 		fenceDust.SetActive(false);
 	}

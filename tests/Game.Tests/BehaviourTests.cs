@@ -166,4 +166,121 @@ public class BehaviourTests
             }
         }
     }
+
+    [Fact]
+    public void ALevelPoolsItsEffectsAndEachZombieComesOutOfItsPoolInASwappedSkinAndShirt()
+    {
+        Fresh.Run(LevelPools);
+    }
+
+    static void LevelPools()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            MissionTests.StartFirstMission();
+            // the weapon effect manager's impacts and the prefab list's dust are pooled as the level starts
+            Transform pools = GameObject.Find("[PoolManager]").transform;
+            Assert.Equal(10, pools.Find("Pool [BulletImpact_Standard]").childCount);
+            Assert.Equal(5, pools.Find("Pool [ZombieImpact_HeadPop]").childCount);
+
+            // a spawner's dust plays while its particles and sound last, then goes back to its pool
+            GameObject dust = null;
+            for (int i = 0; i < 100 && dust == null; i++)
+            {
+                GameHost.Wait(0.05f);
+                foreach (PTPoolableSpawnAnim spawned in UnityEngine.Object.FindObjectsOfType<PTPoolableSpawnAnim>())
+                {
+                    dust = spawned.transform.Find("Thud").GetComponent<AudioSource>().isPlaying ? spawned.gameObject : dust;
+                }
+            }
+            Assert.NotNull(dust);
+            Assert.Null(dust.transform.parent);
+            GameHost.Wait(0.5f);
+            Assert.True(dust.activeSelf);
+            GameHost.Wait(0.7f);
+            Assert.False(dust.activeSelf);
+            Assert.Same(pools.Find("Pool [SpawnDust]"), dust.transform.parent);
+
+            // each zombie wears one of the skins of the list's swaps and one of the shirts
+            PTShootableWaypointedCharacter zombie = UnityEngine.Object.FindObjectOfType<PTShootableWaypointedCharacter>();
+            Material[] body = zombie.transform.Find("Body").GetComponent<Renderer>().sharedMaterials;
+            Assert.Matches("^ZombieFarmer_Skin[123]$", body[0].mainTexture.name);
+            Assert.Contains(body[1], zombie.GetComponent<PTMaterialSwapper>().m_TargetMaterials);
+        }
+    }
+
+    [Fact]
+    public void TheLevelsPropsMoveAndRecolourWithTheTimePassedAndItsRoosterCallsAsThePlayerComesIn()
+    {
+        Fresh.Run(LevelProps);
+    }
+
+    static void LevelProps()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            MapTests.ToMap();
+            Assert.True(GameHost.Click("BarnI"));
+            GameHost.Wait(1.0f);
+            Assert.True(GameHost.Click("PlayButton"));
+            GameHost.Wait(2.6f);
+            Assert.True(GameObject.Find("[Environment]/RoosterCall").GetComponent<AudioSource>().isPlaying);
+            GameHost.Wait(1.4f);
+            Assert.True(GameHost.Click("LetsGoButton"));
+            GameHost.Wait(0.5f);
+
+            Transform windmill = GameObject.Find("[Environment]/Windmill").transform;
+            Transform blades = windmill.Find("Blades");
+            GameObject flock = GameObject.Find("[Environment]/Crows").transform.Find("CrowFlock").gameObject;
+            Assert.False(flock.activeSelf);
+            float turned = windmill.localRotation.eulerAngles.y;
+            float spun = blades.localRotation.eulerAngles.z;
+            float time = Time.time;
+            GameHost.Wait(3.0f);
+            Assert.Equal((turned + 5.0f * (Time.time - time)) % 360.0f, windmill.localRotation.eulerAngles.y, 1);
+            Assert.Equal((spun + 45.0f * (Time.time - time)) % 360.0f, blades.localRotation.eulerAngles.z, 0);
+            Assert.True(flock.activeSelf);
+
+            Renderer beacon = GameObject.Find("[Environment]/Beacon").GetComponent<Renderer>();
+            PulseColor pulse = beacon.GetComponent<PulseColor>();
+            Color expected = Color.Lerp(pulse.Col1, pulse.Col2, Mathf.Sin(Time.timeSinceLevelLoad * pulse.Rate * Mathf.PI) + 0.5f);
+            Assert.Equal(expected.r, beacon.material.color.r, 3);
+            Assert.Equal(expected.g, beacon.material.color.g, 3);
+            Assert.InRange(beacon.material.Floats["_FlashAmount"], 0.0f, 1.0f);
+            Assert.Equal(RenderSettings.ambientLight, GameObject.Find("[Environment]/ChimneySmoke").GetComponent<Renderer>().material.color);
+        }
+    }
+
+    [Fact]
+    public void AFestiveEventOnInTheSettingsAndInItsDatesSwapsTheLevelsScarecrowForItsOwn()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "gunfinger-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(path);
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
+        string day = "yyyy-MM-dd";
+        File.WriteAllText(Path.Combine(path, "ServerSettings.txt"), "[ { \"setting\": \"Festive.Christmas.Enabled\", \"value\": true },"
+            + " { \"setting\": \"Festive.Christmas.StartDate\", \"value\": \"" + DateTime.UtcNow.AddDays(-1).ToString(day) + "\" },"
+            + " { \"setting\": \"Festive.Christmas.EndDate\", \"value\": \"" + DateTime.UtcNow.AddDays(2).ToString(day) + "\" } ]");
+        try
+        {
+            Fresh.Run(Festive);
+        }
+        finally
+        {
+            Directory.Delete(path, true);
+        }
+    }
+
+    static void Festive()
+    {
+        using (TestGame game = TestGame.AtFrontEnd(true))
+        {
+            Assert.True(game.Logged("Loading cached settings: ServerSettings.txt"));
+            Assert.False(FestiveEventManager.IsFestiveEventInProgress());
+            MissionTests.StartFirstMission();
+            Assert.True(FestiveEventManager.IsFestiveEventInProgress());
+            Assert.Null(GameObject.Find("[Environment]/Scarecrow"));
+            Assert.NotNull(GameObject.Find("[Environment]/Scarecrow_Christmas(Clone)"));
+        }
+    }
 }

@@ -54,7 +54,7 @@ public class MissionTests
         Assert.Equal("Dialog_PerkSelect", Current());
     }
 
-    static void StartFirstMission()
+    internal static void StartFirstMission()
     {
         ToPerkChoice();
         Assert.True(GameHost.Click("LetsGoButton"));
