@@ -178,7 +178,7 @@ public static partial class SceneTable
 		extHitBox.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.55f, 0.5f);
 		extHitBox.AddComponent<MeshRenderer>();
 		PTExtendedHitBox extended = extHitBox.AddComponent<PTExtendedHitBox>();
-		extended.FullSizeDist = 8.0f;
+		extended.FullSizeDist = 15.0f;
 		extended.ZeroSizeDist = 2.0f;
 	}
 
