@@ -40,6 +40,8 @@ namespace UnityEngine
             // user layers of the project's settings that gameplay code tells apart
             names[12] = "Ragdoll";
             names[13] = "EnemyPhysicsBox";
+            names[14] = "NGUI - HUD 3D";
+            names[15] = "TappablePickup";
             return names;
         }
 

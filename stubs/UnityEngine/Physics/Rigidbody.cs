@@ -1,4 +1,7 @@
-// Stand-in for UnityEngine.Rigidbody: keeps its values; forces change the velocities as one physics step would, with no simulation.
+// Stand-in for UnityEngine.Rigidbody: keeps its values; forces change the velocities as one physics step would; a body
+// set moving flies under gravity and drag until it meets another object's collider, where it stops (no other simulation).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Rigidbody : Component
@@ -11,10 +14,12 @@ namespace UnityEngine
         bool m_detectCollisions = true;
         bool m_sleeping;
 
+        static readonly List<Rigidbody> s_moving = new List<Rigidbody>();
+
         public Vector3 velocity
         {
             get { return m_velocity; }
-            set { m_velocity = value; m_sleeping = false; }
+            set { m_velocity = value; m_sleeping = false; Moving(); }
         }
 
         public Vector3 angularVelocity
@@ -64,6 +69,7 @@ namespace UnityEngine
             }
             m_velocity += Change(force, mode);
             m_sleeping = false;
+            Moving();
         }
 
         public void AddForceAtPosition(Vector3 force, Vector3 position)
@@ -112,6 +118,60 @@ namespace UnityEngine
             m_velocity = Vector3.zero;
             m_angularVelocity = Vector3.zero;
             m_sleeping = true;
+        }
+
+        void Moving()
+        {
+            if (m_velocity != Vector3.zero && !s_moving.Contains(this))
+            {
+                s_moving.Add(this);
+            }
+        }
+
+        /// <summary>Moves each moving body one step: gravity and drag change its velocity, and a collider of another
+        /// object in its way stops it there and sends it OnCollisionEnter.</summary>
+        internal static void StepAll(float dt)
+        {
+            foreach (Rigidbody body in s_moving.ToArray())
+            {
+                if (body.m_destroyed || body.isKinematic || body.m_sleeping || !body.gameObject.activeInHierarchy || body.m_velocity == Vector3.zero)
+                {
+                    s_moving.Remove(body);
+                    continue;
+                }
+                if (body.m_useGravity)
+                {
+                    body.m_velocity += Physics.gravity * dt;
+                }
+                body.m_velocity *= 1.0f / (1.0f + body.drag * dt);
+                Vector3 step = body.m_velocity * dt;
+                Transform root = body.transform.root;
+                RaycastHit nearest = new RaycastHit();
+                bool hit = false;
+                foreach (RaycastHit h in Physics.RaycastAll(body.transform.position, step, step.magnitude))
+                {
+                    if (!h.collider.isTrigger && h.collider.transform.root != root && (!hit || h.distance < nearest.distance))
+                    {
+                        nearest = h;
+                        hit = true;
+                    }
+                }
+                if (!hit)
+                {
+                    body.transform.position += step;
+                    continue;
+                }
+                body.transform.position = nearest.point + nearest.normal * 0.01f;
+                Vector3 relative = body.m_velocity;
+                body.m_velocity = Vector3.zero;
+                s_moving.Remove(body);
+                body.gameObject.SendMessage("OnCollisionEnter", new Collision(nearest.collider, relative, new ContactPoint(nearest.point, nearest.normal, body.GetComponent<Collider>(), nearest.collider)), SendMessageOptions.DontRequireReceiver);
+            }
+        }
+
+        internal static void ResetAll()
+        {
+            s_moving.Clear();
         }
 
         Vector3 Change(Vector3 amount, ForceMode mode)
