@@ -340,6 +340,41 @@ public static class GameHost
                     zombie.name, body.x, body.y, head.x, head.y, body.z, zombie.GetHealthBarHPText());
             }
         }
+        AppendActions(sb, gameplay, camera);
+    }
+
+    // the player's other means: the HUD's perk buttons where to touch them, the perks at work, the pickups to tap
+    static void AppendActions(StringBuilder sb, Gameplay gameplay, Camera camera)
+    {
+        Camera hud = GameObject.Find("HUDCamera3D").GetComponent<Camera>();
+        foreach (GameObject button in EngineLoop.SceneObjects())
+        {
+            if (button.name == "PerkTemplate(Clone)" && button.activeInHierarchy)
+            {
+                Vector3 p = hud.WorldToScreenPoint(button.transform.Find("Button/Icon").position);
+                sb.AppendFormat(CultureInfo.InvariantCulture, "\n  perk button {0} x{1} at {2:0} {3:0}", button.transform.Find("Button/Icon").GetComponent<UISprite>().spriteName,
+                    button.transform.Find("Button/Quantity").GetComponent<UILabel>().text, p.x, p.y);
+            }
+        }
+        for (EPerk perk = 0; perk < EPerk.Count; perk++)
+        {
+            if (gameplay.GetPlayer().IsPerkActive(perk))
+            {
+                sb.AppendFormat(CultureInfo.InvariantCulture, "\n  perk {0} at work, {1:0.0} s left", perk, gameplay.GetPlayer().GetPerk(perk).GetTimeLeft());
+            }
+        }
+        foreach (PTPickUp pickup in UnityEngine.Object.FindObjectsOfType<PTPickUp>())
+        {
+            Vector3 p = camera.WorldToScreenPoint(pickup.collider.bounds.center);
+            if (p.z > 0.0f && pickup.collider.enabled)
+            {
+                sb.AppendFormat(CultureInfo.InvariantCulture, "\n  pickup {0} at {1:0} {2:0}, {3:0.#} m away", pickup.name, p.x, p.y, p.z);
+            }
+        }
+        if (gameplay.GetPlayer().KillCam_IsActive())
+        {
+            sb.Append("\n  kill-cam");
+        }
     }
 
     static float F(string s)

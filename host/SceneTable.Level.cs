@@ -313,6 +313,7 @@ public static partial class SceneTable
 			PrefabDef("FootBlobShadow", 6, "MeshRenderer", "PTFootBlobShadow"),
 			PrefabDef("KillCam_Bullet", 1, "MeshRenderer", "PTKillCam_Bullet"),
 		};
+		PickupPrefabs(prefabs);
 	}
 
 	static GlobalPrefabs.GlobalPrefabDef PrefabDef(string name, int iPoolSize, params string[] components)

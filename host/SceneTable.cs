@@ -122,6 +122,7 @@ public static partial class SceneTable
 				string[] components = s_Assets[i, 1].Split(',');
 				GameObject asset = EngineLoop.BuildAsset(() => Make(path.Substring(path.LastIndexOf('/') + 1), components));
 				GunInPlay(asset.GetComponent<Weapon>());
+				WeaponInPlay(asset);
 				return asset;
 			}
 		}
@@ -194,6 +195,7 @@ public static partial class SceneTable
 		Child(hud, "HUD_2DRoot");
 		Child(hud, "HUD_3DRoot");
 		HUDLayout(hud);
+		PerkButtons(hud);
 	}
 
 	static void BuildInGameUI()

@@ -1,5 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 // The player's other actions in a mission, played as a player would: reloads, aiming, melee, grenades, pickups,
@@ -13,6 +17,112 @@ public class WeaponTests
 
     // a shot at the sky, where nothing is hit
     static readonly Vector2 s_Sky = new Vector2(568.0f, 620.0f);
+
+    // the perk choice before the first mission: the perk bought and selected, then the mission's start
+    static GameDataPerk StartWithPerk(EPerk perk)
+    {
+        MissionTests.ToPerkChoice();
+        string name = Text.Get("STR_PERK_" + perk.ToString().ToUpper());
+        PerkPanel panel = Array.Find(Object.FindObjectsOfType<PerkPanel>(), p => p.gameObject.activeInHierarchy && p.m_PerkPanelType == PerkPanelType.Perk && p.NameLabel.text == name);
+        Assert.True(GameHost.Click(panel.transform.Find("BuyButton").gameObject));
+        Assert.True(GameHost.Click(panel.SelectButton));
+        Assert.True(GameHost.Click("LetsGoButton"));
+        GameHost.Wait(3.0f);
+        return GameData.GetInstance().GetPerkData().GetPerk(perk);
+    }
+
+    // where the screen printout shows the HUD's perk button
+    static Vector2 PerkButton()
+    {
+        Match m = new Regex(@"perk button \S+ x\d+ at (\d+) (\d+)").Match(GameHost.Screen());
+        Assert.True(m.Success, GameHost.Screen());
+        return new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+    }
+
+    [Fact]
+    public void APerkTouchedOnTheHUDWorksForItsDurationThenEnds()
+    {
+        Fresh.Run(PerkInPlay);
+    }
+
+    static void PerkInPlay()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            GameDataPerk drinks = StartWithPerk(EPerk.EnergyDrinks);
+            Assert.Equal(1, drinks.GetEquippedQuantity());
+            Vector2 button = PerkButton();
+            GameHost.Touch(button, button, 0);
+            Assert.True(ThePlayer.IsPerkActive(EPerk.EnergyDrinks));
+            Assert.Equal(0, drinks.GetEquippedQuantity());
+            float start = Time.realtimeSinceStartup;
+
+            // time slows while it works, the zombies are shot meanwhile, and it ends on time
+            GameHost.Wait(1.0f);
+            Assert.True(Time.timeScale < 0.5f, "time scale " + Time.timeScale);
+            while (ThePlayer.IsPerkActive(EPerk.EnergyDrinks) && Time.realtimeSinceStartup - start < 20.0f)
+            {
+                List<MissionTests.Zombie> zombies = MissionTests.Zombies();
+                if (zombies.Count > 0)
+                {
+                    MissionTests.Shoot(zombies[0].Head);
+                }
+                GameHost.Wait(0.1f);
+            }
+            Assert.InRange(Time.realtimeSinceStartup - start, drinks.GetDuration() - 0.2f, drinks.GetDuration() + 0.5f);
+            Assert.Equal(1.0f, Time.timeScale);
+        }
+    }
+
+    [Fact]
+    public void AGrenadeDamagesWhatIsInItsRadiusOnly()
+    {
+        Fresh.Run(GrenadeThrow);
+    }
+
+    static void GrenadeThrow()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            GameDataPerk grenades = StartWithPerk(EPerk.Grenades);
+            for (int i = 0; i < 40 && MissionTests.Zombies().Count < 2; i++)
+            {
+                GameHost.Wait(0.25f);
+            }
+            PTShootableWaypointedCharacter[] zombies = Object.FindObjectsOfType<PTShootableWaypointedCharacter>();
+            float[] hp = Array.ConvertAll(zombies, z => z.GetHP());
+
+            // dragged from the perk button to the nearest zombie, the grenade flies there and goes off
+            GameHost.Touch(PerkButton(), MissionTests.Zombies()[0].Body, 10);
+            Assert.Equal(0, grenades.GetEquippedQuantity());
+            Grenade grenade = Object.FindObjectOfType<Grenade>();
+            Assert.NotNull(grenade);
+            Vector3 from = grenade.transform.position;
+            Vector3[] at = new Vector3[zombies.Length];
+            for (int i = 0; i < 100 && grenade.renderer.enabled; i++)
+            {
+                at = Array.ConvertAll(zombies, z => z.GetCenterPosInWorldCoords());
+                GameHost.Wait(0.03f);
+            }
+            Vector3 blast = grenade.transform.position;
+            Assert.True((blast - from).magnitude > 5.0f, "thrown " + (blast - from).magnitude + " m");
+            int hurt = 0;
+            for (int i = 0; i < zombies.Length; i++)
+            {
+                Vector3 offset = at[i] - blast;
+                if (offset.magnitude < 5.0f)
+                {
+                    Assert.True(zombies[i].GetHP() < hp[i]);
+                    hurt++;
+                }
+                else if (offset.magnitude > 7.5f)
+                {
+                    Assert.Equal(hp[i], zombies[i].GetHP());
+                }
+            }
+            Assert.True(hurt > 0);
+        }
+    }
 
     [Fact]
     public void EmptyingTheClipForcesAReloadAndASwipeReloads()
