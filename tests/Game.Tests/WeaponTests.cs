@@ -125,6 +125,91 @@ public class WeaponTests
     }
 
     [Fact]
+    public void AimingZoomsTheCameraAndChangesTheShot()
+    {
+        Fresh.Run(Aiming);
+    }
+
+    static void Aiming()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            // the second mission starred, aiming is no longer locked out
+            GameData.GetInstance().FindChallengeByID("BarnII").SkipChallenge();
+            MissionTests.StartFirstMission();
+            Camera camera = Gameplay.GetInstance().GetCamera();
+            float fov = camera.fieldOfView;
+            PTShootableWaypointedCharacter target = null;
+            for (int i = 0; i < 20 && target == null; i++)
+            {
+                GameHost.Wait(0.5f);
+                target = Object.FindObjectOfType<PTShootableWaypointedCharacter>();
+            }
+            Vector2 body = camera.WorldToScreenPoint(target.GetCenterPosInWorldCoords());
+            GameHost.Touch(body, body, 0);
+            float tapped = target.m_InitialHitPoints - target.GetHP();
+            Assert.True(tapped > 0.0f);
+            Assert.Equal(fov, camera.fieldOfView);
+
+            // held for two seconds, the view zooms in and the shot on letting go is an aimed one, of more damage
+            float hp = target.GetHP();
+            body = camera.WorldToScreenPoint(target.GetCenterPosInWorldCoords());
+            GameHost.Touch(body, body, 60);
+            Assert.True(camera.fieldOfView < fov - 5.0f, "field of view " + camera.fieldOfView);
+            Assert.True(hp - target.GetHP() > 1.5f * tapped, "aimed " + (hp - target.GetHP()) + ", tapped " + tapped);
+            GameHost.Wait(1.0f);
+            Assert.Equal(fov, camera.fieldOfView);
+        }
+    }
+
+    [Fact]
+    public void AMeleeSwipeHitsOnlyAZombieInRange()
+    {
+        Fresh.Run(Melee);
+    }
+
+    // a quick swipe across the sky, where a shot hits nothing
+    static void Swipe()
+    {
+        GameHost.Touch(new Vector2(300.0f, 600.0f), new Vector2(900.0f, 600.0f), 10);
+        GameHost.Wait(0.5f);
+    }
+
+    static void Melee()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            // the last mission starred, melee is no longer locked out
+            GameData.GetInstance().FindChallengeByID("StablesIII").SkipChallenge();
+            MissionTests.StartFirstMission();
+            PTShootableWaypointedCharacter zombie = null;
+            for (int i = 0; i < 20 && zombie == null; i++)
+            {
+                GameHost.Wait(0.5f);
+                zombie = Object.FindObjectOfType<PTShootableWaypointedCharacter>();
+            }
+            Transform camera = Gameplay.GetInstance().GetCamera().transform;
+            Func<float> distance = () =>
+            {
+                Vector3 offset = zombie.GetCenterPosInWorldCoords() - camera.position;
+                offset.y = 0.0f;
+                return offset.magnitude;
+            };
+            Assert.True(distance() > 5.0f);
+            Swipe();
+            Assert.Equal(zombie.m_InitialHitPoints, zombie.GetHP());
+
+            for (int i = 0; i < 200 && distance() > 2.0f; i++)
+            {
+                GameHost.Wait(0.1f);
+            }
+            Swipe();
+            Assert.Equal(0.0f, zombie.GetHP());
+            Assert.False(zombie.IsAlive());
+        }
+    }
+
+    [Fact]
     public void EmptyingTheClipForcesAReloadAndASwipeReloads()
     {
         Fresh.Run(Reloads);
