@@ -371,6 +371,13 @@ public static class GameHost
                 sb.AppendFormat(CultureInfo.InvariantCulture, "\n  pickup {0} at {1:0} {2:0}, {3:0.#} m away", pickup.name, p.x, p.y, p.z);
             }
         }
+        foreach (HUDFloatingTutorialBox box in UnityEngine.Object.FindObjectsOfType<HUDFloatingTutorialBox>())
+        {
+            if (box.IsActive())
+            {
+                sb.Append("\n  tutorial ").Append(box.name).Append(": ").Append(box.Label.text);
+            }
+        }
         if (gameplay.GetPlayer().KillCam_IsActive())
         {
             sb.Append("\n  kill-cam");

@@ -210,6 +210,34 @@ public class WeaponTests
     }
 
     [Fact]
+    public void TheReloadTutorialStepShowsOnALowClipAndCompletesOnTheSwipe()
+    {
+        Fresh.Run(ReloadTutorial);
+    }
+
+    static void ReloadTutorial()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            MissionTests.StartFirstMission();
+            HUDFloatingTutorialBox box = GameHost.FindActive("HUD_ReloadHelper").GetComponent<HUDFloatingTutorialBox>();
+            for (int i = 0; i < 5; i++)
+            {
+                MissionTests.Shoot(s_Sky);
+            }
+            Assert.False(box.IsActive());
+            MissionTests.Shoot(s_Sky);
+            Assert.True(box.IsActive());
+            Assert.Contains("tutorial HUD_ReloadHelper: " + Text.Get("STR_TUTORIAL_RELOAD"), GameHost.Screen());
+
+            GameHost.Touch(new Vector2(60.0f, 50.0f), new Vector2(300.0f, 50.0f), 10);
+            GameHost.Wait(1.0f);
+            Assert.False(box.IsActive());
+            Assert.DoesNotContain("tutorial", GameHost.Screen());
+        }
+    }
+
+    [Fact]
     public void EmptyingTheClipForcesAReloadAndASwipeReloads()
     {
         Fresh.Run(Reloads);
