@@ -47,7 +47,7 @@ public class MapTests
 
     // back from a mission that earned three stars in each named challenge: the loading screen, then the map
     // runs its unlock show, with its reward boxes, story snippets and deals answered as a player would
-    static void ReturnFromMissions(TestGame game, params string[] ids)
+    internal static void ReturnFromMissions(TestGame game, params string[] ids)
     {
         foreach (string id in ids)
         {

@@ -238,6 +238,42 @@ public class WeaponTests
     }
 
     [Fact]
+    public void ATappedPickupGivesWhatItHolds()
+    {
+        Fresh.Run(Pickup);
+    }
+
+    static void Pickup()
+    {
+        using (TestGame game = TestGame.AtFrontEnd())
+        {
+            MapTests.ToMap();
+            MapTests.ReturnFromMissions(game, "BarnI");
+            MapTests.TouchOnMap("BarnII");
+            Assert.True(GameHost.Click("PlayButton"));
+            GameHost.Wait(4.0f);
+            Assert.True(GameHost.Click("LetsGoButton"));
+            GameHost.Wait(3.0f);
+            GameDataPerk grenades = GameData.GetInstance().GetPerkData().GetPerk(EPerk.Grenades);
+            Assert.Equal(0, grenades.GetEquippedQuantity());
+            Regex line = new Regex(@"pickup Pickup_Grenade[^,]* at (\d+) (\d+)");
+            Match m = line.Match(GameHost.Screen());
+            for (int i = 0; i < 20 && !m.Success; i++)
+            {
+                GameHost.Wait(0.5f);
+                m = line.Match(GameHost.Screen());
+            }
+            Assert.True(m.Success, GameHost.Screen());
+            Vector2 at = new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+            int shots = ThePlayer.GetWeapon().GetLoadedAmmo();
+            GameHost.Touch(at, at, 0);
+            Assert.Equal(1, grenades.GetEquippedQuantity());
+            Assert.Equal(shots, ThePlayer.GetWeapon().GetLoadedAmmo());
+            Assert.DoesNotMatch(line, GameHost.Screen());
+        }
+    }
+
+    [Fact]
     public void EmptyingTheClipForcesAReloadAndASwipeReloads()
     {
         Fresh.Run(Reloads);
