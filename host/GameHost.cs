@@ -378,6 +378,10 @@ public static class GameHost
                 sb.Append("\n  tutorial ").Append(box.name).Append(": ").Append(box.Label.text);
             }
         }
+        if (gameplay.GetPlayer().IsZoomed())
+        {
+            sb.AppendFormat(CultureInfo.InvariantCulture, "\n  zoomed in, field of view {0:0}", camera.fieldOfView);
+        }
         if (gameplay.GetPlayer().KillCam_IsActive())
         {
             sb.Append("\n  kill-cam");
@@ -412,6 +416,12 @@ public static class GameHost
             case "touch":
                 Touch(new Vector2(F(words[1]), F(words[2])), new Vector2(F(words[1]), F(words[2])), 0);
                 break;
+            case "hold":
+                Touch(new Vector2(F(words[1]), F(words[2])), new Vector2(F(words[1]), F(words[2])), (int)(F(words[3]) / EngineLoop.FrameTime));
+                break;
+            case "skip":
+                GameData.GetInstance().FindChallengeByID(rest).SkipChallenge();
+                break;
             case "drag":
                 Touch(new Vector2(F(words[1]), F(words[2])), new Vector2(F(words[3]), F(words[4])), 10);
                 break;
@@ -441,7 +451,7 @@ public static class GameHost
             case "quit":
                 return false;
             default:
-                Console.WriteLine("> commands: wait <seconds>, click <name or path>, touch <x> <y>, drag <x1> <y1> <x2> <y2>, key <name>, screen, open <screen>, network on|off, resize <width> <height>, show <name or path>, set <name or path> <field> <value>, quit");
+                Console.WriteLine("> commands: wait <seconds>, click <name or path>, touch <x> <y>, drag <x1> <y1> <x2> <y2>, hold <x> <y> <seconds>, skip <challenge>, key <name>, screen, open <screen>, network on|off, resize <width> <height>, show <name or path>, set <name or path> <field> <value>, quit");
                 break;
         }
         return !EngineLoop.QuitRequested;
