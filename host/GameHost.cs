@@ -363,6 +363,14 @@ public static class GameHost
                 sb.AppendFormat(CultureInfo.InvariantCulture, "\n  perk {0} at work, {1:0.0} s left", perk, gameplay.GetPlayer().GetPerk(perk).GetTimeLeft());
             }
         }
+        foreach (PTShootableGameObject target in UnityEngine.Object.FindObjectsOfType<PTShootableGameObject>())
+        {
+            Vector3 p = camera.WorldToScreenPoint(target.collider.bounds.center);
+            if (!(target is PTShootableWaypointedCharacter) && target.GetHP() > 0.0f && p.z > 0.0f)
+            {
+                sb.AppendFormat(CultureInfo.InvariantCulture, "\n  target {0} at {1:0} {2:0}, {3:0.#} m away, {4:0} HP", target.name, p.x, p.y, p.z, target.GetHP());
+            }
+        }
         foreach (PTPickUp pickup in UnityEngine.Object.FindObjectsOfType<PTPickUp>())
         {
             Vector3 p = camera.WorldToScreenPoint(pickup.collider.bounds.center);

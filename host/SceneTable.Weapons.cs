@@ -12,6 +12,9 @@ public static partial class SceneTable
 	// the pickups that a level spawns by name: name, contents, amount
 	static readonly object[,] s_ConsumablePickups = { { "Pickup_Grenade", PTConsumablePickUp.EPickupContents.Grenade, 1 } };
 
+	// a crate that breaks when shot, among the other targets that a level spawns by name
+	const string c_strBreakable = "Crate";
+
 	// the HUD's perk button nearest the bottom right corner: its centre from the screen's centre, and its size (NGUI units)
 	static readonly Vector3 s_vPerkButton = new Vector3(498.0f, -250.0f, 0.0f);
 	const float c_fPerkButtonSize = 60.0f;
@@ -71,11 +74,16 @@ public static partial class SceneTable
 		icon.AddComponent<BoxCollider>().size = new Vector3(c_fPerkButtonSize, c_fPerkButtonSize, 1.0f);
 	}
 
-	// the grenade that the grenade perk throws, and the pickups
+	// the grenade that the grenade perk throws, the pickups and the other targets
 	static void PickupPrefabs(GlobalPrefabs prefabs)
 	{
 		int count = prefabs.PrefabList.Length;
-		Array.Resize(ref prefabs.PrefabList, count + 1 + s_ConsumablePickups.GetLength(0));
+		Array.Resize(ref prefabs.PrefabList, count + 2 + s_ConsumablePickups.GetLength(0));
+		GlobalPrefabs.GlobalPrefabDef crate = PrefabDef(c_strBreakable, 1, "BoxCollider", "MeshRenderer", "AudioSource", "PTShootableBreakable");
+		crate.Prefab.GetComponent<BoxCollider>().center = new Vector3(0.0f, 0.5f, 0.0f);
+		crate.Prefab.GetComponent<PTShootableBreakable>().m_InitialHitPoints = 10;
+		crate.Prefab.GetComponent<PTShootableBreakable>().m_Score = 50;
+		prefabs.PrefabList[count + 1 + s_ConsumablePickups.GetLength(0)] = crate;
 		GlobalPrefabs.GlobalPrefabDef grenade = PrefabDef("Grenade", 2, "Rigidbody", "SphereCollider", "MeshRenderer", "Grenade");
 		grenade.Prefab.GetComponent<SphereCollider>().radius = 0.05f;
 		prefabs.PrefabList[count] = grenade;

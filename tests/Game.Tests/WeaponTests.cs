@@ -274,6 +274,50 @@ public class WeaponTests
     }
 
     [Fact]
+    public void ABreakableBreaksWhenShot()
+    {
+        Fresh.Run(Breakable);
+    }
+
+    static void Breakable()
+    {
+        using (TestGame game = TestGame.AtFrontEnd())
+        {
+            MapTests.ToMap();
+            MapTests.ReturnFromMissions(game, "BarnI");
+            MapTests.TouchOnMap("BarnII");
+            Assert.True(GameHost.Click("PlayButton"));
+            GameHost.Wait(4.0f);
+            Assert.True(GameHost.Click("LetsGoButton"));
+            GameHost.Wait(3.0f);
+            // the crate comes with the second wave, after the first wave's zombies are shot
+            Regex line = new Regex(@"target Crate[^,]* at (\d+) (\d+)");
+            Match m = line.Match(GameHost.Screen());
+            for (int i = 0; i < 100 && !m.Success; i++)
+            {
+                List<MissionTests.Zombie> zombies = MissionTests.Zombies();
+                if (zombies.Count > 0)
+                {
+                    MissionTests.Shoot(zombies[0].Head);
+                }
+                GameHost.Wait(0.3f);
+                m = line.Match(GameHost.Screen());
+            }
+            Assert.True(m.Success, GameHost.Screen());
+            PTShootableBreakable crate = Object.FindObjectOfType<PTShootableBreakable>();
+            Vector2 at = new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+            int score = ScoreData.GetInstance().GetTotalScore();
+            for (int i = 0; i < 4 && crate.GetHP() > 0.0f; i++)
+            {
+                MissionTests.Shoot(at);
+            }
+            Assert.Equal(0.0f, crate.GetHP());
+            Assert.True(ScoreData.GetInstance().GetTotalScore() > score);
+            Assert.DoesNotMatch(line, GameHost.Screen());
+        }
+    }
+
+    [Fact]
     public void EmptyingTheClipForcesAReloadAndASwipeReloads()
     {
         Fresh.Run(Reloads);
