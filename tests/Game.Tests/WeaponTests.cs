@@ -237,6 +237,18 @@ public class WeaponTests
         }
     }
 
+    // back from the first mission starred, the second one started from the map
+    static void StartSecondMission(TestGame game)
+    {
+        MapTests.ToMap();
+        MapTests.ReturnFromMissions(game, "BarnI");
+        MapTests.TouchOnMap("BarnII");
+        Assert.True(GameHost.Click("PlayButton"));
+        GameHost.Wait(4.0f);
+        Assert.True(GameHost.Click("LetsGoButton"));
+        GameHost.Wait(3.0f);
+    }
+
     [Fact]
     public void ATappedPickupGivesWhatItHolds()
     {
@@ -247,13 +259,7 @@ public class WeaponTests
     {
         using (TestGame game = TestGame.AtFrontEnd())
         {
-            MapTests.ToMap();
-            MapTests.ReturnFromMissions(game, "BarnI");
-            MapTests.TouchOnMap("BarnII");
-            Assert.True(GameHost.Click("PlayButton"));
-            GameHost.Wait(4.0f);
-            Assert.True(GameHost.Click("LetsGoButton"));
-            GameHost.Wait(3.0f);
+            StartSecondMission(game);
             GameDataPerk grenades = GameData.GetInstance().GetPerkData().GetPerk(EPerk.Grenades);
             Assert.Equal(0, grenades.GetEquippedQuantity());
             Regex line = new Regex(@"pickup Pickup_Grenade[^,]* at (\d+) (\d+)");
@@ -283,13 +289,7 @@ public class WeaponTests
     {
         using (TestGame game = TestGame.AtFrontEnd())
         {
-            MapTests.ToMap();
-            MapTests.ReturnFromMissions(game, "BarnI");
-            MapTests.TouchOnMap("BarnII");
-            Assert.True(GameHost.Click("PlayButton"));
-            GameHost.Wait(4.0f);
-            Assert.True(GameHost.Click("LetsGoButton"));
-            GameHost.Wait(3.0f);
+            StartSecondMission(game);
             // the crate comes with the second wave, after the first wave's zombies are shot
             Regex line = new Regex(@"target Crate[^,]* at (\d+) (\d+)");
             Match m = line.Match(GameHost.Screen());
