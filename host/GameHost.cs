@@ -360,6 +360,60 @@ public static class GameHost
                     zombie.name, body.x, body.y, head.x, head.y, body.z, zombie.GetHealthBarHPText());
             }
         }
+        AppendActions(sb, gameplay, camera);
+    }
+
+    // the player's other means: the HUD's perk buttons where to touch them, the perks at work, the pickups to tap
+    static void AppendActions(StringBuilder sb, Gameplay gameplay, Camera camera)
+    {
+        Camera hud = GameObject.Find("HUDCamera3D").GetComponent<Camera>();
+        foreach (GameObject button in EngineLoop.SceneObjects())
+        {
+            if (button.name == "PerkTemplate(Clone)" && button.activeInHierarchy)
+            {
+                Vector3 p = hud.WorldToScreenPoint(button.transform.Find("Button/Icon").position);
+                sb.AppendFormat(CultureInfo.InvariantCulture, "\n  perk button {0} x{1} at {2:0} {3:0}", button.transform.Find("Button/Icon").GetComponent<UISprite>().spriteName,
+                    button.transform.Find("Button/Quantity").GetComponent<UILabel>().text, p.x, p.y);
+            }
+        }
+        for (EPerk perk = 0; perk < EPerk.Count; perk++)
+        {
+            if (gameplay.GetPlayer().IsPerkActive(perk))
+            {
+                sb.AppendFormat(CultureInfo.InvariantCulture, "\n  perk {0} at work, {1:0.0} s left", perk, gameplay.GetPlayer().GetPerk(perk).GetTimeLeft());
+            }
+        }
+        foreach (PTShootableGameObject target in UnityEngine.Object.FindObjectsOfType<PTShootableGameObject>())
+        {
+            Vector3 p = camera.WorldToScreenPoint(target.collider.bounds.center);
+            if (!(target is PTShootableWaypointedCharacter) && target.GetHP() > 0.0f && p.z > 0.0f)
+            {
+                sb.AppendFormat(CultureInfo.InvariantCulture, "\n  target {0} at {1:0} {2:0}, {3:0.#} m away, {4:0} HP", target.name, p.x, p.y, p.z, target.GetHP());
+            }
+        }
+        foreach (PTPickUp pickup in UnityEngine.Object.FindObjectsOfType<PTPickUp>())
+        {
+            Vector3 p = camera.WorldToScreenPoint(pickup.collider.bounds.center);
+            if (p.z > 0.0f && pickup.collider.enabled)
+            {
+                sb.AppendFormat(CultureInfo.InvariantCulture, "\n  pickup {0} at {1:0} {2:0}, {3:0.#} m away", pickup.name, p.x, p.y, p.z);
+            }
+        }
+        foreach (HUDFloatingTutorialBox box in UnityEngine.Object.FindObjectsOfType<HUDFloatingTutorialBox>())
+        {
+            if (box.IsActive())
+            {
+                sb.Append("\n  tutorial ").Append(box.name).Append(": ").Append(box.Label.text);
+            }
+        }
+        if (gameplay.GetPlayer().IsZoomed())
+        {
+            sb.AppendFormat(CultureInfo.InvariantCulture, "\n  zoomed in, field of view {0:0}", camera.fieldOfView);
+        }
+        if (gameplay.GetPlayer().KillCam_IsActive())
+        {
+            sb.Append("\n  kill-cam");
+        }
     }
 
     static float F(string s)
@@ -390,6 +444,12 @@ public static class GameHost
             case "touch":
                 Touch(new Vector2(F(words[1]), F(words[2])), new Vector2(F(words[1]), F(words[2])), 0);
                 break;
+            case "hold":
+                Touch(new Vector2(F(words[1]), F(words[2])), new Vector2(F(words[1]), F(words[2])), (int)(F(words[3]) / EngineLoop.FrameTime));
+                break;
+            case "skip":
+                GameData.GetInstance().FindChallengeByID(rest).SkipChallenge();
+                break;
             case "drag":
                 Touch(new Vector2(F(words[1]), F(words[2])), new Vector2(F(words[3]), F(words[4])), 10);
                 break;
@@ -419,7 +479,7 @@ public static class GameHost
             case "quit":
                 return false;
             default:
-                Console.WriteLine("> commands: wait <seconds>, click <name or path>, touch <x> <y>, drag <x1> <y1> <x2> <y2>, key <name>, screen, open <screen>, network on|off, resize <width> <height>, show <name or path>, set <name or path> <field> <value>, quit");
+                Console.WriteLine("> commands: wait <seconds>, click <name or path>, touch <x> <y>, drag <x1> <y1> <x2> <y2>, hold <x> <y> <seconds>, skip <challenge>, key <name>, screen, open <screen>, network on|off, resize <width> <height>, show <name or path>, set <name or path> <field> <value>, quit");
                 break;
         }
         return !EngineLoop.QuitRequested;

@@ -1,0 +1,393 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+// The player's other actions in a mission, played as a player would: reloads, aiming, melee, grenades, pickups,
+// perks, other targets, the endless challenge, the in-mission tutorials and the kill-cam.
+public class WeaponTests
+{
+    static Player ThePlayer
+    {
+        get { return Gameplay.GetInstance().GetPlayer(); }
+    }
+
+    // a shot at the sky, where nothing is hit
+    static readonly Vector2 s_Sky = new Vector2(568.0f, 620.0f);
+
+    // the perk choice before the first mission: the perk bought and selected, then the mission's start
+    static GameDataPerk StartWithPerk(EPerk perk)
+    {
+        MissionTests.ToPerkChoice();
+        string name = Text.Get("STR_PERK_" + perk.ToString().ToUpper());
+        PerkPanel panel = Array.Find(Object.FindObjectsOfType<PerkPanel>(), p => p.gameObject.activeInHierarchy && p.m_PerkPanelType == PerkPanelType.Perk && p.NameLabel.text == name);
+        Assert.True(GameHost.Click(panel.transform.Find("BuyButton").gameObject));
+        Assert.True(GameHost.Click(panel.SelectButton));
+        Assert.True(GameHost.Click("LetsGoButton"));
+        GameHost.Wait(3.0f);
+        return GameData.GetInstance().GetPerkData().GetPerk(perk);
+    }
+
+    // where the screen printout shows the HUD's perk button
+    static Vector2 PerkButton()
+    {
+        Match m = new Regex(@"perk button \S+ x\d+ at (\d+) (\d+)").Match(GameHost.Screen());
+        Assert.True(m.Success, GameHost.Screen());
+        return new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+    }
+
+    [Fact]
+    public void APerkTouchedOnTheHUDWorksForItsDurationThenEnds()
+    {
+        Fresh.Run(PerkInPlay);
+    }
+
+    static void PerkInPlay()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            GameDataPerk drinks = StartWithPerk(EPerk.EnergyDrinks);
+            Assert.Equal(1, drinks.GetEquippedQuantity());
+            Vector2 button = PerkButton();
+            GameHost.Touch(button, button, 0);
+            Assert.True(ThePlayer.IsPerkActive(EPerk.EnergyDrinks));
+            Assert.Equal(0, drinks.GetEquippedQuantity());
+            float start = Time.realtimeSinceStartup;
+
+            // time slows while it works, the zombies are shot meanwhile, and it ends on time
+            GameHost.Wait(1.0f);
+            Assert.True(Time.timeScale < 0.5f, "time scale " + Time.timeScale);
+            while (ThePlayer.IsPerkActive(EPerk.EnergyDrinks) && Time.realtimeSinceStartup - start < 20.0f)
+            {
+                List<MissionTests.Zombie> zombies = MissionTests.Zombies();
+                if (zombies.Count > 0)
+                {
+                    MissionTests.Shoot(zombies[0].Head);
+                }
+                GameHost.Wait(0.1f);
+            }
+            Assert.InRange(Time.realtimeSinceStartup - start, drinks.GetDuration() - 0.2f, drinks.GetDuration() + 0.5f);
+            Assert.Equal(1.0f, Time.timeScale);
+        }
+    }
+
+    [Fact]
+    public void AGrenadeDamagesWhatIsInItsRadiusOnly()
+    {
+        Fresh.Run(GrenadeThrow);
+    }
+
+    static void GrenadeThrow()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            GameDataPerk grenades = StartWithPerk(EPerk.Grenades);
+            for (int i = 0; i < 40 && MissionTests.Zombies().Count < 2; i++)
+            {
+                GameHost.Wait(0.25f);
+            }
+            PTShootableWaypointedCharacter[] zombies = Object.FindObjectsOfType<PTShootableWaypointedCharacter>();
+            float[] hp = Array.ConvertAll(zombies, z => z.GetHP());
+
+            // dragged from the perk button to the nearest zombie, the grenade flies there and goes off
+            GameHost.Touch(PerkButton(), MissionTests.Zombies()[0].Body, 10);
+            Assert.Equal(0, grenades.GetEquippedQuantity());
+            Grenade grenade = Object.FindObjectOfType<Grenade>();
+            Assert.NotNull(grenade);
+            Vector3 from = grenade.transform.position;
+            Vector3[] at = new Vector3[zombies.Length];
+            for (int i = 0; i < 100 && grenade.renderer.enabled; i++)
+            {
+                at = Array.ConvertAll(zombies, z => z.GetCenterPosInWorldCoords());
+                GameHost.Wait(0.03f);
+            }
+            Vector3 blast = grenade.transform.position;
+            Assert.True((blast - from).magnitude > 5.0f, "thrown " + (blast - from).magnitude + " m");
+            int hurt = 0;
+            for (int i = 0; i < zombies.Length; i++)
+            {
+                Vector3 offset = at[i] - blast;
+                if (offset.magnitude < 5.0f)
+                {
+                    Assert.True(zombies[i].GetHP() < hp[i]);
+                    hurt++;
+                }
+                else if (offset.magnitude > 7.5f)
+                {
+                    Assert.Equal(hp[i], zombies[i].GetHP());
+                }
+            }
+            Assert.True(hurt > 0);
+        }
+    }
+
+    [Fact]
+    public void AimingZoomsTheCameraAndChangesTheShot()
+    {
+        Fresh.Run(Aiming);
+    }
+
+    static void Aiming()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            // the second mission starred, aiming is no longer locked out
+            GameData.GetInstance().FindChallengeByID("BarnII").SkipChallenge();
+            MissionTests.StartFirstMission();
+            Camera camera = Gameplay.GetInstance().GetCamera();
+            float fov = camera.fieldOfView;
+            PTShootableWaypointedCharacter target = null;
+            for (int i = 0; i < 20 && target == null; i++)
+            {
+                GameHost.Wait(0.5f);
+                target = Object.FindObjectOfType<PTShootableWaypointedCharacter>();
+            }
+            Vector2 body = camera.WorldToScreenPoint(target.GetCenterPosInWorldCoords());
+            GameHost.Touch(body, body, 0);
+            float tapped = target.m_InitialHitPoints - target.GetHP();
+            Assert.True(tapped > 0.0f);
+            Assert.Equal(fov, camera.fieldOfView);
+
+            // held for two seconds, the view zooms in and the shot on letting go is an aimed one, of more damage
+            float hp = target.GetHP();
+            body = camera.WorldToScreenPoint(target.GetCenterPosInWorldCoords());
+            GameHost.Touch(body, body, 60);
+            Assert.True(camera.fieldOfView < fov - 5.0f, "field of view " + camera.fieldOfView);
+            Assert.True(hp - target.GetHP() > 1.5f * tapped, "aimed " + (hp - target.GetHP()) + ", tapped " + tapped);
+            GameHost.Wait(1.0f);
+            Assert.Equal(fov, camera.fieldOfView);
+        }
+    }
+
+    [Fact]
+    public void AMeleeSwipeHitsOnlyAZombieInRange()
+    {
+        Fresh.Run(Melee);
+    }
+
+    // a quick swipe across the sky, where a shot hits nothing
+    static void Swipe()
+    {
+        GameHost.Touch(new Vector2(300.0f, 600.0f), new Vector2(900.0f, 600.0f), 10);
+        GameHost.Wait(0.5f);
+    }
+
+    static void Melee()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            // the last mission starred, melee is no longer locked out
+            GameData.GetInstance().FindChallengeByID("StablesIII").SkipChallenge();
+            MissionTests.StartFirstMission();
+            PTShootableWaypointedCharacter zombie = null;
+            for (int i = 0; i < 20 && zombie == null; i++)
+            {
+                GameHost.Wait(0.5f);
+                zombie = Object.FindObjectOfType<PTShootableWaypointedCharacter>();
+            }
+            Transform camera = Gameplay.GetInstance().GetCamera().transform;
+            Func<float> distance = () =>
+            {
+                Vector3 offset = zombie.GetCenterPosInWorldCoords() - camera.position;
+                offset.y = 0.0f;
+                return offset.magnitude;
+            };
+            Assert.True(distance() > 5.0f);
+            Swipe();
+            Assert.Equal(zombie.m_InitialHitPoints, zombie.GetHP());
+
+            for (int i = 0; i < 200 && distance() > 2.0f; i++)
+            {
+                GameHost.Wait(0.1f);
+            }
+            Swipe();
+            Assert.Equal(0.0f, zombie.GetHP());
+            Assert.False(zombie.IsAlive());
+        }
+    }
+
+    [Fact]
+    public void TheReloadTutorialStepShowsOnALowClipAndCompletesOnTheSwipe()
+    {
+        Fresh.Run(ReloadTutorial);
+    }
+
+    static void ReloadTutorial()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            MissionTests.StartFirstMission();
+            HUDFloatingTutorialBox box = GameHost.FindActive("HUD_ReloadHelper").GetComponent<HUDFloatingTutorialBox>();
+            for (int i = 0; i < 5; i++)
+            {
+                MissionTests.Shoot(s_Sky);
+            }
+            Assert.False(box.IsActive());
+            MissionTests.Shoot(s_Sky);
+            Assert.True(box.IsActive());
+            Assert.Contains("tutorial HUD_ReloadHelper: " + Text.Get("STR_TUTORIAL_RELOAD"), GameHost.Screen());
+
+            GameHost.Touch(new Vector2(60.0f, 50.0f), new Vector2(300.0f, 50.0f), 10);
+            GameHost.Wait(1.0f);
+            Assert.False(box.IsActive());
+            Assert.DoesNotContain("tutorial", GameHost.Screen());
+        }
+    }
+
+    // back from the first mission starred, the second one started from the map
+    static void StartSecondMission(TestGame game)
+    {
+        MapTests.ToMap();
+        MapTests.ReturnFromMissions(game, "BarnI");
+        MapTests.TouchOnMap("BarnII");
+        Assert.True(GameHost.Click("PlayButton"));
+        GameHost.Wait(4.0f);
+        Assert.True(GameHost.Click("LetsGoButton"));
+        GameHost.Wait(3.0f);
+    }
+
+    [Fact]
+    public void ATappedPickupGivesWhatItHolds()
+    {
+        Fresh.Run(Pickup);
+    }
+
+    static void Pickup()
+    {
+        using (TestGame game = TestGame.AtFrontEnd())
+        {
+            StartSecondMission(game);
+            GameDataPerk grenades = GameData.GetInstance().GetPerkData().GetPerk(EPerk.Grenades);
+            Assert.Equal(0, grenades.GetEquippedQuantity());
+            Regex line = new Regex(@"pickup Pickup_Grenade[^,]* at (\d+) (\d+)");
+            Match m = line.Match(GameHost.Screen());
+            for (int i = 0; i < 20 && !m.Success; i++)
+            {
+                GameHost.Wait(0.5f);
+                m = line.Match(GameHost.Screen());
+            }
+            Assert.True(m.Success, GameHost.Screen());
+            Vector2 at = new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+            int shots = ThePlayer.GetWeapon().GetLoadedAmmo();
+            GameHost.Touch(at, at, 0);
+            Assert.Equal(1, grenades.GetEquippedQuantity());
+            Assert.Equal(shots, ThePlayer.GetWeapon().GetLoadedAmmo());
+            Assert.DoesNotMatch(line, GameHost.Screen());
+        }
+    }
+
+    [Fact]
+    public void ABreakableBreaksWhenShot()
+    {
+        Fresh.Run(Breakable);
+    }
+
+    static void Breakable()
+    {
+        using (TestGame game = TestGame.AtFrontEnd())
+        {
+            StartSecondMission(game);
+            // the crate comes with the second wave, after the first wave's zombies are shot
+            Regex line = new Regex(@"target Crate[^,]* at (\d+) (\d+)");
+            Match m = line.Match(GameHost.Screen());
+            for (int i = 0; i < 100 && !m.Success; i++)
+            {
+                List<MissionTests.Zombie> zombies = MissionTests.Zombies();
+                if (zombies.Count > 0)
+                {
+                    MissionTests.Shoot(zombies[0].Head);
+                }
+                GameHost.Wait(0.3f);
+                m = line.Match(GameHost.Screen());
+            }
+            Assert.True(m.Success, GameHost.Screen());
+            PTShootableBreakable crate = Object.FindObjectOfType<PTShootableBreakable>();
+            Vector2 at = new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+            int score = ScoreData.GetInstance().GetTotalScore();
+            for (int i = 0; i < 4 && crate.GetHP() > 0.0f; i++)
+            {
+                MissionTests.Shoot(at);
+            }
+            Assert.Equal(0.0f, crate.GetHP());
+            Assert.True(ScoreData.GetInstance().GetTotalScore() > score);
+            Assert.DoesNotMatch(line, GameHost.Screen());
+        }
+    }
+
+    [Fact]
+    public void EmptyingTheClipForcesAReloadAndASwipeReloads()
+    {
+        Fresh.Run(Reloads);
+    }
+
+    static void Reloads()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            MissionTests.StartFirstMission();
+            Weapon gun = ThePlayer.GetWeapon();
+            int clip = gun.GetMagazineSize();
+            Assert.Equal(clip, gun.GetLoadedAmmo());
+            for (int i = 0; i < clip; i++)
+            {
+                MissionTests.Shoot(s_Sky);
+            }
+            Assert.Equal(0, gun.GetLoadedAmmo());
+            Assert.False(gun.IsReloading());
+
+            // the first dry shot clicks, the next reloads by itself
+            MissionTests.Shoot(s_Sky);
+            Assert.False(gun.IsReloading());
+            MissionTests.Shoot(s_Sky);
+            Assert.True(gun.IsReloading());
+            GameHost.Wait(4.0f);
+            Assert.Equal(clip, gun.GetLoadedAmmo());
+
+            // a swipe right from the bottom left reloads the rest
+            MissionTests.Shoot(s_Sky);
+            Assert.False(gun.IsReloading());
+            GameHost.Touch(new Vector2(60.0f, 50.0f), new Vector2(300.0f, 50.0f), 10);
+            Assert.True(gun.IsReloading());
+            GameHost.Wait(3.0f);
+            Assert.Equal(clip, gun.GetLoadedAmmo());
+        }
+    }
+
+    [Fact]
+    public void TheLastKillOfAMissionTriggersTheKillCam()
+    {
+        Fresh.Run(KillCam);
+    }
+
+    static void KillCam()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            MissionTests.StartFirstMission();
+            MissionTests.ClearStage(0);
+            bool seen = false;
+            for (int i = 0; i < 300 && MissionTests.Current() == null; i++)
+            {
+                List<MissionTests.Zombie> zombies = MissionTests.Zombies();
+                if (zombies.Count > 0)
+                {
+                    MissionTests.Shoot(zombies[0].Head);
+                }
+                else if (!ThePlayer.GetWeapon().IsFullyLoaded())
+                {
+                    GameHost.Touch(new Vector2(60.0f, 50.0f), new Vector2(300.0f, 50.0f), 10);
+                }
+                seen |= ThePlayer.KillCam_IsActive();
+                if (seen)
+                {
+                    break;
+                }
+                GameHost.Wait(0.2f);
+            }
+            Assert.True(seen);
+        }
+    }
+}
