@@ -205,9 +205,9 @@ public static class GameHost
         return sb.ToString();
     }
 
-    static void AppendLabels(StringBuilder sb, UIScreen screen)
+    static void AppendLabels(StringBuilder sb, Component root)
     {
-        foreach (UILabel label in screen.GetComponentsInChildren<UILabel>())
+        foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
         {
             if (label.enabled && !string.IsNullOrEmpty(label.text))
             {
@@ -321,7 +321,7 @@ public static class GameHost
         return null;
     }
 
-    // the mission as the player sees it: stage, hearts, score, and where each zombie stands on the screen
+    // the mission as the player sees it: stage, hearts, score, where each zombie stands on the screen, and the HUD
     static void AppendLevel(StringBuilder sb, Gameplay gameplay)
     {
         ScoreData score = ScoreData.GetInstance();
@@ -340,6 +340,8 @@ public static class GameHost
                     zombie.name, body.x, body.y, head.x, head.y, body.z, zombie.GetHealthBarHPText());
             }
         }
+        sb.Append("\nhud:");
+        AppendLabels(sb, gameplay.GetHUD().Get3DRoot().transform.parent);
     }
 
     static float F(string s)

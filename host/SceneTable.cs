@@ -194,6 +194,7 @@ public static partial class SceneTable
 		Child(hud, "HUD_2DRoot");
 		Child(hud, "HUD_3DRoot");
 		HUDLayout(hud);
+		HUDCrosshairs(hud);
 	}
 
 	static void BuildInGameUI()
@@ -206,6 +207,7 @@ public static partial class SceneTable
 		PerkSelectLayout(root.transform.Find("Dialog_PerkSelect"));
 		BehavioursInGameUI(root);
 		ChallengeFailedLayout(root.transform.Find("ChallengeFailed"));
+		InGameScreensLayout(root);
 		root.SetActive(false);
 	}
 

@@ -26,7 +26,7 @@ public class ExtrasTests
     }
 
     // runs the steps as starts of the game one after the other on one data folder
-    static void Restarts(params Action[] runs)
+    internal static void Restarts(params Action[] runs)
     {
         string path = Path.Combine(Path.GetTempPath(), "gunfinger-test-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
@@ -58,7 +58,7 @@ public class ExtrasTests
     }
 
     // waits until the achievement banner shows the title, as long as a few banners take
-    static bool BannerShows(string title)
+    internal static bool BannerShows(string title)
     {
         for (int i = 0; i < 60; i++)
         {
@@ -240,7 +240,7 @@ public class ExtrasTests
         Restarts(Mute, StillMuted, Unmute);
     }
 
-    static AudioSource Music
+    internal static AudioSource Music
     {
         get { return GameObject.Find("Musics").GetComponents<AudioSource>()[0]; }
     }

@@ -8,7 +8,7 @@ using Xunit;
 // them, the reload swiped, and the failed screen's buttons pressed.
 public class MissionTests
 {
-    sealed class Zombie
+    internal sealed class Zombie
     {
         public Vector2 Body;
         public Vector2 Head;
@@ -21,12 +21,12 @@ public class MissionTests
         get { return UIScreenManager.GetInstance(); }
     }
 
-    static string Current()
+    internal static string Current()
     {
         return Manager.IsActive() && Manager.GetCurrentScreen() != null ? Manager.GetCurrentScreen().GetName() : null;
     }
 
-    static int Stage()
+    internal static int Stage()
     {
         return Gameplay.GetInstance().GetGameMode().GetCurrentStage();
     }
@@ -54,7 +54,7 @@ public class MissionTests
         Assert.Equal("Dialog_PerkSelect", Current());
     }
 
-    static void StartFirstMission()
+    internal static void StartFirstMission()
     {
         ToPerkChoice();
         Assert.True(GameHost.Click("LetsGoButton"));
@@ -84,13 +84,13 @@ public class MissionTests
         return float.Parse(s, CultureInfo.InvariantCulture);
     }
 
-    static void Shoot(Vector2 point)
+    internal static void Shoot(Vector2 point)
     {
         GameHost.Touch(point, point, 0);
         GameHost.Wait(0.3f);
     }
 
-    static Zombie WaitForZombie()
+    internal static Zombie WaitForZombie()
     {
         for (int i = 0; i < 20; i++)
         {
@@ -106,7 +106,7 @@ public class MissionTests
     }
 
     // head shots at the nearest zombie while the stage lasts; a reload swiped on the bottom left when none is up
-    static void ClearStage(int stage)
+    internal static void ClearStage(int stage)
     {
         for (int i = 0; i < 300 && Stage() == stage && Current() == null; i++)
         {
@@ -125,7 +125,7 @@ public class MissionTests
     }
 
     // until the screen has come in and its buttons take touches
-    static void WaitForScreen(string screen)
+    internal static void WaitForScreen(string screen)
     {
         for (int i = 0; i < 120 && (Current() != screen || !Manager.GetCurrentScreen().CanProcessInput()); i++)
         {

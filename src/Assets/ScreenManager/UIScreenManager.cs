@@ -179,6 +179,10 @@ public class UIScreenManager
 					m_ExitingModals.Add(modal);
 				}
 				m_ModalDialogs.Clear();
+				if (PTGlobalInfoBar.GetInstance() != null)
+				{
+					PTGlobalInfoBar.GetInstance().Hide();
+				}
 				return;
 			}
 		}
