@@ -46,9 +46,13 @@ public class HUDTests
 
             ScoreAHeadShot();
             Assert.Equal(string.Format("{0:#,0}", ScoreData.GetInstance().GetTotalScore()), Shown("Label_ScoreValue"));
+            GameHost.Touch(new Vector2(100.0f, 620.0f), new Vector2(100.0f, 620.0f), 0);
+            Assert.NotEmpty(Object.FindObjectsOfType<HUDCrosshair_BulletHole>());
             int ammo = Gameplay.GetInstance().GetPlayer().GetWeapon().GetLoadedAmmo();
             Assert.True(ammo < 8);
             Assert.Equal(ammo.ToString(), Shown("Label_Ammo_Loaded"));
+            GameHost.Wait(1.0f);
+            Assert.Empty(Object.FindObjectsOfType<HUDCrosshair_BulletHole>());
 
             for (int i = 0; i < 300 && ScoreData.GetInstance().GetHitpoints() == 2; i++)
             {
