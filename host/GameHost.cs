@@ -206,9 +206,9 @@ public static class GameHost
         return sb.ToString();
     }
 
-    static void AppendLabels(StringBuilder sb, UIScreen screen)
+    static void AppendLabels(StringBuilder sb, Component root)
     {
-        foreach (UILabel label in screen.GetComponentsInChildren<UILabel>())
+        foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
         {
             if (label.enabled && !string.IsNullOrEmpty(label.text))
             {
@@ -341,7 +341,7 @@ public static class GameHost
         return null;
     }
 
-    // the mission as the player sees it: stage, hearts, score, and where each zombie stands on the screen
+    // the mission as the player sees it: stage, hearts, score, where each zombie stands on the screen, and the HUD
     static void AppendLevel(StringBuilder sb, Gameplay gameplay)
     {
         ScoreData score = ScoreData.GetInstance();
@@ -361,6 +361,8 @@ public static class GameHost
             }
         }
         AppendActions(sb, gameplay, camera);
+        sb.Append("\nhud:");
+        AppendLabels(sb, gameplay.GetHUD().Get3DRoot().transform.parent);
     }
 
     // the player's other means: the HUD's perk buttons where to touch them, the perks at work, the pickups to tap

@@ -197,6 +197,7 @@ public static partial class SceneTable
 		Child(hud, "HUD_3DRoot");
 		HUDLayout(hud);
 		PerkButtons(hud);
+		HUDCrosshairs(hud);
 	}
 
 	static void BuildInGameUI()
@@ -209,6 +210,7 @@ public static partial class SceneTable
 		PerkSelectLayout(root.transform.Find("Dialog_PerkSelect"));
 		BehavioursInGameUI(root);
 		ChallengeFailedLayout(root.transform.Find("ChallengeFailed"));
+		InGameScreensLayout(root);
 		root.SetActive(false);
 	}
 
