@@ -11,7 +11,7 @@ public static class GameHost
     // the stand-in server's address, or null when it is not started
     public static string ServerAddress;
 
-    public static void Start()
+    public static void Start(string scene = SceneTable.FirstScene)
     {
         EngineLoop.Reset();
         Application.ResetDataPath();
@@ -22,7 +22,7 @@ public static class GameHost
         EngineLoop.SceneBuilder = SceneTable.Build;
         EngineLoop.SceneKnown = SceneTable.Has;
         EngineLoop.AssetProvider = SceneTable.Asset;
-        EngineLoop.LoadNow(SceneTable.FirstScene, false);
+        EngineLoop.LoadNow(scene, false);
     }
 
     public static void Wait(float seconds)

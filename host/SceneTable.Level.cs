@@ -71,6 +71,7 @@ public static partial class SceneTable
 		Make("[OptionalObjects]");
 		Make("[Cutscenes]");
 		LevelBehaviours();
+		LevelTargets();
 	}
 
 	// a stage's zone as the level XML names it: its camera, and spawners whose waypoints lead to the player
@@ -103,12 +104,20 @@ public static partial class SceneTable
 			zombie.ResourceFileName = "Zombies/" + ZombiePrefab;
 			zombie.NumToPreInstantiate = 3;
 			zombie.TextureSwappers = ZombieTextureSwaps();
-			list.SpawnableResources = new[] { zombie };
+			PTSpawnablePrefabDef rocketZombie = new PTSpawnablePrefabDef();
+			rocketZombie.ResourceFileName = "Zombies/" + RocketZombiePrefab;
+			rocketZombie.NumToPreInstantiate = 1;
+			rocketZombie.TextureSwappers = ZombieTextureSwaps();
+			list.SpawnableResources = new[] { zombie, rocketZombie };
 			return list;
 		}
 		if (path == "SpawnablePrefabs/Zombies/" + ZombiePrefab)
 		{
 			return EngineLoop.BuildAsset(Zombie);
+		}
+		if (path == "SpawnablePrefabs/Zombies/" + RocketZombiePrefab)
+		{
+			return EngineLoop.BuildAsset(RocketZombie);
 		}
 		return null;
 	}

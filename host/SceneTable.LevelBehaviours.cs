@@ -126,16 +126,18 @@ public static partial class SceneTable
 		return clip;
 	}
 
+	// the shared scene's effect, or (a level started directly, before the shared scene) one of its own
 	static GameObject WeaponEffect(string name)
 	{
-		foreach (GlobalWeaponEffects.GlobalWeaponEffectDef def in Object.FindObjectOfType<GlobalWeaponEffects>().PrefabList)
+		GlobalWeaponEffects global = Object.FindObjectOfType<GlobalWeaponEffects>();
+		foreach (GlobalWeaponEffects.GlobalWeaponEffectDef def in global == null ? new GlobalWeaponEffects.GlobalWeaponEffectDef[0] : global.PrefabList)
 		{
 			if (def.Name == name)
 			{
 				return def.Prefab;
 			}
 		}
-		return null;
+		return global == null ? EngineLoop.BuildAsset(() => Impact(name)) : null;
 	}
 
 	// a spawner's dust: its particles and its thud, replayed each time it comes out of its pool, back when they end

@@ -83,6 +83,7 @@ public static partial class SceneTable
 		crate.Prefab.GetComponent<BoxCollider>().center = new Vector3(0.0f, 0.5f, 0.0f);
 		crate.Prefab.GetComponent<PTShootableBreakable>().m_InitialHitPoints = 10;
 		crate.Prefab.GetComponent<PTShootableBreakable>().m_Score = 50;
+		EngineLoop.BuildAsset(() => BreakableParts(crate.Prefab));
 		prefabs.PrefabList[count + 1 + s_ConsumablePickups.GetLength(0)] = crate;
 		GlobalPrefabs.GlobalPrefabDef grenade = PrefabDef("Grenade", 2, "Rigidbody", "SphereCollider", "MeshRenderer", "Grenade");
 		grenade.Prefab.GetComponent<SphereCollider>().radius = 0.05f;
@@ -96,7 +97,38 @@ public static partial class SceneTable
 			PTConsumablePickUp pickup = def.Prefab.GetComponent<PTConsumablePickUp>();
 			pickup.m_Contents = (PTConsumablePickUp.EPickupContents)s_ConsumablePickups[i, 1];
 			pickup.m_Amount = (int)s_ConsumablePickups[i, 2];
+			EngineLoop.BuildAsset(() => PickupLooks(pickup));
 			prefabs.PrefabList[count + 1 + i] = def;
 		}
+	}
+
+	// a breakable's fragments, shown and flung when it breaks, and the larger box around it that takes the shots
+	// that miss it from far away, shrinking as the player comes near
+	static GameObject BreakableParts(GameObject breakable)
+	{
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject fragment = Child(breakable, "Fragment" + i, "MeshRenderer", "Rigidbody", "PTDebrisFragment");
+			fragment.transform.localPosition = new Vector3(i == 0 ? -0.25f : 0.25f, 0.5f, 0.0f);
+			fragment.SetActive(false);
+		}
+		GameObject extHitBox = Child(breakable, "ExtHitBox", "BoxCollider", "MeshRenderer", "PTExtendedHitBox");
+		extHitBox.tag = "ExtHitBox";
+		extHitBox.transform.localPosition = new Vector3(0.0f, 0.5f, 0.0f);
+		extHitBox.GetComponent<BoxCollider>().size = new Vector3(1.6f, 1.6f, 1.6f);
+		extHitBox.GetComponent<PTExtendedHitBox>().FullSizeDist = 15.0f;
+		extHitBox.GetComponent<PTExtendedHitBox>().ZeroSizeDist = 2.0f;
+		return breakable;
+	}
+
+	// a pickup's model turns and bobs in its scale node with its outline behind it, and its glow faces the camera
+	static GameObject PickupLooks(PTConsumablePickUp pickup)
+	{
+		Add(pickup.m_ScaleNode, typeof(MeshRenderer));
+		Add(pickup.m_ScaleNode, typeof(RotatePickup));
+		Add(Child(pickup.m_ScaleNode, "Outline", "MeshRenderer"), typeof(PTOutlinePushBack));
+		Add(pickup.m_GlowMesh, typeof(MeshRenderer));
+		Add(pickup.m_GlowMesh, typeof(PTCameraFacingGlow));
+		return pickup.gameObject;
 	}
 }

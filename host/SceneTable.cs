@@ -209,6 +209,7 @@ public static partial class SceneTable
 		PerkSelectLayout(root.transform.Find("Dialog_PerkSelect"));
 		BehavioursInGameUI(root);
 		ChallengeFailedLayout(root.transform.Find("ChallengeFailed"));
+		EndlessContinueLayout(root.transform.Find("EndlessContinue"));
 		root.SetActive(false);
 	}
 

@@ -21,15 +21,16 @@ public sealed class TestGame : IDisposable
     {
     }
 
-    // keepData: start again on the data folder of the test before, as a restart of the game does
-    public TestGame(bool keepData)
+    // keepData: start again on the data folder of the test before, as a restart of the game does; scene: the
+    // scene that the game starts on (a level, as the editor plays it directly)
+    public TestGame(bool keepData, string scene = SceneTable.FirstScene)
     {
         m_OwnsData = !keepData;
         DataPath = keepData ? Environment.GetEnvironmentVariable("GAME_DATA_PATH") : Path.Combine(Path.GetTempPath(), "gunfinger-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataPath);
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
         UnityEngine.Debug.Sink = Log.Add;
-        GameHost.Start();
+        GameHost.Start(scene);
     }
 
     // boots to the first front-end screen

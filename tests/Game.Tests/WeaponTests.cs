@@ -280,32 +280,38 @@ public class WeaponTests
     }
 
     [Fact]
-    public void ABreakableBreaksWhenShot()
+    public void ABreakableAndARocketCanBeShot()
     {
-        Fresh.Run(Breakable);
+        Fresh.Run(OtherTargets);
     }
 
-    static void Breakable()
+    // where the screen printout shows a target of that name, waiting while the zombies before it are shot
+    static Vector2 WaitForTarget(string name, bool shootZombies)
+    {
+        Regex line = new Regex("target " + name + @"[^,]* at (-?\d+) (-?\d+)");
+        Match m = line.Match(GameHost.Screen());
+        for (int i = 0; i < 100 && !m.Success; i++)
+        {
+            List<MissionTests.Zombie> zombies = MissionTests.Zombies();
+            if (shootZombies && zombies.Count > 0)
+            {
+                MissionTests.Shoot(zombies[0].Head);
+            }
+            GameHost.Wait(0.1f);
+            m = line.Match(GameHost.Screen());
+        }
+        Assert.True(m.Success, GameHost.Screen());
+        return new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+    }
+
+    static void OtherTargets()
     {
         using (TestGame game = TestGame.AtFrontEnd())
         {
             StartSecondMission(game);
             // the crate comes with the second wave, after the first wave's zombies are shot
-            Regex line = new Regex(@"target Crate[^,]* at (\d+) (\d+)");
-            Match m = line.Match(GameHost.Screen());
-            for (int i = 0; i < 100 && !m.Success; i++)
-            {
-                List<MissionTests.Zombie> zombies = MissionTests.Zombies();
-                if (zombies.Count > 0)
-                {
-                    MissionTests.Shoot(zombies[0].Head);
-                }
-                GameHost.Wait(0.3f);
-                m = line.Match(GameHost.Screen());
-            }
-            Assert.True(m.Success, GameHost.Screen());
+            Vector2 at = WaitForTarget("Crate", true);
             PTShootableBreakable crate = Object.FindObjectOfType<PTShootableBreakable>();
-            Vector2 at = new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
             int score = ScoreData.GetInstance().GetTotalScore();
             for (int i = 0; i < 4 && crate.GetHP() > 0.0f; i++)
             {
@@ -313,7 +319,18 @@ public class WeaponTests
             }
             Assert.Equal(0.0f, crate.GetHP());
             Assert.True(ScoreData.GetInstance().GetTotalScore() > score);
-            Assert.DoesNotMatch(line, GameHost.Screen());
+            Assert.DoesNotContain("target Crate", GameHost.Screen());
+            Assert.NotEmpty(crate.GetComponentsInChildren<PTDebrisFragment>());
+
+            // the wave's zombie fires a rocket from its spawner; shot down, it blows up there
+            Assert.Contains("zombie Zombie_Rocket", GameHost.Screen());
+            at = WaitForTarget("Projectile_Rocket", false);
+            PTShootableRocket rocket = Object.FindObjectOfType<PTShootableRocket>();
+            int hitPoints = ScoreData.GetInstance().GetHitpoints();
+            MissionTests.Shoot(at);
+            Assert.Equal(0.0f, rocket.GetHP());
+            Assert.True(rocket.transform.Find("Explosion").gameObject.activeSelf);
+            Assert.Equal(hitPoints, ScoreData.GetInstance().GetHitpoints());
         }
     }
 
@@ -388,6 +405,47 @@ public class WeaponTests
                 GameHost.Wait(0.2f);
             }
             Assert.True(seen);
+        }
+    }
+
+    [Fact]
+    public void AnEndlessCheckpointContinueKeepsTheScore()
+    {
+        Fresh.Run(EndlessContinue);
+    }
+
+    // the daily endless challenge, played on its level started directly as the editor does
+    static void EndlessContinue()
+    {
+        SceneTable.ChallengeToTest = "BarnDaily";
+        using (new TestGame(false, "Barn"))
+        {
+            GameHost.Wait(5.0f);
+            Assert.True(GameHost.Click("LetsGoButton"));
+            GameHost.Wait(3.0f);
+            Assert.IsType<GameModeEndlessChallenge>(Gameplay.GetInstance().GetGameMode());
+            MissionTests.ClearStage(0);
+            Assert.Equal(1, Gameplay.GetInstance().GetGameMode().GetCurrentStage());
+
+            // the zombies of the second stage left to claw, the challenge fails; its continue is bought with cash
+            MissionTests.WaitForScreen("ChallengeFailed");
+            int score = ScoreData.GetInstance().GetTotalScore();
+            Assert.True(score > 0);
+            GameDataPlayer player = GameData.GetInstance().GetPlayerData();
+            int cash = player.GetCurrentCurrency(ECurrencyType.Cash);
+            UIScreenManager.GetInstance().ActivateScreen("EndlessContinue");
+            MissionTests.WaitForScreen("EndlessContinue");
+            Assert.Contains("Label_ProgressValue: Stage 2, Wave 1/", GameHost.Screen());
+            Assert.True(GameHost.Click("FrontEnd_Button_Yes"));
+            GameHost.Wait(8.0f);
+
+            // the level starts again at the second stage with the score kept and one hit point
+            Assert.Null(MissionTests.Current());
+            Assert.Equal(1, Gameplay.GetInstance().GetGameMode().GetCurrentStage());
+            Assert.Equal(score, ScoreData.GetInstance().GetTotalScore());
+            Assert.Equal(1, ScoreData.GetInstance().GetHitpoints());
+            Assert.Equal(cash - 50, player.GetCurrentCurrency(ECurrencyType.Cash));
+            MissionTests.WaitForZombie();
         }
     }
 }
