@@ -85,6 +85,7 @@ public static partial class SceneTable
 		crate.Prefab.GetComponent<PTShootableBreakable>().m_Score = 50;
 		EngineLoop.BuildAsset(() => BreakableParts(crate.Prefab));
 		prefabs.PrefabList[count + 1 + s_ConsumablePickups.GetLength(0)] = crate;
+		FlyingTargets(prefabs);
 		GlobalPrefabs.GlobalPrefabDef grenade = PrefabDef("Grenade", 2, "Rigidbody", "SphereCollider", "MeshRenderer", "Grenade");
 		grenade.Prefab.GetComponent<SphereCollider>().radius = 0.05f;
 		prefabs.PrefabList[count] = grenade;

@@ -210,6 +210,7 @@ public static partial class SceneTable
 		BehavioursInGameUI(root);
 		ChallengeFailedLayout(root.transform.Find("ChallengeFailed"));
 		EndlessContinueLayout(root.transform.Find("EndlessContinue"));
+		TutorialDialogLayout(root.transform.Find("Dialog_Tutorial"));
 		root.SetActive(false);
 	}
 

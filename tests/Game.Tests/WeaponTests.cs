@@ -329,7 +329,7 @@ public class WeaponTests
             int hitPoints = ScoreData.GetInstance().GetHitpoints();
             MissionTests.Shoot(at);
             Assert.Equal(0.0f, rocket.GetHP());
-            Assert.True(rocket.transform.Find("Explosion").gameObject.activeSelf);
+            Assert.True(rocket.transform.Find("Projectile_Rocket_Hit").gameObject.activeSelf);
             Assert.Equal(hitPoints, ScoreData.GetInstance().GetHitpoints());
         }
     }
@@ -414,14 +414,21 @@ public class WeaponTests
         Fresh.Run(EndlessContinue);
     }
 
-    // the daily endless challenge, played on its level started directly as the editor does
+    // a challenge played on its level started directly, as the editor does: past the perk choice
+    static TestGame OnLevel(string scene, string challenge)
+    {
+        SceneTable.ChallengeToTest = challenge;
+        TestGame game = new TestGame(false, scene);
+        GameHost.Wait(5.0f);
+        Assert.True(GameHost.Click("LetsGoButton"));
+        return game;
+    }
+
+    // the daily endless challenge
     static void EndlessContinue()
     {
-        SceneTable.ChallengeToTest = "BarnDaily";
-        using (new TestGame(false, "Barn"))
+        using (OnLevel("Barn", "BarnDaily"))
         {
-            GameHost.Wait(5.0f);
-            Assert.True(GameHost.Click("LetsGoButton"));
             GameHost.Wait(3.0f);
             Assert.IsType<GameModeEndlessChallenge>(Gameplay.GetInstance().GetGameMode());
             MissionTests.ClearStage(0);
@@ -446,6 +453,34 @@ public class WeaponTests
             Assert.Equal(1, ScoreData.GetInstance().GetHitpoints());
             Assert.Equal(cash - 50, player.GetCurrentCurrency(ECurrencyType.Cash));
             MissionTests.WaitForZombie();
+        }
+    }
+
+    [Fact]
+    public void AMissionsTutorialDialogOpensItsIntroAndItsWeaponSwapsAtItsStage()
+    {
+        Fresh.Run(TutorialAndSwap);
+    }
+
+    // the machine gun's mission
+    static void TutorialAndSwap()
+    {
+        using (OnLevel("Farm", "FarmII"))
+        {
+            MissionTests.WaitForScreen("Dialog_Tutorial");
+            Assert.Contains("Label: " + Text.Get("STR_TIPB_TUT_MACHINEGUN"), GameHost.Screen());
+            Assert.Null(Object.FindObjectOfType<PTShootableWaypointedCharacter>());
+            Assert.True(GameHost.Click("OkButton"));
+            MissionTests.WaitForZombie();
+            Assert.Equal(EWeaponClass.Pistol, ThePlayer.GetWeapon().m_Class);
+
+            MissionTests.ClearStage(0);
+            for (int i = 0; i < 20 && ThePlayer.GetWeapon().m_Class == EWeaponClass.Pistol; i++)
+            {
+                GameHost.Wait(0.5f);
+            }
+            Assert.Equal(EWeaponClass.MachineGun, ThePlayer.GetWeapon().m_Class);
+            Assert.Equal(ThePlayer.GetWeapon().GetDisplayName(), GameHost.FindActive("Label_PopUpMessage").GetComponent<UILabel>().text);
         }
     }
 }
