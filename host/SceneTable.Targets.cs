@@ -1,8 +1,10 @@
 using System;
 using UnityEngine;
 
-// The level's other targets and its endless challenge, where the game's code places them: the endless mode beside
-// the story mode on the Gameplay object, with the camera paths that its transitions between the stage zones play.
+// The level's other targets and its endless challenge, where the game's code places them: the rocket zombie and its
+// projectiles, the flying targets, the stables' turret, hanging bomb, bucket and cutscene triggers; the endless mode
+// beside the story mode on the Gameplay object, with the camera paths of its transitions between the stage zones, and
+// its continue screen; the intro's tutorial dialog.
 public static partial class SceneTable
 {
 	// the level scene's inspector value that the editor sets to play a challenge on a level started directly
