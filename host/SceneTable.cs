@@ -211,6 +211,8 @@ public static partial class SceneTable
 		BehavioursInGameUI(root);
 		ChallengeFailedLayout(root.transform.Find("ChallengeFailed"));
 		InGameScreensLayout(root);
+		EndlessContinueLayout(root.transform.Find("EndlessContinue"));
+		TutorialDialogLayout(root.transform.Find("Dialog_Tutorial"));
 		root.SetActive(false);
 	}
 
