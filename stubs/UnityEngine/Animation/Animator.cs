@@ -157,8 +157,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
         public void SetFloat(int id, float value) { Params.m_floats[id] = value; }
 
-        public bool applyRootMotion { get; set; } = true;
-
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         // the locomotion clips' root motion: forward by the "Speed" parameter, as the frame's animation update does;
@@ -171,7 +169,7 @@ namespace UnityEngine
                 m_action = null;
             }
             float locomotion;
-            if (enabled && m_action == null && applyRootMotion && Params.m_floats.TryGetValue(StringToHash("Speed"), out locomotion))
+            if (enabled && m_action == null && Params.m_floats.TryGetValue(StringToHash("Speed"), out locomotion))
             {
                 transform.position += transform.forward * (locomotion * RootMotionSpeed * m_speed * deltaTime);
             }
