@@ -26,7 +26,7 @@ public class ExtrasTests
     }
 
     // runs the steps as starts of the game one after the other on one data folder
-    internal static void Restarts(params Action[] runs)
+    static void Restarts(params Action[] runs)
     {
         string path = Path.Combine(Path.GetTempPath(), "gunfinger-test-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);

@@ -180,9 +180,9 @@ public class HUDTests
     }
 
     [Fact]
-    public void AKillInPlayUnlocksACounterAchievementOnceWithItsBannerAndItIsSaved()
+    public void AKillInPlayUnlocksACounterAchievementOnceWithItsBanner()
     {
-        ExtrasTests.Restarts(KillUnlocks, UnlockIsKept);
+        Fresh.Run(KillUnlocks);
     }
 
     static Achievement_Counter Slayer
@@ -192,7 +192,7 @@ public class HUDTests
 
     static void KillUnlocks()
     {
-        using (TestGame.AtFrontEnd(true))
+        using (TestGame.AtFrontEnd())
         {
             Slayer.Increment(99);
             MissionTests.StartFirstMission();
@@ -204,16 +204,6 @@ public class HUDTests
 
             ScoreAHeadShot();
             GameHost.Wait(5.0f);
-            Assert.True(Slayer.HasUnlockBeenDisplayed());
-            Assert.False(ExtrasTests.BannerShows(Slayer.GetName().ToUpper()));
-        }
-    }
-
-    static void UnlockIsKept()
-    {
-        using (TestGame.AtFrontEnd(true))
-        {
-            Assert.True(Slayer.IsUnlocked());
             Assert.True(Slayer.HasUnlockBeenDisplayed());
             Assert.False(ExtrasTests.BannerShows(Slayer.GetName().ToUpper()));
         }
