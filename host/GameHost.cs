@@ -39,17 +39,17 @@ public static class GameHost
         if (hash > 0 && int.TryParse(nameOrPath.Substring(hash + 1, (slash < 0 ? nameOrPath.Length : slash) - hash - 1), out nth))
         {
             string rest = slash < 0 ? null : nameOrPath.Substring(slash + 1);
-            GameObject copy = FindActive(nameOrPath.Substring(0, hash), nth, null);
-            return rest == null || copy == null ? copy : FindActive(rest, 1, copy.transform);
+            GameObject copy = Find(nameOrPath.Substring(0, hash), nth, null, true);
+            return rest == null || copy == null ? copy : Find(rest, 1, copy.transform, true);
         }
-        return GameObject.Find(nameOrPath) ?? FindActive(nameOrPath, 1, null);
+        return GameObject.Find(nameOrPath) ?? Find(nameOrPath, 1, null, true);
     }
 
-    static GameObject FindActive(string nameOrPath, int nth, Transform inside)
+    static GameObject Find(string nameOrPath, int nth, Transform inside, bool activeOnly)
     {
         foreach (GameObject candidate in EngineLoop.SceneObjects())
         {
-            if (candidate.activeInHierarchy && Within(candidate.transform, inside)
+            if ((candidate.activeInHierarchy || !activeOnly) && Within(candidate.transform, inside)
                 && (candidate.name == nameOrPath || candidate.name == nameOrPath + "(Clone)" || PathOf(candidate).EndsWith("/" + nameOrPath)) && --nth == 0)
             {
                 return candidate;
@@ -241,15 +241,7 @@ public static class GameHost
     // an active object by name or path, else an inactive one (a pooled or hidden object)
     static GameObject FindAny(string nameOrPath)
     {
-        GameObject go = FindActive(nameOrPath);
-        foreach (GameObject candidate in EngineLoop.SceneObjects())
-        {
-            if (go == null && (candidate.name == nameOrPath || PathOf(candidate).EndsWith("/" + nameOrPath)))
-            {
-                go = candidate;
-            }
-        }
-        return go;
+        return FindActive(nameOrPath) ?? Find(nameOrPath, 1, null, false);
     }
 
     static bool Shown(Type type)

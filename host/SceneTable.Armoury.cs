@@ -172,8 +172,6 @@ public static partial class SceneTable
 	{
 		GameObject go = Field(owner, field);
 		go.name = field.Substring(2);
-		UIScreenButton button = go.GetComponent<UIScreenButton>() ?? (UIScreenButton)Add(go, typeof(UIScreenButton));
-		button.onClickTarget = owner.gameObject;
-		button.onClickFunctionName = method;
+		OnClick(go, owner.gameObject, method);
 	}
 }

@@ -84,8 +84,7 @@ public static partial class SceneTable
 		PTParticleAutoDestroyPooled autoDestroy = impact.GetComponent<PTParticleAutoDestroyPooled>();
 		autoDestroy.m_ManuallySetLifeTime = c_fWeaponEffectLength;
 		autoDestroy.m_ParticleSystems = new[] { impact.GetComponent<ParticleSystem>() };
-		impact.GetComponent<AudioSource>().clip = new AudioClip();
-		impact.GetComponent<AudioSource>().clip.name = name;
+		impact.GetComponent<AudioSource>().clip = Sound(name, 0.0f);
 		return impact;
 	}
 

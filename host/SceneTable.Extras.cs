@@ -36,10 +36,7 @@ public static partial class SceneTable
 		GameObject mainMenuCamera = Child(scene3D, "MainMenuCamera", "Camera", "TweenTransformByObjects", "MainMenuCamera");
 		GameObject credits = Make("[Credits]");
 		GameObject creditsCamera = Child(credits, "Camera", "Camera", "Animation", "CreditsCamera");
-		AnimationClip roll = new AnimationClip();
-		roll.name = "Credits";
-		roll.length = c_fCreditsLength;
-		creditsCamera.GetComponent<Animation>().clip = roll;
+		creditsCamera.GetComponent<Animation>().clip = Clip("Credits", c_fCreditsLength);
 		creditsCamera.GetComponent<CreditsCamera>().m_MainMenuCamera = mainMenuCamera;
 		creditsCamera.SetActive(false);
 		Child(credits, "Credits_Panel").SetActive(false);
@@ -66,8 +63,7 @@ public static partial class SceneTable
 		themeTune.m_Tunes = new AudioClip[s_TuneNames.Length];
 		for (int i = 0; i < s_TuneNames.Length; i++)
 		{
-			themeTune.m_Tunes[i] = new AudioClip();
-			themeTune.m_Tunes[i].name = s_TuneNames[i];
+			themeTune.m_Tunes[i] = Sound(s_TuneNames[i], 0.0f);
 		}
 
 		Make("PTNotifications", "PTNotifications");

@@ -98,12 +98,7 @@ public static partial class SceneTable
 		GameObject fence = Child(cutscene, "Fence", "MeshRenderer", "Animation", "AnimatedCutsceneObject");
 		fence.transform.position = new Vector3(0.0f, 0.0f, 8.0f);
 		fence.GetComponent<Animation>().clip = Clip("Fence_Break", 1.0f);
-		for (int i = 0; i < 2; i++)
-		{
-			GameObject splinter = Child(fence, "Splinter" + i, "MeshRenderer", "Rigidbody", "PTDebrisFragment");
-			splinter.transform.localPosition = new Vector3(i == 0 ? -0.5f : 0.5f, 0.5f, 0.0f);
-			splinter.SetActive(false);
-		}
+		Fragments(fence, "Splinter", 0.5f);
 		GameObject fenceDust = Child(fence, "Dust", "ParticleSystem", "ParticleAutoDestroy");
 		fenceDust.transform.localPosition = Vector3.zero;
 		fenceDust.GetComponent<ParticleAutoDestroy>().m_ManuallySetLifeTime = 1.5f;
@@ -173,15 +168,8 @@ public static partial class SceneTable
 		shirtSwapper.m_TargetMaterials = shirts;
 		shirtSwapper.m_RandomizeOnStart = true;
 
-		GameObject extHitBox = new GameObject("HeadExtHitBox");
-		extHitBox.transform.SetParent(zombie.transform.Find(BonePath("Head")), false);
-		extHitBox.tag = "ExtHitBox";
-		extHitBox.layer = LayerMask.NameToLayer("Ragdoll");
-		extHitBox.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.55f, 0.5f);
-		extHitBox.AddComponent<MeshRenderer>();
-		PTExtendedHitBox extended = extHitBox.AddComponent<PTExtendedHitBox>();
-		extended.FullSizeDist = 15.0f;
-		extended.ZeroSizeDist = 2.0f;
+		GameObject head = zombie.transform.Find(BonePath("Head")).gameObject;
+		ExtendedHitBox(head, "HeadExtHitBox", Vector3.zero, new Vector3(0.5f, 0.55f, 0.5f)).layer = LayerMask.NameToLayer("Ragdoll");
 	}
 
 	static PTSpawnablePrefabTextureSwapper[] ZombieTextureSwaps()

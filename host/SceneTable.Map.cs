@@ -37,7 +37,6 @@ public static partial class SceneTable
 		mapScreen.m_MainMenuCamera = mapCamera;
 		mapScreen.m_MapCameraTransform = cameraTransform;
 		mapScreen.m_MapRoot = origin;
-		Wire(Add(mapScreen.m_SignboardButton, Type("UIScreenButton")), 0);
 
 		FrontEndMapChallenge previous = null;
 		for (int i = 0; i < s_MapChallenges.Length; i++)

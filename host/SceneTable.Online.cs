@@ -101,13 +101,4 @@ public static partial class SceneTable
 	{
 		Child(parent, "LeaderboardDisplay", "PTLeaderboardDisplay").GetComponent<PTLeaderboardDisplay>().m_LBView = view;
 	}
-
-	// makes a scene object a button whose click calls a method on a target, as UIScreenButton's onClickTarget does
-	static void OnClick(GameObject go, GameObject target, string method)
-	{
-		UIScreenButton button = go.GetComponent<UIScreenButton>() ?? (UIScreenButton)Add(go, typeof(UIScreenButton));
-		EngineLoop.FillSerializedFields(button);
-		button.onClickTarget = target;
-		button.onClickFunctionName = method;
-	}
 }

@@ -54,7 +54,7 @@ public static partial class SceneTable
 				panel.m_ItemPrefab = art;
 			}
 		}
-		Clickable(shop.m_DealPanel.gameObject, shop.m_DealPanel.gameObject, "PurchasePressed");
+		OnClick(shop.m_DealPanel.gameObject, shop.m_DealPanel.gameObject, "PurchasePressed");
 		Child(screen.gameObject, "DoubleLable", "Sky_DoubleLable");
 		Button(screen.gameObject, "ModShop", "ShopSelect", "ModShop");
 		Button(screen.gameObject, "FreeGold", "ShopSelect", "FreeGold");
@@ -75,8 +75,8 @@ public static partial class SceneTable
 	{
 		GameObject tile = Child(parent, name, "ShopPanel");
 		ShopPanel panel = tile.GetComponent<ShopPanel>();
-		Clickable(tile, tile, method);
-		Clickable(panel.m_MainButton, tile, method);
+		OnClick(tile, tile, method);
+		OnClick(panel.m_MainButton, tile, method);
 		Child(panel.m_InviteFriends, "Label", "UILabel");
 		Object.DestroyImmediate(panel.m_ItemGameObject);
 		panel.m_ItemGameObject = null;
@@ -92,8 +92,7 @@ public static partial class SceneTable
 			luck.m_luckItem[i] = Child(screen.gameObject, "Item" + (i + 1), "LuckDrawItem").GetComponent<LuckDrawItem>();
 		}
 		luck.m_ActionButton.name = "ActionButton";
-		luck.m_ActionButton.onClickTarget = screen.gameObject;
-		luck.m_ActionButton.onClickFunctionName = "ActionButtonPressed";
+		OnClick(luck.m_ActionButton.gameObject, screen.gameObject, "ActionButtonPressed");
 		Child(luck.m_ActionButton.gameObject, "Label", "UILabel");
 		PrizeBox(luck.m_LuckMessageBox, screen.gameObject);
 		Button(screen.gameObject, "Back", "LuckDraw", "Back");
@@ -103,8 +102,7 @@ public static partial class SceneTable
 	{
 		UIScreen_Liveness liveness = screen.GetComponent<UIScreen_Liveness>();
 		liveness.GetLivenessButton.name = "GetPrizeButton";
-		liveness.GetLivenessButton.onClickTarget = screen.gameObject;
-		liveness.GetLivenessButton.onClickFunctionName = "GetPrizeButtonPress";
+		OnClick(liveness.GetLivenessButton.gameObject, screen.gameObject, "GetPrizeButtonPress");
 		PrizeBox(liveness.m_LuckMessageBox, screen.gameObject);
 	}
 
@@ -124,17 +122,8 @@ public static partial class SceneTable
 		Child(MethodButton(screen.gameObject, "LivenessButton", screen.gameObject, "LivenessButtonPressed"), "Liveness", "UISprite", "Tanhao");
 		Child(MethodButton(screen.gameObject, "VIPButton", screen.gameObject, "VIPButtonPressed"), "Label", "UILabel", "VIPLableButton");
 		map.m_FreeGoldButton.name = "FreeGoldButton";
-		Clickable(map.m_FreeGoldButton, screen.gameObject, "FreeGoldButtonPressed");
+		OnClick(map.m_FreeGoldButton, screen.gameObject, "FreeGoldButtonPressed");
 		map.m_DealButton.name = "FrontEnd_ChallengeMap_DealButton";
-		Clickable(map.m_DealButton, screen.gameObject, "DealButtonPressed");
-	}
-
-	// makes a scene object a button that calls a method on a target
-	static void Clickable(GameObject go, GameObject target, string method)
-	{
-		UIScreenButton button = (UIScreenButton)Add(go, typeof(UIScreenButton));
-		Wire(button, 0);
-		button.onClickTarget = target;
-		button.onClickFunctionName = method;
+		OnClick(map.m_DealButton, screen.gameObject, "DealButtonPressed");
 	}
 }

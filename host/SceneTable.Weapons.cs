@@ -43,10 +43,7 @@ public static partial class SceneTable
 		}
 		for (int i = 0; i < s_GunModelClips.GetLength(0); i++)
 		{
-			AnimationClip clip = new AnimationClip();
-			clip.name = (string)s_GunModelClips[i, 0];
-			clip.length = (float)s_GunModelClips[i, 1];
-			model.animation.AddClip(clip, clip.name);
+			model.animation.AddClip(Clip((string)s_GunModelClips[i, 0], (float)s_GunModelClips[i, 1]), (string)s_GunModelClips[i, 0]);
 		}
 		EngineLoop.BuildAsset(() =>
 		{
@@ -103,23 +100,35 @@ public static partial class SceneTable
 		}
 	}
 
-	// a breakable's fragments, shown and flung when it breaks, and the larger box around it that takes the shots
-	// that miss it from far away, shrinking as the player comes near
+	// a breakable's fragments and the larger box around it
 	static GameObject BreakableParts(GameObject breakable)
+	{
+		Fragments(breakable, "Fragment", 0.25f);
+		ExtendedHitBox(breakable, "ExtHitBox", new Vector3(0.0f, 0.5f, 0.0f), new Vector3(1.6f, 1.6f, 1.6f));
+		return breakable;
+	}
+
+	// two fragments either side of a target, shown and flung when it breaks
+	static void Fragments(GameObject parent, string name, float x)
 	{
 		for (int i = 0; i < 2; i++)
 		{
-			GameObject fragment = Child(breakable, "Fragment" + i, "MeshRenderer", "Rigidbody", "PTDebrisFragment");
-			fragment.transform.localPosition = new Vector3(i == 0 ? -0.25f : 0.25f, 0.5f, 0.0f);
+			GameObject fragment = Child(parent, name + i, "MeshRenderer", "Rigidbody", "PTDebrisFragment");
+			fragment.transform.localPosition = new Vector3(i == 0 ? -x : x, 0.5f, 0.0f);
 			fragment.SetActive(false);
 		}
-		GameObject extHitBox = Child(breakable, "ExtHitBox", "BoxCollider", "MeshRenderer", "PTExtendedHitBox");
-		extHitBox.tag = "ExtHitBox";
-		extHitBox.transform.localPosition = new Vector3(0.0f, 0.5f, 0.0f);
-		extHitBox.GetComponent<BoxCollider>().size = new Vector3(1.6f, 1.6f, 1.6f);
-		extHitBox.GetComponent<PTExtendedHitBox>().FullSizeDist = 15.0f;
-		extHitBox.GetComponent<PTExtendedHitBox>().ZeroSizeDist = 2.0f;
-		return breakable;
+	}
+
+	// a larger box around a target that takes the shots that miss it from far away, shrinking as the player comes near
+	static GameObject ExtendedHitBox(GameObject parent, string name, Vector3 centre, Vector3 size)
+	{
+		GameObject box = Child(parent, name, "BoxCollider", "MeshRenderer", "PTExtendedHitBox");
+		box.tag = "ExtHitBox";
+		box.transform.localPosition = centre;
+		box.GetComponent<BoxCollider>().size = size;
+		box.GetComponent<PTExtendedHitBox>().FullSizeDist = 15.0f;
+		box.GetComponent<PTExtendedHitBox>().ZeroSizeDist = 2.0f;
+		return box;
 	}
 
 	// a pickup's model turns and bobs in its scale node with its outline behind it, and its glow faces the camera

@@ -71,11 +71,10 @@ public static partial class SceneTable
 	static readonly string[][] s_ScreenButtons =
 	{
 		new[] { "MainMenu", "Play", "Options", "FrontEnd_MainMenu_DevMenu:DevMenu" },
-		new[] { "ChallengeMap", "Back", "EnergyRefill", "GotoShop", "WeaponsButton:WeaponsButtonPressed" },
+		new[] { "ChallengeMap", "Back", "EnergyRefill", "GotoShop", "WeaponsButton:WeaponsButtonPressed", "ProfileButton:ProfileButtonPressed" },
 		new[] { "CurrencyDealInterstitial", "ActionButton:ActionButtonPressed", "IgnoreButton:IgnoreButtonPressed" },
 		new[] { "EnergyRefill", "Back", "GotoShop", "BuyButton:BuyButtonPressed" },
 		new[] { "PlayerProfile", "Back", "OkButton:OkButtonPressed" },
-		new[] { "ChallengeMap", "ProfileButton:ProfileButtonPressed" },
 		new[] { "Options", "Back", "Credits", "Achievements" },
 		new[] { "Credits", "ExitEarly" },
 		new[] { "Achievements", "Back" },
@@ -285,11 +284,18 @@ public static partial class SceneTable
 	// a button whose click calls a method on a target, as UIScreenButton's onClickTarget does
 	public static GameObject MethodButton(GameObject parent, string name, GameObject target, string method)
 	{
-		GameObject go = Child(parent, name, "UIScreenButton");
-		UIScreenButton button = go.GetComponent<UIScreenButton>();
+		GameObject go = Child(parent, name);
+		OnClick(go, target, method);
+		return go;
+	}
+
+	// makes a scene object a button whose click calls a method on a target, as UIScreenButton's onClickTarget does
+	static void OnClick(GameObject go, GameObject target, string method)
+	{
+		UIScreenButton button = go.GetComponent<UIScreenButton>() ?? (UIScreenButton)Add(go, typeof(UIScreenButton));
 		button.onClickTarget = target;
 		button.onClickFunctionName = method;
-		return go;
+		EngineLoop.FillSerializedFields(button);
 	}
 
 	static Type Type(string name)

@@ -43,20 +43,6 @@ public class ExtrasTests
         }
     }
 
-    // from the main menu to the map, declining the deals that it offers on the way
-    static void ToMap()
-    {
-        Assert.True(GameHost.Click("Play"));
-        GameHost.Wait(1.0f);
-        for (int i = 0; i < 6 && Current != "ChallengeMap"; i++)
-        {
-            GameHost.Wait(1.0f);
-            GameHost.Click("IgnoreButton");
-        }
-        GameHost.Wait(1.0f);
-        Assert.Equal("ChallengeMap", Current);
-    }
-
     // waits until the achievement banner shows the title, as long as a few banners take
     internal static bool BannerShows(string title)
     {
@@ -86,7 +72,7 @@ public class ExtrasTests
             Player.AwardXP(5000, 1400, 0, 3);
             Assert.Equal((int)EPlayerLevel.Level5, Player.GetCurrentLevel());
 
-            ToMap();
+            MapTests.ToMap();
             Assert.True(barnstormer.IsUnlocked());
             Assert.True(BannerShows(barnstormer.GetName().ToUpper()));
             Assert.Contains(barnstormer.GetUnlockText(), GameHost.Screen());
@@ -163,7 +149,7 @@ public class ExtrasTests
     {
         using (TestGame.AtFrontEnd(true))
         {
-            ToMap();
+            MapTests.ToMap();
             Assert.True(GameHost.Click("ProfileButton"));
             GameHost.Wait(1.0f);
             Assert.Equal("PlayerProfile", Current);

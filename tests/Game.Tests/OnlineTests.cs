@@ -37,19 +37,6 @@ public class OnlineTests
         return game;
     }
 
-    static void ToMap()
-    {
-        Assert.True(GameHost.Click("Play"));
-        GameHost.Wait(1.0f);
-        for (int i = 0; i < 5 && UIScreenManager.GetInstance().GetCurrentScreen().GetName() != "ChallengeMap"; i++)
-        {
-            GameHost.Click("IgnoreButton");
-            GameHost.Wait(1.0f);
-        }
-        GameHost.Wait(1.0f);
-        Assert.Equal("ChallengeMap", UIScreenManager.GetInstance().GetCurrentScreen().GetName());
-    }
-
     const string c_Version = "[ { \"setting\": \"LatestVersion\", \"value\": \"1.0.1\" } ]";
 
     [Fact]
@@ -122,7 +109,7 @@ public class OnlineTests
             DateTime serverTime = DateTime.Parse(PlayerPrefs.GetString("currentDateTime"));
             Assert.InRange((serverTime - DateTime.UtcNow.AddHours(8)).TotalMinutes, -1.0, 1.0);
 
-            ToMap();
+            MapTests.ToMap();
             Assert.True(GameHost.Click("m_SignboardButton"));
             GameHost.Wait(1.0f);
             UIScreen_SignEveryday sign = (UIScreen_SignEveryday)UIScreenManager.GetInstance().GetCurrentScreen();
@@ -167,7 +154,7 @@ public class OnlineTests
             Assert.True(ParseAnnouncementAsset.DOWNLOAD_SUCCEED);
             Assert.Equal("today's notice", FileUtility.LoadFileAsString("Announcement.assetbundle"));
 
-            ToMap();
+            MapTests.ToMap();
             Assert.True(GameHost.Click("Announcement"));
             GameHost.Wait(1.0f);
             Assert.Contains("screen: Announcement (Active)", GameHost.Screen());
@@ -338,7 +325,7 @@ public class OnlineTests
             Assert.False(PTBackEnd.IsLoggedIn());
             Assert.False(PTBackEnd.IsSyncedTimeValid());
 
-            ToMap();
+            MapTests.ToMap();
             GameObject button = GameHost.FindActive("m_DailyChallengeButton");
             Assert.False(button.GetComponent<OnlineChallengesButton>().m_EntireButton.activeSelf);
 
@@ -381,7 +368,7 @@ public class OnlineTests
             Assert.Equal(Text.Get("STR_NOTIFICATION_AN_WEAPONDELIVERED_T"), delivery.Title);
 
             // the sign-in board on the map, with and without a network
-            ToMap();
+            MapTests.ToMap();
             Application.internetReachability = NetworkReachability.NotReachable;
             GameHost.Wait(2.0f);
             Assert.False(PTInternet.IsConnected());

@@ -40,12 +40,11 @@ public class BootManager : MonoBehaviour
 	}
 
 	// data files that the game reads from the persistent data path, copied there from Resources
-	static readonly string[] s_DataFiles = { "LuckDrawData.xml", "LivenessData.xml", "ModPriceData.xml" };
+	static readonly string[] s_DataFiles = { "SignEverydayData.xml", "LuckDrawData.xml", "LivenessData.xml", "ModPriceData.xml" };
 
 	void Start()
 	{
 		GameData.GetInstance();
-		FileUtility.SaveFileToPersistentDataPath("SignEverydayData.xml", "SignEverydayData.xml");
 		Log("game data loaded");
 		foreach (string strFile in s_DataFiles)
 		{
