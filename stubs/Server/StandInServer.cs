@@ -1,7 +1,7 @@
 // Stand-in for the game's time server (ServerAddressRoot.TimeURL) and file server (ServerAddressRoot.URL),
 // which cannot be reached from here: on 127.0.0.1 with a free port, "/get_stamp_time" answers the current
 // Unix time in seconds, computed when asked, and any other path answers the file of that name in a folder
-// (by default "files" beside the host: the announcement asset and the settings file).
+// (by default "files" beside this program: the announcement asset and the settings file).
 using System;
 using System.IO;
 using System.Net;
@@ -59,5 +59,14 @@ public static class StandInServer
         context.Response.ContentLength64 = body.Length;
         context.Response.OutputStream.Write(body, 0, body.Length);
         context.Response.Close();
+    }
+
+    // Runs the server alone until standard input ends: Server [folder]
+    public static void Main(string[] args)
+    {
+        Console.WriteLine(Start(args.Length > 0 ? args[0] : DefaultFolder));
+        while (Console.ReadLine() != null)
+        {
+        }
     }
 }
