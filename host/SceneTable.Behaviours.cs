@@ -12,7 +12,7 @@ public static partial class SceneTable
 {
 	// the pooled weapon effects that the code spawns by name, how long each plays and how many the pool starts with
 	static readonly string[] s_WeaponEffects = { "Tracer", "BulletImpact_Standard", "MetalImpact_Hit", "ZombieImpact_Hit", "ZombieImpact_Kill", "ZombieImpact_HeadPop" };
-	const float c_fWeaponEffectLength = 1.0f;
+	const float c_fWeaponEffectLength = 0.5f;
 	const int c_iWeaponEffectPool = 5;
 
 	// the resources that the code looks up by name
@@ -81,9 +81,7 @@ public static partial class SceneTable
 	static GameObject Impact(string name)
 	{
 		GameObject impact = Make(name, "ParticleSystem", "AudioSource", "PTParticleAutoDestroyPooled");
-		PTParticleAutoDestroyPooled autoDestroy = impact.GetComponent<PTParticleAutoDestroyPooled>();
-		autoDestroy.m_ManuallySetLifeTime = c_fWeaponEffectLength;
-		autoDestroy.m_ParticleSystems = new[] { impact.GetComponent<ParticleSystem>() };
+		impact.GetComponent<PTParticleAutoDestroyPooled>().m_ParticleSystems = new[] { OneShot(impact.GetComponent<ParticleSystem>(), c_fWeaponEffectLength) };
 		impact.GetComponent<AudioSource>().clip = Sound(name, 0.0f);
 		return impact;
 	}

@@ -25,7 +25,7 @@ public static partial class SceneTable
 	};
 
 	const float c_fSpawnDustLength = 1.0f;
-	const float c_fEnergyEffectLength = 1.0f;
+	const float c_fEnergyEffectLength = 0.5f;
 
 	static void LevelBehaviours()
 	{
@@ -101,7 +101,7 @@ public static partial class SceneTable
 		Fragments(fence, "Splinter", 0.5f);
 		GameObject fenceDust = Child(fence, "Dust", "ParticleSystem", "ParticleAutoDestroy");
 		fenceDust.transform.localPosition = Vector3.zero;
-		fenceDust.GetComponent<ParticleAutoDestroy>().m_ManuallySetLifeTime = 1.5f;
+		OneShot(fenceDust.GetComponent<ParticleSystem>(), 0.75f);
 		fenceDust.SetActive(false);
 	}
 
@@ -111,6 +111,15 @@ public static partial class SceneTable
 		clip.name = name;
 		clip.length = length;
 		return clip;
+	}
+
+	// particles that come out for the length given and live as long, then end (no loop)
+	static ParticleSystem OneShot(ParticleSystem particles, float length)
+	{
+		particles.loop = false;
+		particles.duration = length;
+		particles.startLifetime = length;
+		return particles;
 	}
 
 	static AudioClip Sound(string name, float length)
@@ -139,9 +148,7 @@ public static partial class SceneTable
 	static GameObject SpawnDust()
 	{
 		GameObject dust = Make("SpawnDust", "PTPoolableSpawnAnim");
-		ParticleSystem particles = Child(dust, "Particles", "ParticleSystem").GetComponent<ParticleSystem>();
-		particles.loop = false;
-		particles.duration = c_fSpawnDustLength;
+		OneShot(Child(dust, "Particles", "ParticleSystem").GetComponent<ParticleSystem>(), c_fSpawnDustLength);
 		Child(dust, "Thud", "AudioSource").GetComponent<AudioSource>().clip = Sound("SpawnThud", c_fSpawnDustLength / 2.0f);
 		return dust;
 	}
@@ -186,8 +193,7 @@ public static partial class SceneTable
 	}
 
 	// the shared scene's: the festive events with the props that they swap, the info bar's energy effects that go
-	// when they have played (in real time, as they play over a paused game too), and the kill-cam bullet's spin,
-	// which plays on while the kill-cam holds the game still
+	// when their particles have ended, and the kill-cam bullet's spin, which plays on while the kill-cam holds the game still
 	static void GlobalLevelBehaviours(GameObject global)
 	{
 		FestiveEventManager festive = global.transform.Find("FestiveEventManager").GetComponent<FestiveEventManager>();
@@ -211,10 +217,8 @@ public static partial class SceneTable
 		PTGlobalInfoBar infoBar = global.transform.Find("GlobalInfoBar").GetComponent<PTGlobalInfoBar>();
 		foreach (GameObject effect in new[] { infoBar.m_EnergyUsedEffectTemplate, infoBar.m_EnergyRefilledEffectTemp })
 		{
-			effect.AddComponent<ParticleSystem>();
-			PTParticleAutoDestroy autoDestroy = effect.AddComponent<PTParticleAutoDestroy>();
-			autoDestroy.m_ManuallySetLifeTime = c_fEnergyEffectLength;
-			autoDestroy.m_UseRealTime = true;
+			OneShot(effect.AddComponent<ParticleSystem>(), c_fEnergyEffectLength);
+			effect.AddComponent<PTParticleAutoDestroy>();
 			effect.SetActive(false);
 		}
 

@@ -54,7 +54,9 @@ public class BehaviourTests
             Assert.True(impact.activeInHierarchy);
             Assert.True(impact.GetComponent<AudioSource>().isPlaying);
             Assert.Equal(4, pool.childCount);
-            GameHost.Wait(1.5f);
+            GameHost.Wait(0.5f);
+            Assert.True(impact.activeSelf);
+            GameHost.Wait(1.0f);
             Assert.Same(pool, impact.transform.parent);
             Assert.False(impact.activeSelf);
 

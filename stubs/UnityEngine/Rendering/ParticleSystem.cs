@@ -1,19 +1,41 @@
-// Stand-in for UnityEngine.ParticleSystem: keeps its settings and play state, emits no particles (Unity engine replacement for running the game outside Unity).
+// Stand-in for UnityEngine.ParticleSystem: keeps its settings and play state and counts the particles that it emits at
+// Unity's default rate, each living its start lifetime; draws nothing (Unity engine replacement for running the game outside Unity).
 namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
+        const float c_fEmissionRate = 10.0f;
+
+        bool m_started;
         bool m_playing;
         bool m_paused;
         float m_time;
+        float m_clearedAt = -1.0f;
         float m_lastSync;
         public float playbackSpeed { get; set; } = 1.0f;
         public bool loop { get; set; } = true;
         public float duration { get; set; } = 5.0f;
+        public float startLifetime { get; set; } = 5.0f;
 
+        // the particles emitted at each 1/rate seconds since it played, up to its duration unless it loops, not yet
+        // past their lifetime nor cleared
         public int particleCount
         {
-            get { return 0; }
+            get
+            {
+                Sync();
+                if (!m_started)
+                {
+                    return 0;
+                }
+                int first = Mathf.Max(0, Mathf.FloorToInt(Mathf.Max(m_time - startLifetime, m_clearedAt) * c_fEmissionRate) + 1);
+                int last = Mathf.FloorToInt(m_time * c_fEmissionRate);
+                if (!loop)
+                {
+                    last = Mathf.Min(last, Mathf.CeilToInt(duration * c_fEmissionRate) - 1);
+                }
+                return Mathf.Max(0, last - first + 1);
+            }
         }
 
         void Sync()
@@ -21,7 +43,7 @@ namespace UnityEngine
             float now = Time.time;
             float dt = now - m_lastSync;
             m_lastSync = now;
-            if (dt > 0.0f && m_playing && !m_paused)
+            if (dt > 0.0f && m_started && !m_paused)
             {
                 Advance(dt);
             }
@@ -32,7 +54,6 @@ namespace UnityEngine
             m_time += dt * playbackSpeed;
             if (!loop && m_time >= duration)
             {
-                m_time = duration;
                 m_playing = false;
             }
         }
@@ -68,7 +89,9 @@ namespace UnityEngine
                 if (!ps.m_playing)
                 {
                     ps.m_time = 0.0f;
+                    ps.m_clearedAt = -1.0f;
                 }
+                ps.m_started = true;
                 ps.m_playing = true;
                 ps.m_paused = false;
             }
@@ -81,6 +104,11 @@ namespace UnityEngine
 
         public void Clear(bool withChildren)
         {
+            foreach (ParticleSystem ps in Targets(withChildren))
+            {
+                ps.Sync();
+                ps.m_clearedAt = ps.m_time;
+            }
         }
 
         public void Simulate(float t, bool withChildren, bool restart)
@@ -91,7 +119,9 @@ namespace UnityEngine
                 if (restart)
                 {
                     ps.m_time = 0.0f;
+                    ps.m_clearedAt = -1.0f;
                 }
+                ps.m_started = true;
                 ps.m_playing = true;
                 ps.m_paused = false;
                 ps.Advance(t);
