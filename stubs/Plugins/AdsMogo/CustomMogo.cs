@@ -3,11 +3,8 @@ using UnityEngine;
 
 public class CustomMogo
 {
-    public static int ShowRequests { get; private set; }
-
     public static void showAds()
     {
-        ShowRequests++;
         Debug.Log("AdsMogo: showAds requested; no ad ready, nothing shown");
     }
 }

@@ -3,29 +3,13 @@ using UnityEngine;
 
 public class UIAnchor : MonoBehaviour
 {
-	public enum Side
-	{
-		BottomLeft,
-		Left,
-		TopLeft,
-		Top,
-		TopRight,
-		Right,
-		BottomRight,
-		Bottom,
-		Center,
-	}
-
 	[System.NonSerialized]
 	public Camera uiCamera = null;
 
 	[System.NonSerialized]
 	public GameObject container = null;
 
-	public Side side = Side.Center;
-	public bool runOnlyOnce = true;
 	public Vector2 relativeOffset = Vector2.zero;
-	public Vector2 pixelOffset = Vector2.zero;
 
 	bool mStarted = false;
 
@@ -58,27 +42,10 @@ public class UIAnchor : MonoBehaviour
 				done = AnchorToCamera(uiCamera);
 			}
 		}
-		if (done && runOnlyOnce && Application.isPlaying)
+		if (done)
 		{
 			enabled = false;
 		}
-	}
-
-	static float Pick(Side side, float min, float max, bool horizontal)
-	{
-		bool low = horizontal ? (side == Side.BottomLeft || side == Side.Left || side == Side.TopLeft)
-			: (side == Side.BottomLeft || side == Side.Bottom || side == Side.BottomRight);
-		bool high = horizontal ? (side == Side.TopRight || side == Side.Right || side == Side.BottomRight)
-			: (side == Side.TopLeft || side == Side.Top || side == Side.TopRight);
-		if (low)
-		{
-			return min;
-		}
-		if (high)
-		{
-			return max;
-		}
-		return (min + max) * 0.5f;
 	}
 
 	bool AnchorToWidget(UIWidget wc)
@@ -95,8 +62,8 @@ public class UIAnchor : MonoBehaviour
 			maxY = Mathf.Max(maxY, p.y);
 		}
 		Vector3 v = transform.localPosition;
-		v.x = Pick(side, minX, maxX, true) + relativeOffset.x * (maxX - minX) + pixelOffset.x;
-		v.y = Pick(side, minY, maxY, false) + relativeOffset.y * (maxY - minY) + pixelOffset.y;
+		v.x = (minX + maxX) * 0.5f + relativeOffset.x * (maxX - minX);
+		v.y = (minY + maxY) * 0.5f + relativeOffset.y * (maxY - minY);
 		if (transform.localPosition != v)
 		{
 			transform.localPosition = v;
@@ -112,8 +79,8 @@ public class UIAnchor : MonoBehaviour
 			return false;
 		}
 		Vector3 v = new Vector3(
-			Pick(side, rect.xMin, rect.xMax, true) + pixelOffset.x + relativeOffset.x * rect.width,
-			Pick(side, rect.yMin, rect.yMax, false) + pixelOffset.y + relativeOffset.y * rect.height,
+			(rect.xMin + rect.xMax) * 0.5f + relativeOffset.x * rect.width,
+			(rect.yMin + rect.yMax) * 0.5f + relativeOffset.y * rect.height,
 			0f);
 		if (cam.orthographic)
 		{

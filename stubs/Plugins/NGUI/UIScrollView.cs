@@ -1,5 +1,4 @@
 // Stand-in for NGUI's UIScrollView (NGUI replacement for running the game outside Unity); it moves its content with the panel's clip offset, without momentum.
-using System.Collections.Generic;
 using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
@@ -8,23 +7,9 @@ public class UIScrollView : MonoBehaviour
 	{
 		Horizontal,
 		Vertical,
-		Unrestricted,
-		Custom,
 	}
 
-	public static List<UIScrollView> list = new List<UIScrollView>();
-
 	public Movement movement = Movement.Horizontal;
-	public Vector2 customMovement = new Vector2(1f, 0f);
-	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
-
-	[System.NonSerialized]
-	public UIProgressBar horizontalScrollBar;
-
-	[System.NonSerialized]
-	public UIProgressBar verticalScrollBar;
-
-	public delegate void OnDragFinished();
 
 	UIPanel mPanel;
 
@@ -51,32 +36,12 @@ public class UIScrollView : MonoBehaviour
 
 	public bool canMoveHorizontally
 	{
-		get { return movement == Movement.Horizontal || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.x != 0f); }
+		get { return movement == Movement.Horizontal; }
 	}
 
 	public bool canMoveVertically
 	{
-		get { return movement == Movement.Vertical || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.y != 0f); }
-	}
-
-	void OnEnable()
-	{
-		list.Add(this);
-	}
-
-	void OnDisable()
-	{
-		list.Remove(this);
-	}
-
-	void Start()
-	{
-		UpdateScrollbars(true);
-	}
-
-	public bool RestrictWithinBounds(bool instant)
-	{
-		return RestrictWithinBounds(instant, true, true);
+		get { return movement == Movement.Vertical; }
 	}
 
 	public bool RestrictWithinBounds(bool instant, bool horizontal, bool vertical)
@@ -109,29 +74,7 @@ public class UIScrollView : MonoBehaviour
 		return false;
 	}
 
-	public virtual void UpdateScrollbars(bool recalculateBounds)
-	{
-		if (horizontalScrollBar == null && verticalScrollBar == null)
-		{
-			return;
-		}
-		Bounds b = bounds;
-		Vector4 clip = panel.finalClipRegion;
-		if (horizontalScrollBar != null)
-		{
-			float range = b.size.x - clip.z;
-			float viewMin = clip.x - clip.z * 0.5f;
-			horizontalScrollBar.value = range > 0f ? Mathf.Clamp01((viewMin - b.min.x) / range) : 0f;
-		}
-		if (verticalScrollBar != null)
-		{
-			float range = b.size.y - clip.w;
-			float viewMax = clip.y + clip.w * 0.5f;
-			verticalScrollBar.value = range > 0f ? Mathf.Clamp01((b.max.y - viewMax) / range) : 0f;
-		}
-	}
-
-	public virtual void SetDragAmount(float x, float y, bool updateScrollbars)
+	public virtual void SetDragAmount(float x, float y)
 	{
 		Bounds b = bounds;
 		if (b.min.x == b.max.x || b.min.y == b.max.y)
@@ -164,19 +107,13 @@ public class UIScrollView : MonoBehaviour
 			move.y = clip.y - oy;
 		}
 		MoveRelative(move);
-		if (updateScrollbars)
-		{
-			UpdateScrollbars(false);
-		}
 	}
 
 	public void ResetPosition()
 	{
 		if (NGUITools.GetActive(this))
 		{
-			Vector2 pv = NGUIMath.GetPivotOffset(contentPivot);
-			SetDragAmount(pv.x, 1f - pv.y, false);
-			SetDragAmount(pv.x, 1f - pv.y, true);
+			SetDragAmount(0f, 0f);
 		}
 	}
 
@@ -188,7 +125,6 @@ public class UIScrollView : MonoBehaviour
 		Vector4 clip = panel.finalClipRegion;
 		MoveRelative(new Vector3(clip.x - itemPos.x, 0f, 0f));
 		RestrictWithinBounds(true, true, false);
-		UpdateScrollbars(false);
 	}
 
 	public virtual void MoveRelative(Vector3 relative)

@@ -14,23 +14,12 @@ public abstract class UITweener : MonoBehaviour
 		BounceOut,
 	}
 
-	public enum Style
-	{
-		Once,
-		Loop,
-		PingPong,
-	}
-
 	public static UITweener current;
 
 	public Method method = Method.Linear;
-	public Style style = Style.Once;
-	public AnimationCurve animationCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 1f), new Keyframe(1f, 1f, 1f, 0f));
 	public bool ignoreTimeScale = true;
 	public float delay = 0f;
 	public float duration = 1f;
-	public bool steeperCurves = false;
-	public int tweenGroup = 0;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	bool mStarted = false;
@@ -89,29 +78,7 @@ public abstract class UITweener : MonoBehaviour
 		float dur = duration;
 		mFactor += (dur == 0f) ? 1f : amount * delta;
 
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f)
-			{
-				mFactor -= Mathf.Floor(mFactor);
-			}
-		}
-		else if (style == Style.PingPong)
-		{
-			if (mFactor > 1f)
-			{
-				mFactor = 1f - (mFactor - Mathf.Floor(mFactor));
-				mAmountPerDelta = -mAmountPerDelta;
-			}
-			else if (mFactor < 0f)
-			{
-				mFactor = -mFactor;
-				mFactor -= Mathf.Floor(mFactor);
-				mAmountPerDelta = -mAmountPerDelta;
-			}
-		}
-
-		if (style == Style.Once && (dur == 0f || mFactor > 1f || mFactor < 0f))
+		if (dur == 0f || mFactor > 1f || mFactor < 0f)
 		{
 			mFactor = Mathf.Clamp01(mFactor);
 			Sample(mFactor, true);
@@ -169,32 +136,15 @@ public abstract class UITweener : MonoBehaviour
 		if (method == Method.EaseIn)
 		{
 			val = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - val));
-			if (steeperCurves)
-			{
-				val *= val;
-			}
 		}
 		else if (method == Method.EaseOut)
 		{
 			val = Mathf.Sin(0.5f * Mathf.PI * val);
-			if (steeperCurves)
-			{
-				val = 1f - val;
-				val = 1f - val * val;
-			}
 		}
 		else if (method == Method.EaseInOut)
 		{
 			const float pi2 = Mathf.PI * 2f;
 			val = val - Mathf.Sin(val * pi2) / pi2;
-			if (steeperCurves)
-			{
-				val = val * 2f - 1f;
-				float sign = Mathf.Sign(val);
-				val = 1f - Mathf.Abs(val);
-				val = 1f - val * val;
-				val = sign * val * 0.5f + 0.5f;
-			}
 		}
 		else if (method == Method.BounceIn)
 		{
@@ -204,7 +154,7 @@ public abstract class UITweener : MonoBehaviour
 		{
 			val = 1f - Bounce(1f - val);
 		}
-		OnUpdate(animationCurve != null ? animationCurve.Evaluate(val) : val, isFinished);
+		OnUpdate(val, isFinished);
 	}
 
 	static float Bounce(float val)
@@ -280,18 +230,6 @@ public abstract class UITweener : MonoBehaviour
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
 		T comp = go.GetComponent<T>();
-		if (comp != null && comp.tweenGroup != 0)
-		{
-			comp = null;
-			foreach (T c in go.GetComponents<T>())
-			{
-				if (c != null && c.tweenGroup == 0)
-				{
-					comp = c;
-					break;
-				}
-			}
-		}
 		if (comp == null)
 		{
 			comp = go.AddComponent<T>();
@@ -300,8 +238,6 @@ public abstract class UITweener : MonoBehaviour
 		comp.duration = duration;
 		comp.mFactor = 0f;
 		comp.mAmountPerDelta = Mathf.Abs(comp.amountPerDelta);
-		comp.style = Style.Once;
-		comp.animationCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 1f), new Keyframe(1f, 1f, 1f, 0f));
 		comp.enabled = true;
 		return comp;
 	}

@@ -7,18 +7,16 @@ public static class LocalNotifications
 {
     public class Scheduled
     {
-        public int Id;
         public int SecondsFromNow;
         public string Title;
         public string Text;
-        public string Ticker;
     }
 
     public static readonly Dictionary<int, Scheduled> Pending = new Dictionary<int, Scheduled>();
 
     public static void Schedule(int id, int secondsFromNow, string title, string text, string ticker)
     {
-        Pending[id] = new Scheduled { Id = id, SecondsFromNow = secondsFromNow, Title = title, Text = text, Ticker = ticker };
+        Pending[id] = new Scheduled { SecondsFromNow = secondsFromNow, Title = title, Text = text };
         Debug.Log("Local notification " + id + " in " + secondsFromNow + "s: " + title);
     }
 

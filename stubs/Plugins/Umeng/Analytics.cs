@@ -8,24 +8,17 @@ namespace Umeng
     {
         public static readonly List<string> RecordedEvents = new List<string>();
 
-        public static string AppKey { get; private set; }
-        public static string ChannelId { get; private set; }
-        public static bool LogEnabled { get; private set; }
-
         protected Analytics()
         {
         }
 
         public static void StartWithAppKeyAndChannelId(string appKey, string channelId)
         {
-            AppKey = appKey;
-            ChannelId = channelId;
             Record("Start " + appKey + " " + channelId);
         }
 
         public static void SetLogEnabled(bool value)
         {
-            LogEnabled = value;
         }
 
         public static void Event(string eventId, Dictionary<string, string> attributes)

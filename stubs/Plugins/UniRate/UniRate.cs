@@ -1,5 +1,4 @@
-// Stand-in for the UniRate rating-prompt plugin (replacement for running the game outside Unity): records prompts, opens nothing.
-using System.Collections.Generic;
+// Stand-in for the UniRate rating-prompt plugin (replacement for running the game outside Unity): logs the prompts that it would show, opens nothing.
 using UnityEngine;
 
 public class UniRate
@@ -17,8 +16,6 @@ public class UniRate
     public string rateButtonLabel;
     public string cancelButtonLabel;
     public string remindButtonLabel;
-
-    public readonly List<string> PromptsShown = new List<string>();
 
     static UniRate s_instance;
 
@@ -53,7 +50,6 @@ public class UniRate
                 }
             }
         }
-        PromptsShown.Add(messageTitle + ": " + message);
         Debug.Log("UniRate: prompt shown: " + messageTitle + " / " + message + " [" + rateButtonLabel + "] [" + cancelButtonLabel + "] [" + remindButtonLabel + "]");
     }
 }

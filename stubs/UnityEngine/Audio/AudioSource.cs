@@ -9,12 +9,6 @@ namespace UnityEngine
         float m_pausedAt;
         float m_volume = 1.0f;
 
-        /// <summary>The clip last given to PlayOneShot, so that the host and tests can hear what was played.</summary>
-        public AudioClip LastOneShot { get; private set; }
-
-        /// <summary>How many clips were given to PlayOneShot.</summary>
-        public int OneShotCount { get; private set; }
-
         public AudioClip clip { get; set; }
         public float pitch { get; set; } = 1.0f;
         public bool loop { get; set; }
@@ -98,11 +92,6 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
-            if (clip != null)
-            {
-                LastOneShot = clip;
-                OneShotCount++;
-            }
         }
 
         public void Stop()

@@ -7,11 +7,9 @@ namespace UnityEngine
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get; private set; }
-        public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
         public static float timeScale
@@ -24,11 +22,9 @@ namespace UnityEngine
         {
             unscaledDeltaTime = frame;
             deltaTime = frame * s_timeScale;
-            unscaledTime += frame;
             realtimeSinceStartup += frame;
             time += deltaTime;
             timeSinceLevelLoad += deltaTime;
-            frameCount++;
         }
 
         internal static void OnLevelLoaded()
@@ -38,8 +34,7 @@ namespace UnityEngine
 
         internal static void ResetClock()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0.0f;
-            frameCount = 0;
+            time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0.0f;
             s_timeScale = 1.0f;
         }
     }

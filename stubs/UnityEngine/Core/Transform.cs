@@ -12,24 +12,22 @@ namespace UnityEngine
         Transform m_parent;
         internal readonly List<Transform> m_children = new List<Transform>();
 
-        public bool hasChanged { get; set; }
-
         public Vector3 localPosition
         {
             get { return m_localPosition; }
-            set { m_localPosition = value; hasChanged = true; }
+            set { m_localPosition = value; }
         }
 
         public Quaternion localRotation
         {
             get { return m_localRotation; }
-            set { m_localRotation = value; hasChanged = true; }
+            set { m_localRotation = value; }
         }
 
         public Vector3 localScale
         {
             get { return m_localScale; }
-            set { m_localScale = value; hasChanged = true; }
+            set { m_localScale = value; }
         }
 
         public Matrix4x4 localToWorldMatrix

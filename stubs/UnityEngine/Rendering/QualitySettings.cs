@@ -10,9 +10,6 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static readonly string[] s_names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-        static int s_level = 3;
-
         public static BlendWeights blendWeights { get; set; } = BlendWeights.TwoBones;
         public static float lodBias { get; set; } = 1.0f;
         public static int masterTextureLimit { get; set; }
@@ -21,7 +18,6 @@ namespace UnityEngine
 
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {
-            s_level = Mathf.Clamp(index, 0, s_names.Length - 1);
         }
     }
 }
