@@ -138,11 +138,6 @@ public class LowResCamera : MonoBehaviour
 		}
 	}
 
-	void OnRenderImage(RenderTexture src, RenderTexture dst)
-	{
-		Graphics.Blit(m_bLowRes ? m_RenderTexture : src, dst);
-	}
-
 	void OnDestroy()
 	{
 		ReleaseRenderTexture();

@@ -3,14 +3,9 @@ namespace UnityEngine
 {
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest)
-        {
-        }
-
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass)
         {
         }
-
     }
 
     public static class GL

@@ -41,21 +41,7 @@ public class TouchUtil
 
 		foreach (UnityEngine.Touch unityTouch in touches)
 		{
-			Touch touch = new Touch();
-			touch.iFingerID = unityTouch.fingerId;
-			touch.vScreenPos = new Vector3(unityTouch.position.x, unityTouch.position.y, 0.0f);
-			touch.bPressed = unityTouch.phase == TouchPhase.Began;
-			touch.bReleased = unityTouch.phase == TouchPhase.Ended || unityTouch.phase == TouchPhase.Canceled;
-
-			if (touch.bPressed || !s_InitialPositions.ContainsKey(touch.iFingerID))
-			{
-				s_InitialPositions[touch.iFingerID] = touch.vScreenPos;
-			}
-			touch.vInitialScreenPos = s_InitialPositions[touch.iFingerID];
-
-			presentFingers.Add(touch.iFingerID);
-
-			s_Touches.Add(touch);
+			AddTouch(unityTouch.fingerId, unityTouch.position, unityTouch.phase == TouchPhase.Began, unityTouch.phase == TouchPhase.Ended || unityTouch.phase == TouchPhase.Canceled, presentFingers);
 		}
 
 		ForgetFingersExcept(presentFingers);
@@ -71,24 +57,30 @@ public class TouchUtil
 
 		if (bDown || bHeld || bUp)
 		{
-			Touch touch = new Touch();
-			touch.iFingerID = c_iMouseFingerID;
-			touch.vScreenPos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0.0f);
-			touch.bPressed = bDown;
-			touch.bReleased = bUp && !bHeld;
-
-			if (touch.bPressed || !s_InitialPositions.ContainsKey(touch.iFingerID))
-			{
-				s_InitialPositions[touch.iFingerID] = touch.vScreenPos;
-			}
-			touch.vInitialScreenPos = s_InitialPositions[touch.iFingerID];
-
-			presentFingers.Add(touch.iFingerID);
-
-			s_Touches.Add(touch);
+			AddTouch(c_iMouseFingerID, Input.mousePosition, bDown, bUp && !bHeld, presentFingers);
 		}
 
 		ForgetFingersExcept(presentFingers);
+	}
+
+	// A touch at a screen position, which keeps where its finger first came down
+	private static void AddTouch(int iFingerID, Vector2 vScreenPos, bool bPressed, bool bReleased, List<int> presentFingers)
+	{
+		Touch touch = new Touch();
+		touch.iFingerID = iFingerID;
+		touch.vScreenPos = vScreenPos;
+		touch.bPressed = bPressed;
+		touch.bReleased = bReleased;
+
+		if (bPressed || !s_InitialPositions.ContainsKey(iFingerID))
+		{
+			s_InitialPositions[iFingerID] = touch.vScreenPos;
+		}
+		touch.vInitialScreenPos = s_InitialPositions[iFingerID];
+
+		presentFingers.Add(iFingerID);
+
+		s_Touches.Add(touch);
 	}
 
 	private static void ForgetFingersExcept(List<int> presentFingers)
