@@ -294,7 +294,7 @@ public class FrontEndWeaponPanel : MonoBehaviour
 				string strMessage = string.Format( Text.Get("STR_WEAPONUI_DELIVERPURCHASEMESSAGE"), Text.Orange(), m_Weapon.GetName(), Text.White(), 
 				                                   Text.Currency( m_Weapon.GetDeliveryCharge(eCurr), eCurr, true ) );
 				UIScreen_Dialog_MessageBox menu = UIScreen_Dialog_MessageBox.GetInstance();
-				SoundManager.ESound eSound = (eCurr==ECurrencyType.Gold) ? SoundManager.ESound.UI_SpendGold : SoundManager.ESound.UI_SpendCash;
+				SoundManager.ESound eSound = (eCurr==ECurrencyType.Gold) ? SoundManager.ESound.UI_Button_PurchaseError : SoundManager.ESound.UI_Button_PurchaseError_Cash;
 				menu.YesButtonPressed();
 				DeliverDialogCallback(EMessageBoxResult.Yes);
 			}

@@ -37,6 +37,8 @@ public class SoundManager : MonoBehaviour
         UI_SpendCash,
         UI_SpendGold,
         UI_DeliveryNotif,
+        UI_Button_PurchaseError,
+        UI_Button_PurchaseError_Cash,
 
         NUM_SOUNDS
     }
