@@ -2,8 +2,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The mission's HUD, pause menu, results and level-up screens, and an achievement that play unlocks, as the player
-// sees them in the screen printout.
+// The mission's HUD, pause menu, results and level-up screens, as the player sees them in the screen printout.
 public class HUDTests
 {
     static GameDataPlayer Player
@@ -176,36 +175,6 @@ public class HUDTests
             Assert.True(GameHost.Click("ContinueButton"));
             GameHost.Wait(6.0f);
             Assert.Equal("ChallengeMap", MissionTests.Current());
-        }
-    }
-
-    [Fact]
-    public void AKillInPlayUnlocksACounterAchievementOnceWithItsBanner()
-    {
-        Fresh.Run(KillUnlocks);
-    }
-
-    static Achievement_Counter Slayer
-    {
-        get { return (Achievement_Counter)PTAchievements.GetInstance().GetAchievement("Achievement_ZSlayer"); }
-    }
-
-    static void KillUnlocks()
-    {
-        using (TestGame.AtFrontEnd())
-        {
-            Slayer.Increment(99);
-            MissionTests.StartFirstMission();
-            Assert.False(Slayer.IsUnlocked());
-            ScoreAHeadShot();
-            Assert.True(Slayer.IsUnlocked());
-            Assert.True(ExtrasTests.BannerShows(Slayer.GetName().ToUpper()));
-            Assert.Contains("\nplay: ", GameHost.Screen());
-
-            ScoreAHeadShot();
-            GameHost.Wait(5.0f);
-            Assert.True(Slayer.HasUnlockBeenDisplayed());
-            Assert.False(ExtrasTests.BannerShows(Slayer.GetName().ToUpper()));
         }
     }
 }

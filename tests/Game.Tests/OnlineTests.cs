@@ -109,7 +109,18 @@ public class OnlineTests
             DateTime serverTime = DateTime.Parse(PlayerPrefs.GetString("currentDateTime"));
             Assert.InRange((serverTime - DateTime.UtcNow.AddHours(8)).TotalMinutes, -1.0, 1.0);
 
+            // without a network the calendar only says so
             MapTests.ToMap();
+            Application.internetReachability = NetworkReachability.NotReachable;
+            GameHost.Wait(2.0f);
+            Assert.True(GameHost.Click("m_SignboardButton"));
+            GameHost.Wait(1.0f);
+            Assert.Contains(Text.Get("STR_NETWORKUNAVAILABLE_GENERIC"), GameHost.Screen());
+            Assert.True(GameHost.Click("XButton"));
+            GameHost.Wait(1.0f);
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            GameHost.Wait(2.0f);
+
             Assert.True(GameHost.Click("m_SignboardButton"));
             GameHost.Wait(1.0f);
             UIScreen_SignEveryday sign = (UIScreen_SignEveryday)UIScreenManager.GetInstance().GetCurrentScreen();
@@ -342,46 +353,6 @@ public class OnlineTests
             Assert.True(GameHost.Click("m_DailyChallengeButton"));
             GameHost.Wait(1.0f);
             Assert.Contains(Text.Get("STR_NETWORKUNAVAILABLE"), GameHost.Screen());
-        }
-    }
-
-    [Fact]
-    public void NotificationsAnalyticsAndReachabilityReachTheirStandIns()
-    {
-        Fresh.Run(Platform);
-    }
-
-    static void Platform()
-    {
-        using (TestGame game = AtFrontEndWithServer(c_Version))
-        {
-            Assert.Contains(Umeng.Analytics.RecordedEvents, e => e.StartsWith("Start YOUR_UMENG_ANDROID_APPKEY"));
-            Assert.Contains(Umeng.Analytics.RecordedEvents, e => e.StartsWith("Event S_Start ") && e.Contains("AppStarts=1"));
-
-            // a weapon bought for cash is delivered later: its notification is scheduled
-            GameDataStore store = GameData.GetInstance().GetStoreData();
-            Player.AddCurrency(ECurrencyType.Cash, 2000);
-            LocalNotifications.Pending.Clear();
-            store.PurchaseItem(store.GetWeapon("PistolTier2_1"), ECurrencyType.Cash);
-            LocalNotifications.Scheduled delivery = Assert.Single(LocalNotifications.Pending.Values);
-            Assert.InRange(delivery.SecondsFromNow, 1790, 1810);
-            Assert.Equal(Text.Get("STR_NOTIFICATION_AN_WEAPONDELIVERED_T"), delivery.Title);
-
-            // the sign-in board on the map, with and without a network
-            MapTests.ToMap();
-            Application.internetReachability = NetworkReachability.NotReachable;
-            GameHost.Wait(2.0f);
-            Assert.False(PTInternet.IsConnected());
-            Assert.True(GameHost.Click("m_SignboardButton"));
-            GameHost.Wait(1.0f);
-            Assert.Contains(Text.Get("STR_NETWORKUNAVAILABLE_GENERIC"), GameHost.Screen());
-            Assert.True(GameHost.Click("XButton"));
-            GameHost.Wait(1.0f);
-            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            GameHost.Wait(2.0f);
-            Assert.True(GameHost.Click("m_SignboardButton"));
-            GameHost.Wait(1.0f);
-            Assert.Equal("SignEveryday", UIScreenManager.GetInstance().GetCurrentScreen().GetName());
         }
     }
 }

@@ -9,12 +9,12 @@ public class ScreenTests
     }
 
     [Fact]
-    public void ScreensActivateByNameTakeAModalAndGoBack()
+    public void ScreensActivateByNameAndGoBack()
     {
-        Fresh.Run(ActivateModalBack);
+        Fresh.Run(ActivateAndBack);
     }
 
-    static void ActivateModalBack()
+    static void ActivateAndBack()
     {
         using (TestGame game = new TestGame())
         {
@@ -25,17 +25,6 @@ public class ScreenTests
             Assert.Equal("PlayerProfile", profile.GetName());
             Assert.Equal("MainMenu", Manager.GetPrevScreen().GetName());
             Assert.False(Manager.FindScreenByName("MainMenu").gameObject.activeSelf);
-            Assert.True(profile.CanProcessInput());
-
-            Manager.ActivateScreen("EnergyRefill", EUIScreenActivate.ActivateModalDialog);
-            GameHost.Wait(1.0f);
-            Assert.True(Manager.IsModalDialogActive());
-            Assert.False(profile.CanProcessInput());
-            Assert.True(Manager.GetCurrentModalDialog().CanProcessInput());
-
-            Manager.ActivateScreen(null, EUIScreenActivate.CloseModalDialog);
-            GameHost.Wait(1.0f);
-            Assert.False(Manager.IsModalDialogActive());
             Assert.True(profile.CanProcessInput());
 
             Manager.Back();

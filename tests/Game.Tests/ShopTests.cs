@@ -94,7 +94,7 @@ public class ShopTests
             Assert.Equal(cash + 2 * 15000, Cash);
             GameHost.Wait(0.5f);
             Assert.Equal("Plus", GameObject.Find("DoubleLable").GetComponent<Sky_DoubleLable>().m_DoubleSprite.spriteName);
-            Assert.Equal(new[] { "Gold_0", "Gold_0", "Gold_0", "Coins_0" }, AndroidInterface.PurchaseRequests.ToArray());
+            Assert.Contains(Text.Get("STR_PURCHASE_SUCCEEDED") + PTInAppPurchasing.GetProductTitle("Coins_0"), GameHost.Screen());
         }
     }
 

@@ -9,8 +9,6 @@ public class AndroidInterface : MonoBehaviour
 
     public static event Action<string, bool> PurchaseFinished;
 
-    public static readonly List<string> PurchaseRequests = new List<string>();
-
     static AndroidInterface s_instance;
 
     readonly Queue<string> m_pending = new Queue<string>();
@@ -31,7 +29,6 @@ public class AndroidInterface : MonoBehaviour
 
     public void AndroiaStartPurchase(string gameID)
     {
-        PurchaseRequests.Add(gameID);
         Debug.Log("AndroidInterface: purchase requested: " + gameID);
         m_pending.Enqueue(gameID);
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Umeng analytics SDK (replacement for running the game outside Unity): records events locally.
+// Stand-in for the Umeng analytics SDK (replacement for running the game outside Unity): logs the events that it would send.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,8 +6,6 @@ namespace Umeng
 {
     public class Analytics
     {
-        public static readonly List<string> RecordedEvents = new List<string>();
-
         protected Analytics()
         {
         }
@@ -33,10 +31,6 @@ namespace Umeng
 
         protected static void Record(string entry)
         {
-            lock (RecordedEvents)
-            {
-                RecordedEvents.Add(entry);
-            }
             Debug.Log("Umeng: " + entry);
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Umeng game analytics class GA (replacement for running the game outside Unity): records events locally.
+// Stand-in for the Umeng game analytics class GA (replacement for running the game outside Unity): logs the events that it would send.
 namespace Umeng
 {
     public class GA : Analytics
