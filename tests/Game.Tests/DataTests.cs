@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -246,6 +248,37 @@ public class DataTests
             Assert.False(Application.CanStreamedLevelBeLoaded("DevMenu"));
             Assert.True(game.Logged("Found key for device locale, setting language Chinese"));
             Assert.Equal("体力已满", Text.Get("STR_ENERGYFULL"));
+        }
+    }
+
+    // every text key that the code names is in the strings file (a prefix that the code completes is not a key)
+    [Fact]
+    public void EveryTextKeyTheCodeNamesIsFound()
+    {
+        Fresh.Run(KeysOfTheCode);
+    }
+
+    static void KeysOfTheCode()
+    {
+        string root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
+        {
+            root = Path.GetDirectoryName(root);
+        }
+        using (TestGame.AtFrontEnd())
+        {
+            SortedSet<string> missing = new SortedSet<string>();
+            foreach (string file in Directory.GetFiles(Path.Combine(root, "src"), "*.cs", SearchOption.AllDirectories))
+            {
+                foreach (Match key in Regex.Matches(File.ReadAllText(file), "(?:\"(?<key>STR_\\w*[A-Za-z0-9])|Text\\.Get\\(\\s*\"(?<key>\\w+))\"(?!\\s*\\+)"))
+                {
+                    if (Text.Get(key.Groups["key"].Value) == "[MISSING!]")
+                    {
+                        missing.Add(key.Groups["key"].Value);
+                    }
+                }
+            }
+            Assert.Empty(missing);
         }
     }
 
