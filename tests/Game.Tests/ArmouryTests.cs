@@ -72,14 +72,14 @@ public class ArmouryTests
     }
 
     [Fact]
-    public void AnUpgradeAndAModRaiseTheWeaponsStats()
+    public void UpgradesAndAModRaiseTheWeaponsStats()
     {
         Fresh.Run(UpgradeAndMod);
     }
 
     static void UpgradeAndMod()
     {
-        using (AtArmoury(1500 + 400, 10))
+        using (AtArmoury(1500 + 3 * 400, 10))
         {
             GameDataStoreWeaponItem weapon = Store.GetWeapon("PistolTier2_1");
             Store.PurchaseItem(weapon, ECurrencyType.Cash);
@@ -91,20 +91,28 @@ public class ArmouryTests
             Assert.Contains("Range: 24", GameHost.Screen());
 
             int cash = Player.GetCurrentCurrency(ECurrencyType.Cash);
-            Click("SightsUpgrade/Button");
-            Click("BuyButtonSingle");
-            Click("YesButton");
-            Assert.Equal(1, weapon.GetUpgrade("Sights").GetCurrentLevel());
+            foreach (string line in new[] { "Body", "Clip", "Sights" })
+            {
+                Click(line + "Upgrade/Button");
+                Click("BuyButtonSingle");
+                Click("YesButton");
+                Assert.Equal(1, weapon.GetUpgrade(line).GetCurrentLevel());
+            }
+            Assert.Equal(14.0f + 3.0f, weapon.GetUpgradedStat(EWeaponStat.Damage));
+            Assert.Equal(10.0f + 2.0f, weapon.GetUpgradedStat(EWeaponStat.Clip));
             Assert.Equal(24.0f + 5.0f, weapon.GetUpgradedStat(EWeaponStat.Range));
-            Assert.Equal(cash - 400, Player.GetCurrentCurrency(ECurrencyType.Cash));
-            Assert.Contains("Range: 29", GameHost.Screen());
+            Assert.Equal(cash - 3 * 400, Player.GetCurrentCurrency(ECurrencyType.Cash));
+            string screen = GameHost.Screen();
+            Assert.Contains("Damage: 17", screen);
+            Assert.Contains("Clip: 12", screen);
+            Assert.Contains("Range: 29", screen);
 
             Click("ModsButton");
             Click("Mod1/PlusButton");
             Click("ModBuyButton");
-            Assert.Equal(14.0f * 1.1f, weapon.GetUpgradedStat(EWeaponStat.Damage), 3);
+            Assert.Equal(17.0f * 1.1f, weapon.GetUpgradedStat(EWeaponStat.Damage), 3);
             Assert.Equal(0, Player.GetCurrentCurrency(ECurrencyType.ModPoints));
-            Assert.Contains("Damage: 15", GameHost.Screen());
+            Assert.Contains("Damage: 18", GameHost.Screen());
         }
     }
 
