@@ -12,21 +12,21 @@ public class OnlineTests
         get { return GameData.GetInstance().GetPlayerData(); }
     }
 
-    // starts a stand-in server on a folder of its own: the shipped files, with this settings file and announcement
-    static string Serve(string settings, string announcement = "Announcement")
+    // starts a stand-in server on a folder of its own: the shipped files, with this settings file
+    static string Serve(string settings)
     {
         string folder = Path.Combine(Path.GetTempPath(), "gunfinger-server-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         File.WriteAllText(Path.Combine(folder, "minstate.json"), settings);
-        File.WriteAllText(Path.Combine(folder, "Announcement.assetbundle"), announcement);
+        File.WriteAllText(Path.Combine(folder, "Announcement.assetbundle"), "Announcement");
         return StandInServer.Start(folder);
     }
 
     // boots to the front end with the stand-in server serving these settings (none: no server); the server
     // answers in real time, so the boot runs at a phone's pace until the time and the files have come
-    static TestGame AtFrontEndWithServer(string settings, bool keepData = false, string announcement = "Announcement")
+    static TestGame AtFrontEndWithServer(string settings, bool keepData = false)
     {
-        GameHost.ServerAddress = settings == null ? null : Serve(settings, announcement);
+        GameHost.ServerAddress = settings == null ? null : Serve(settings);
         TestGame game = new TestGame(keepData);
         for (int i = 0; i < 300 && !(game.Logged("settings download") && (settings == null || NetTimeUtil.flag && game.Logged("Download assetbundle"))); i++)
         {
@@ -149,17 +149,17 @@ public class OnlineTests
 
     static void Announcement()
     {
-        using (TestGame game = AtFrontEndWithServer(c_Version, false, "today's notice"))
+        using (TestGame game = AtFrontEndWithServer(c_Version))
         {
             Assert.True(ParseAnnouncementAsset.DOWNLOAD_SUCCEED);
-            Assert.Equal("today's notice", FileUtility.LoadFileAsString("Announcement.assetbundle"));
+            Assert.Equal("Announcement", FileUtility.LoadFileAsString("Announcement.assetbundle"));
 
             MapTests.ToMap();
             Assert.True(GameHost.Click("Announcement"));
             GameHost.Wait(1.0f);
             Assert.Contains("screen: Announcement (Active)", GameHost.Screen());
             Assert.Equal("Announcement", GameHost.FindActive("AnnouncementImage/texture").GetComponent<UITexture>().mainTexture.name);
-            Assert.True(game.Logged("Get assetbundle succeed! File Size:14"));
+            Assert.True(game.Logged("Get assetbundle succeed! File Size:12"));
 
             // closing it goes back to the map and on to the sign-in calendar on a new day
             Assert.True(GameHost.Click("CloseButton"));

@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine.WWW and AssetBundle: real HTTP (and file://) requests through HttpClient in the background.
+// Stand-in for UnityEngine.WWW and AssetBundle: real HTTP (and file://) requests through HttpClient in the background;
+// a request over the network fails while Application.internetReachability is NotReachable. A bundle here is a text
+// file that names the assets it holds, one a line (the first is its main asset).
 using System;
 using System.IO;
 using System.Net.Http;
@@ -20,6 +22,12 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
+            if (Application.internetReachability == NetworkReachability.NotReachable && !url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+            {
+                m_error = "Cannot connect to destination host";
+                m_task = Task.CompletedTask;
+                return;
+            }
             m_task = Task.Run(() => Fetch(url));
         }
 
@@ -88,28 +96,21 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
-        readonly byte[] m_bytes;
+        readonly string[] m_names;
 
         internal AssetBundle(byte[] bytes)
         {
-            m_bytes = bytes;
+            m_names = Encoding.UTF8.GetString(bytes).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         public Object mainAsset
         {
-            get { return EngineLoop.BuildAsset(() => new GameObject("AssetBundle")); }
+            get { return m_names.Length == 0 ? null : EngineLoop.BuildAsset(() => new GameObject(m_names[0])); }
         }
 
         public Object Load(string name)
         {
-            return Load(name, typeof(Texture2D));
-        }
-
-        public Object Load(string name, Type type)
-        {
-            Object asset = (Object)Activator.CreateInstance(type);
-            asset.name = name;
-            return asset;
+            return Array.IndexOf(m_names, name) < 0 ? null : new Texture2D { name = name };
         }
     }
 }
