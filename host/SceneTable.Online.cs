@@ -5,6 +5,7 @@ using UnityEngine;
 public static partial class SceneTable
 {
 	const int c_iSignEverydayCells = 7;
+	static readonly string[] s_LeaderboardViews = { "MyScore", "Friends", "TopScores" };
 
 	// the platform services and the network clock, which the boot scene starts and which stay for the whole run
 	static void BuildPlatformServices()
@@ -99,6 +100,13 @@ public static partial class SceneTable
 
 	static void LeaderboardDisplay(GameObject parent, PTLeaderboardView view)
 	{
-		Child(parent, "LeaderboardDisplay", "PTLeaderboardDisplay").GetComponent<PTLeaderboardDisplay>().m_LBView = view;
+		GameObject go = Child(parent, "LeaderboardDisplay", "PTLeaderboardDisplay");
+		PTLeaderboardDisplay display = go.GetComponent<PTLeaderboardDisplay>();
+		display.m_LBView = view;
+		display.m_aViewButtonSprites = new UISprite[s_LeaderboardViews.Length];
+		for (int i = 0; i < s_LeaderboardViews.Length; i++)
+		{
+			display.m_aViewButtonSprites[i] = MethodButton(go, s_LeaderboardViews[i] + "Button", go, "SetView_" + s_LeaderboardViews[i]).AddComponent<UISprite>();
+		}
 	}
 }
