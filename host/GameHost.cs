@@ -470,10 +470,13 @@ public static class GameHost
             case "network":
                 Application.internetReachability = rest == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
                 break;
+            case "memory":
+                UnityEngine.Object.FindObjectOfType<PTMemoryManager>().gameObject.SendMessage("ReceivedMemoryWarning", "");
+                break;
             case "quit":
                 return false;
             default:
-                Console.WriteLine("> commands: wait <seconds>, click <name or path>, touch <x> <y>, drag <x1> <y1> <x2> <y2>, hold <x> <y> <seconds>, skip <challenge>, key <name>, screen, open <screen>, network on|off, resize <width> <height>, show <name or path>, set <name or path> <field> <value>, quit");
+                Console.WriteLine("> commands: wait <seconds>, click <name or path>, touch <x> <y>, drag <x1> <y1> <x2> <y2>, hold <x> <y> <seconds>, skip <challenge>, key <name>, screen, open <screen>, network on|off, memory, resize <width> <height>, show <name or path>, set <name or path> <field> <value>, quit");
                 break;
         }
         return !EngineLoop.QuitRequested;
