@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 // A mission's level scene, the same plain yard for each level of GameData (Barn, Farm, Stables): the Gameplay
@@ -14,6 +15,9 @@ public static partial class SceneTable
 	static readonly float[] s_afSpawnerDistance = { 12.0f, 10.0f };
 	const float c_fSpawnerSpacing = 3.0f;
 	const float c_fLastWaypointDistance = 2.0f;
+
+	// the coins that a kill drops, a prefab for each value (LootManager.GetCoinPrefabName)
+	static readonly int[] s_CoinValues = { 1, 5, 10, 25, 50, 100, 250, 500 };
 
 	// the zombie's bones: name, parent, local position, half size of its hit box
 	static readonly object[][] s_ZombieBones =
@@ -176,6 +180,8 @@ public static partial class SceneTable
 		PTShootableWaypointedCharacter pawn = zombie.AddComponent<PTShootableWaypointedCharacter>();
 		pawn.m_InitialHitPoints = 25;
 		pawn.m_PerfectHitScore = 150;
+		pawn.m_CoinDropChance = 1.0f;
+		pawn.m_BaseCoinValue = 5.0f;
 		ZombieLooks(zombie);
 		foreach (MonoBehaviour b in zombie.GetComponentsInChildren<MonoBehaviour>())
 		{
@@ -313,17 +319,25 @@ public static partial class SceneTable
 		}
 	}
 
-	// prefabs that play spawns by name (the zombies' foot shadows, the kill-cam's bullet, the weapons' effects),
-	// and the loading message that the fader shows on a restart
+	// prefabs that play spawns by name (the zombies' foot shadows, the kill-cam's bullet, the coins that kills drop, the
+	// weapons' effects), and the loading message that the fader shows on a restart
 	static void PlayPrefabs(GameObject global)
 	{
 		Child(global, "AnimManager", "AnimManager");
 		GlobalPrefabs prefabs = global.transform.Find("GlobalPrefabs").GetComponent<GlobalPrefabs>();
-		prefabs.PrefabList = new[]
+		List<GlobalPrefabs.GlobalPrefabDef> list = new List<GlobalPrefabs.GlobalPrefabDef>
 		{
 			PrefabDef("FootBlobShadow", 6, "MeshRenderer", "PTFootBlobShadow"),
 			PrefabDef("KillCam_Bullet", 1, "MeshRenderer", "PTKillCam_Bullet"),
 		};
+		foreach (int value in s_CoinValues)
+		{
+			GlobalPrefabs.GlobalPrefabDef coin = PrefabDef("Coin_" + value, 2, "SphereCollider", "AudioSource", "PTCoinPickUp");
+			coin.Prefab.layer = LayerMask.NameToLayer("TappablePickup");
+			coin.Prefab.GetComponent<PTCoinPickUp>().CurrencyValue = value;
+			list.Add(coin);
+		}
+		prefabs.PrefabList = list.ToArray();
 		PickupPrefabs(prefabs);
 	}
 

@@ -262,20 +262,41 @@ public class WeaponTests
             StartSecondMission(game);
             GameDataPerk grenades = GameData.GetInstance().GetPerkData().GetPerk(EPerk.Grenades);
             Assert.Equal(0, grenades.GetEquippedQuantity());
-            Regex line = new Regex(@"pickup Pickup_Grenade[^,]* at (\d+) (\d+)");
-            Match m = line.Match(GameHost.Screen());
-            for (int i = 0; i < 20 && !m.Success; i++)
-            {
-                GameHost.Wait(0.5f);
-                m = line.Match(GameHost.Screen());
-            }
-            Assert.True(m.Success, GameHost.Screen());
-            Vector2 at = new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+            Vector2 at = WaitFor("pickup Pickup_Grenade", false);
             int shots = ThePlayer.GetWeapon().GetLoadedAmmo();
             GameHost.Touch(at, at, 0);
             Assert.Equal(1, grenades.GetEquippedQuantity());
             Assert.Equal(shots, ThePlayer.GetWeapon().GetLoadedAmmo());
-            Assert.DoesNotMatch(line, GameHost.Screen());
+            Assert.DoesNotContain("pickup Pickup_Grenade", GameHost.Screen());
+        }
+    }
+
+    [Fact]
+    public void AKillDropsACoinThatATapCollects()
+    {
+        Fresh.Run(Coins);
+    }
+
+    static void Coins()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            // the first zombie shot dead drops a coin; landed, a tap collects it
+            MissionTests.StartFirstMission();
+            WaitFor("pickup Coin_", true);
+            GameHost.Wait(1.5f);
+            int value = Object.FindObjectOfType<PTCoinPickUp>().CurrencyValue;
+            Vector2 at = WaitFor("pickup Coin_", false);
+            GameHost.Touch(at, at, 0);
+            Assert.DoesNotContain("pickup Coin_", GameHost.Screen());
+            Assert.Contains(":COIN:" + value, GameHost.Screen());
+
+            // the zombies left to claw, the failed screen counts the coin
+            MissionTests.WaitForScreen("ChallengeFailed");
+            ChallengeResultsData results = ScoreData.GetInstance().GetOverallResults();
+            Assert.Equal(1, results.m_iCoinsCollected);
+            Assert.Equal(value, results.m_iTotalCash);
+            Assert.Contains("m_Value: :COIN: " + value, GameHost.Screen());
         }
     }
 
@@ -285,10 +306,10 @@ public class WeaponTests
         Fresh.Run(OtherTargets);
     }
 
-    // where the screen printout shows a target of that name, waiting while the zombies before it are shot
-    static Vector2 WaitForTarget(string name, bool shootZombies)
+    // where the screen printout shows a target or pickup of that name, waiting while the zombies before it are shot
+    static Vector2 WaitFor(string name, bool shootZombies)
     {
-        Regex line = new Regex("target " + name + @"[^,]* at (-?\d+) (-?\d+)");
+        Regex line = new Regex(name + @"[^,]* at (-?\d+) (-?\d+)");
         Match m = line.Match(GameHost.Screen());
         for (int i = 0; i < 100 && !m.Success; i++)
         {
@@ -310,7 +331,7 @@ public class WeaponTests
         {
             StartSecondMission(game);
             // the crate comes with the second wave, after the first wave's zombies are shot
-            Vector2 at = WaitForTarget("Crate", true);
+            Vector2 at = WaitFor("target Crate", true);
             PTShootableBreakable crate = Object.FindObjectOfType<PTShootableBreakable>();
             int score = ScoreData.GetInstance().GetTotalScore();
             for (int i = 0; i < 4 && crate.GetHP() > 0.0f; i++)
@@ -324,7 +345,7 @@ public class WeaponTests
 
             // the wave's zombie fires a rocket from its spawner; shot down, it blows up there
             Assert.Contains("zombie Zombie_Rocket", GameHost.Screen());
-            at = WaitForTarget("Projectile_Rocket", false);
+            at = WaitFor("target Projectile_Rocket", false);
             PTShootableRocket rocket = Object.FindObjectOfType<PTShootableRocket>();
             int hitPoints = ScoreData.GetInstance().GetHitpoints();
             MissionTests.Shoot(at);

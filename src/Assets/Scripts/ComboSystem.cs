@@ -48,6 +48,7 @@ public class ComboSystem
 		m_aComboActionDefs[(int)EComboAction.HeadShot] = new ComboActionDef(0, Text.Get("STR_COMBO_HEADSHOT"), Text.Get("STR_COMBO_HEADSHOT"), true, 1, true, EScoreCategory.Kills);
 		m_aComboActionDefs[(int)EComboAction.AimedHeadShot] = new ComboActionDef(0, Text.Get("STR_COMBO_AIMEDHEADSHOT"), Text.Get("STR_COMBO_AIMEDHEADSHOTS"), true, 1, true, EScoreCategory.Kills);
 		m_aComboActionDefs[(int)EComboAction.CoinPickup] = new ComboActionDef(25, Text.Get("STR_COMBO_COINCATCH"), Text.Get("STR_COMBO_COINCATCHES"), false, 1, true, EScoreCategory.BonusItems);
+		m_aComboActionDefs[(int)EComboAction.CoinCatch] = new ComboActionDef(25, Text.Get("STR_COMBO_COINCATCH"), Text.Get("STR_COMBO_COINCATCHES"), false, 1, true, EScoreCategory.BonusItems);
 		m_aComboActionDefs[(int)EComboAction.CloseShave] = new ComboActionDef(50, Text.Get("STR_COMBO_CLOSESHAVE"), string.Empty, false, 1, true, EScoreCategory.Kills);
 		m_aComboActionDefs[(int)EComboAction.BlownToBits] = new ComboActionDef(50, Text.Get("STR_COMBO_BLOWNTOBITS"), string.Empty, true, 1, false, EScoreCategory.Kills);
 		m_aComboActionDefs[(int)EComboAction.Flabulous] = new ComboActionDef(150, Text.Get("STR_COMBO_FLABULOUS"), string.Empty, true, 1, true, EScoreCategory.Kills);
