@@ -16,6 +16,11 @@ public static partial class SceneTable
 	const float c_fSpawnerSpacing = 3.0f;
 	const float c_fLastWaypointDistance = 2.0f;
 
+	// the runner's spawner (beside the others), its waypoint behind the player, and the box between them
+	static readonly Vector3 s_vRunnerSpawner = new Vector3(1.5f, 0.0f, 0.0f);
+	static readonly Vector3 s_vRunnerWaypoint = new Vector3(1.5f, 0.0f, -5.0f);
+	static readonly Vector3 s_vGotPastBox = new Vector3(0.0f, 0.0f, -3.0f);
+
 	// the coins that a kill drops, a prefab for each value (LootManager.GetCoinPrefabName)
 	static readonly int[] s_CoinValues = { 1, 5, 10, 25, 50, 100, 250, 500 };
 
@@ -78,7 +83,8 @@ public static partial class SceneTable
 		LevelTargets();
 	}
 
-	// a stage's zone as the level XML names it: its camera, and spawners whose waypoints lead to the player
+	// a stage's zone as the level XML names it: its camera, spawners whose waypoints lead to the player, and the runner's
+	// spawner whose zombie does not stop for the player but walks past it, into the box behind it that fails the stage
 	static void StageZone(GameObject zones, string name, float fDistance)
 	{
 		GameObject zone = Child(zones, name);
@@ -89,14 +95,27 @@ public static partial class SceneTable
 			float x = (i - 1) * c_fSpawnerSpacing;
 			GameObject last = Child(spawners, "Waypoint" + i, "PTWaypoint");
 			last.transform.position = new Vector3(x * 0.25f, 0.0f, c_fLastWaypointDistance);
-			GameObject spawner = Child(spawners, "Spawner" + i, "PTWaypoint", "PTShootableSpawner");
-			spawner.transform.position = new Vector3(x, 0.0f, fDistance);
-			spawner.transform.rotation = Quaternion.LookRotation(-Vector3.forward);
-			spawner.GetComponent<PTWaypoint>().NextWaypoint = last.GetComponent<PTWaypoint>();
-			// what to spawn comes from the level XML; the level's behaviours give the spawners their effect and trigger
-			PTShootableSpawner spawnerScript = spawner.GetComponent<PTShootableSpawner>();
-			spawnerScript.m_ObjectToSpawn = spawnerScript.m_EffectToSpawn = spawnerScript.m_TriggerOnSpawn = null;
+			Spawner(spawners, "Spawner" + i, new Vector3(x, 0.0f, fDistance), last);
 		}
+		GameObject behind = Child(spawners, "RunnerWaypoint", "PTWaypoint");
+		behind.transform.position = s_vRunnerWaypoint;
+		Spawner(spawners, "Runner", s_vRunnerSpawner + Vector3.forward * fDistance, behind).m_NoPlayerAttack = true;
+		GameObject gotPast = Child(zone, "ZombieGotPast", "BoxCollider", "PTTriggerBox");
+		gotPast.transform.position = s_vGotPastBox;
+		gotPast.GetComponent<BoxCollider>().size = new Vector3(20.0f, 4.0f, 2.0f);
+	}
+
+	// a spawner facing the player, with the waypoint that its zombies walk to
+	static PTShootableSpawner Spawner(GameObject spawners, string name, Vector3 position, GameObject next)
+	{
+		GameObject spawner = Child(spawners, name, "PTWaypoint", "PTShootableSpawner");
+		spawner.transform.position = position;
+		spawner.transform.rotation = Quaternion.LookRotation(-Vector3.forward);
+		spawner.GetComponent<PTWaypoint>().NextWaypoint = next.GetComponent<PTWaypoint>();
+		// what to spawn comes from the level XML; the level's behaviours give the spawners their effect and trigger
+		PTShootableSpawner spawnerScript = spawner.GetComponent<PTShootableSpawner>();
+		spawnerScript.m_ObjectToSpawn = spawnerScript.m_EffectToSpawn = spawnerScript.m_TriggerOnSpawn = null;
+		return spawnerScript;
 	}
 
 	static UnityEngine.Object LevelAsset(string path)
@@ -312,11 +331,13 @@ public static partial class SceneTable
 		failed.m_TweenSequencer.m_TweenObjects = new[] { Child(screen.gameObject, "Window", "TweenScale") };
 		GameObject revive = MethodButton(failed.m_ButtonsWithRevive, "ReviveButton", screen.gameObject, "ReviveButtonPressed");
 		failed.m_ReviveButtonLabel.transform.SetParent(revive.transform, false);
+		List<UILabel> retryLabels = new List<UILabel>();
 		foreach (GameObject bar in new[] { failed.m_ButtonsWithRevive, failed.m_ButtonsWithoutRevive })
 		{
-			MethodButton(bar, "RetryButton", screen.gameObject, "RetryButtonPressed");
+			retryLabels.Add(Child(MethodButton(bar, "RetryButton", screen.gameObject, "RetryButtonPressed"), "RetryLabel", "UILabel").GetComponent<UILabel>());
 			MethodButton(bar, "ExitButton", screen.gameObject, "ExitButtonPressed");
 		}
+		failed.m_aRetryButtonLabels = retryLabels.ToArray();
 	}
 
 	// prefabs that play spawns by name (the zombies' foot shadows, the kill-cam's bullet, the coins that kills drop, the

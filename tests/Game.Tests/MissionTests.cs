@@ -108,7 +108,12 @@ public class MissionTests
     // head shots at the nearest zombie while the stage lasts; a reload swiped on the bottom left when none is up
     internal static void ClearStage(int stage)
     {
-        for (int i = 0; i < 300 && Stage() == stage && Current() == null; i++)
+        ShootWhile(() => Stage() == stage && Current() == null);
+    }
+
+    internal static void ShootWhile(System.Func<bool> condition)
+    {
+        for (int i = 0; i < 300 && condition(); i++)
         {
             List<Zombie> zombies = Zombies();
             if (zombies.Count > 0)
@@ -278,6 +283,31 @@ public class MissionTests
             Assert.Equal(2, ScoreData.GetInstance().GetHitpoints());
             Assert.Null(Current());
             Assert.NotNull(WaitForZombie());
+        }
+    }
+
+    [Fact]
+    public void AZombieThatGetsPastFailsTheStageAfterTheMiniDialogWarnsOfIt()
+    {
+        Fresh.Run(ZombieGetsPast);
+    }
+
+    static void ZombieGetsPast()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            StartFirstMission();
+            ClearStage(0);
+            string warning = Text.Get("STR_MINIDIALOG_RUNNER");
+            ShootWhile(() => !GameHost.Screen().Contains(warning));
+            Assert.Contains("m_Text: \"" + warning + "\"", GameHost.Screen());
+
+            // the runner, left alone, walks past the player into the box behind it; the failed screen says why
+            WaitForScreen("ChallengeFailed");
+            Assert.True(ScoreData.GetInstance().GetHitpoints() > 0);
+            Assert.Contains("m_BigFailMessage: " + Text.Get("STR_FAILURE_ZOMBIEGOTPAST"), GameHost.Screen());
+            string retry = string.Format(Text.Get("STR_FAILED_RETRY"), GameData.GetInstance().GetCurrentChallenge().GetResourceCostString());
+            Assert.Contains("RetryLabel: " + retry, GameHost.Screen());
         }
     }
 
