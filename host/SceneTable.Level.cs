@@ -266,7 +266,7 @@ public static partial class SceneTable
 		"HUD_3DRoot/Perks_Panel_BotRight/PerkTemplate/Button/Timer:UISprite", "HUD_3DRoot/Perks_Panel_BotRight/PerkTemplate/Button/Frame:UISprite",
 		"HUD_3DRoot/Perks_Panel_BotRight/PerkTemplate/ThrowIndicator:UIPanel",
 		"HUD_3DRoot/HUD_PauseButton:UIButton", "HUD_3DRoot/HUD_Shield", "HUD_3DRoot/HUD_Shield/Shield_Shell:ShieldShell",
-		"-HUD_3DRoot/HUD_Shield/Shield_Impact:ShieldImpact", "HUD_3DRoot/HUD_Shield/Shield_Particles:ParticleSystem",
+		"-HUD_3DRoot/HUD_Shield/Shield_Impact:MeshRenderer,ShieldImpact", "HUD_3DRoot/HUD_Shield/Shield_Particles:ParticleSystem,AudioSource",
 		"HUD_3DRoot/HUD_PopUpMessage/HUD_Panel_PopUpMessage:UIPanel", "HUD_3DRoot/HUD_PopUpMessage/Label_PopUpMessage:UILabel",
 		"HUD_3DRoot/HUD_PopUpMessage/PopUpMessageFrame:UISprite", "-HUD_3DRoot/HUD_ReloadHelper:HUDFloatingTutorialBox",
 		"HUD_3DRoot/HUD_ReloadHelper/Label:TweenScale", "-HUD_3DRoot/HUD_MeleeHelper:HUDFloatingTutorialBox",

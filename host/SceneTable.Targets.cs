@@ -2,9 +2,9 @@ using System;
 using UnityEngine;
 
 // The level's other targets and its endless challenge, where the game's code places them: the rocket zombie and its
-// projectiles, the flying targets, the stables' turret, hanging bomb, bucket and cutscene triggers; the endless mode
-// beside the story mode on the Gameplay object, with the camera paths of its transitions between the stage zones, and
-// its continue screen; the intro's tutorial dialog.
+// projectiles, the flying targets, the stables' turret, hanging bomb (whose explosion hurts what is near), bucket and
+// cutscene triggers; the endless mode beside the story mode on the Gameplay object, with the camera paths of its
+// transitions between the stage zones, and its continue screen; the intro's tutorial dialog.
 public static partial class SceneTable
 {
 	// the level scene's inspector value that the editor sets to play a challenge on a level started directly
@@ -95,7 +95,7 @@ public static partial class SceneTable
 		GameObject zomBomb = Child(bomb, "HangingZomBomb", "BoxCollider", "MeshRenderer");
 		zomBomb.transform.localPosition = new Vector3(0.0f, -0.4f, 0.0f);
 		zomBomb.GetComponent<BoxCollider>().size = new Vector3(0.5f, 0.8f, 0.5f);
-		Child(zomBomb, "Explosion", "ParticleSystem").SetActive(false);
+		Child(zomBomb, "Explosion", "ParticleSystem", "Explosion").SetActive(false);
 		PTShootableBreakable zomBombTarget = Part<PTShootableBreakable>(zomBomb);
 		zomBombTarget.m_ChallengeTag = "ZomBomb";
 		zomBombTarget.m_IsFriendly = true;

@@ -106,21 +106,61 @@ public class WeaponTests
             }
             Vector3 blast = grenade.transform.position;
             Assert.True((blast - from).magnitude > 5.0f, "thrown " + (blast - from).magnitude + " m");
-            int hurt = 0;
-            for (int i = 0; i < zombies.Length; i++)
+            AssertBlast(zombies, at, hp, blast);
+        }
+    }
+
+    // the zombies within 5 m of a blast are hurt, those beyond its outer radius not, and one at least is hurt
+    static void AssertBlast(PTShootableWaypointedCharacter[] zombies, Vector3[] at, float[] hp, Vector3 blast)
+    {
+        int hurt = 0;
+        for (int i = 0; i < zombies.Length; i++)
+        {
+            Vector3 offset = at[i] - blast;
+            if (offset.magnitude < 5.0f)
             {
-                Vector3 offset = at[i] - blast;
-                if (offset.magnitude < 5.0f)
-                {
-                    Assert.True(zombies[i].GetHP() < hp[i]);
-                    hurt++;
-                }
-                else if (offset.magnitude > 7.5f)
-                {
-                    Assert.Equal(hp[i], zombies[i].GetHP());
-                }
+                Assert.True(zombies[i].GetHP() < hp[i]);
+                hurt++;
             }
-            Assert.True(hurt > 0);
+            else if (offset.magnitude > 7.5f)
+            {
+                Assert.Equal(hp[i], zombies[i].GetHP());
+            }
+        }
+        Assert.True(hurt > 0);
+    }
+
+    [Fact]
+    public void AClawOnTheShieldTakesItsTimeInsteadOfAHitPoint()
+    {
+        Fresh.Run(Shield);
+    }
+
+    static void Shield()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            // the last mission starred, the shield is unlocked
+            GameData.GetInstance().FindChallengeByID("StablesIII").SkipChallenge();
+            GameDataPerk shield = StartWithPerk(EPerk.Shield);
+            for (int i = 0; i < 200 && MissionTests.WaitForZombie().Distance > 2.0f; i++)
+            {
+                GameHost.Wait(0.25f);
+            }
+            Vector2 button = PerkButton();
+            GameHost.Touch(button, button, 0);
+            Assert.True(ThePlayer.IsPerkActive(EPerk.Shield));
+            float start = Time.realtimeSinceStartup;
+
+            // the zombie's claw shows on the shield and ends it before its time
+            for (int i = 0; i < 200 && ThePlayer.IsPerkActive(EPerk.Shield); i++)
+            {
+                GameHost.Wait(0.05f);
+            }
+            Assert.False(ThePlayer.IsPerkActive(EPerk.Shield));
+            Assert.True(Time.realtimeSinceStartup - start < shield.GetDuration() - 0.5f);
+            Assert.NotNull(Object.FindObjectOfType<ShieldImpact>());
+            Assert.Equal(2, ScoreData.GetInstance().GetHitpoints());
         }
     }
 
@@ -352,6 +392,32 @@ public class WeaponTests
             Assert.Equal(0.0f, rocket.GetHP());
             Assert.True(rocket.transform.Find("Projectile_Rocket_Hit").gameObject.activeSelf);
             Assert.Equal(hitPoints, ScoreData.GetInstance().GetHitpoints());
+        }
+    }
+
+    [Fact]
+    public void TheHangingBombsExplosionHurtsTheZombiesNearIt()
+    {
+        Fresh.Run(BombExplosion);
+    }
+
+    static void BombExplosion()
+    {
+        using (OnLevel("Stables", "StablesIII"))
+        {
+            // shot as a zombie passes under it, the bomb goes off
+            Transform bomb = GameObject.Find("HangingZomBomb").transform;
+            PTShootableWaypointedCharacter[] zombies = new PTShootableWaypointedCharacter[0];
+            for (int i = 0; i < 200 && !Array.Exists(zombies, z => (z.GetCenterPosInWorldCoords() - bomb.position).magnitude < 4.0f); i++)
+            {
+                GameHost.Wait(0.1f);
+                zombies = Object.FindObjectsOfType<PTShootableWaypointedCharacter>();
+            }
+            Vector2 at = WaitFor("target HangingZomBomb", false);
+            float[] hp = Array.ConvertAll(zombies, z => z.GetHP());
+            Vector3[] centres = Array.ConvertAll(zombies, z => z.GetCenterPosInWorldCoords());
+            MissionTests.Shoot(at);
+            AssertBlast(zombies, centres, hp, bomb.position);
         }
     }
 
