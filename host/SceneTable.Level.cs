@@ -270,7 +270,9 @@ public static partial class SceneTable
 		"HUD_3DRoot/HUD_PopUpMessage/HUD_Panel_PopUpMessage:UIPanel", "HUD_3DRoot/HUD_PopUpMessage/Label_PopUpMessage:UILabel",
 		"HUD_3DRoot/HUD_PopUpMessage/PopUpMessageFrame:UISprite", "-HUD_3DRoot/HUD_ReloadHelper:HUDFloatingTutorialBox",
 		"HUD_3DRoot/HUD_ReloadHelper/Label:TweenScale", "-HUD_3DRoot/HUD_MeleeHelper:HUDFloatingTutorialBox",
-		"HUD_3DRoot/HUD_MeleeHelper/Label:TweenScale",
+		"HUD_3DRoot/HUD_MeleeHelper/Label:TweenScale", "-HUD_2DRoot/HUD_ShootTheTarget:HUDFloatingTutorialBox",
+		"HUD_2DRoot/HUD_ShootTheTarget/Label:TweenScale", "-HUD_2DRoot/HUD_AimingTutorial:HUDFloatingTutorialBox",
+		"HUD_2DRoot/HUD_AimingTutorial/Label:TweenScale,AudioSource",
 		"HUD_2DRoot/HUD_ScoreFloaters", "-HUD_2DRoot/HUD_ScoreFloater:HUDScoreFloater", "-HUD_2DRoot/HUD_ScoreFloater_Coin:HUDScoreFloater",
 		"-HUD_2DRoot/HUD_ScoreFloater_BadHit:HUDScoreFloater", "-HUD_2DRoot/HUD_ScoreFloater_Miss:HUDScoreFloater",
 		"-HUD_2DRoot/HUD_ScoreFloater_HPDebug:HUDScoreFloater", "HUD_2DRoot/HUD_ScoreFloater/m_LabelObj:UILabel",
@@ -315,6 +317,14 @@ public static partial class SceneTable
 				Wire(Add(go, Type(components[i])), 0);
 			}
 			go.SetActive(entry[0] != '-');
+		}
+		// the first-shot and aiming tutorial boxes point at the target that the level XML tags with their name, their
+		// label in the box
+		foreach (string tutorial in new[] { "ShootTheTarget", "AimingTutorial" })
+		{
+			HUDFloatingTutorialBox box = hud.transform.Find("HUD_2DRoot/HUD_" + tutorial).GetComponent<HUDFloatingTutorialBox>();
+			box.ObjectChallengeTag = tutorial;
+			box.Label.transform.SetParent(box.BoxRoot.transform, false);
 		}
 		// the HUD's cameras draw its own layer only
 		foreach (Camera camera in hud.GetComponentsInChildren<Camera>())

@@ -3,8 +3,8 @@ using UnityEngine;
 
 // The level's other targets and its endless challenge, where the game's code places them: the rocket zombie and its
 // projectiles, the flying targets, the stables' turret, hanging bomb (whose explosion hurts what is near), bucket and
-// cutscene triggers; the endless mode beside the story mode on the Gameplay object, with the camera paths of its
-// transitions between the stage zones, and its continue screen; the intro's tutorial dialog.
+// cutscene triggers, the farm's machine gun pickup; the endless mode beside the story mode on the Gameplay object,
+// with the camera paths of its transitions between the stage zones, and its continue screen; the intro's tutorial dialog.
 public static partial class SceneTable
 {
 	// the level scene's inspector value that the editor sets to play a challenge on a level started directly
@@ -34,6 +34,13 @@ public static partial class SceneTable
 		if (Application.loadedLevelName == "Stables")
 		{
 			StablesTargets();
+		}
+		if (Application.loadedLevelName == "Farm")
+		{
+			// the machine gun laid out by a cutscene of the yard, picked up (its clip) as the weapon swaps
+			GameObject pickup = Child(Child(GameObject.Find("[Cutscenes]"), "Cutscene_MachineGun"), "MachineGunPickup", "Animation");
+			pickup.GetComponent<Animation>().AddClip(Clip("MachineGun_Pickup", 1.5f), "MachineGun_Pickup");
+			Part<WeaponPickup>(pickup).GunMesh.SetActive(false);
 		}
 		GameObject gameplay = GameObject.Find("Gameplay");
 		gameplay.GetComponent<Gameplay>().m_ChallengeToTest = ChallengeToTest;

@@ -260,6 +260,7 @@ public class WeaponTests
         using (TestGame.AtFrontEnd())
         {
             MissionTests.StartFirstMission();
+            Assert.Contains("tutorial HUD_ShootTheTarget: " + Text.Get("STR_TUTORIAL_TAPTHETARGET"), GameHost.Screen());
             HUDFloatingTutorialBox box = GameHost.FindActive("HUD_ReloadHelper").GetComponent<HUDFloatingTutorialBox>();
             for (int i = 0; i < 5; i++)
             {
@@ -273,7 +274,7 @@ public class WeaponTests
             GameHost.Touch(new Vector2(60.0f, 50.0f), new Vector2(300.0f, 50.0f), 10);
             GameHost.Wait(1.0f);
             Assert.False(box.IsActive());
-            Assert.DoesNotContain("tutorial", GameHost.Screen());
+            Assert.DoesNotContain("tutorial HUD_ReloadHelper", GameHost.Screen());
         }
     }
 
@@ -300,6 +301,7 @@ public class WeaponTests
         using (TestGame game = TestGame.AtFrontEnd())
         {
             StartSecondMission(game);
+            Assert.Contains("tutorial HUD_AimingTutorial: " + Text.Get("STR_TUTORIAL_AIMING0"), GameHost.Screen());
             GameDataPerk grenades = GameData.GetInstance().GetPerkData().GetPerk(EPerk.Grenades);
             Assert.Equal(0, grenades.GetEquippedQuantity());
             Vector2 at = WaitFor("pickup Pickup_Grenade", false);
@@ -562,10 +564,14 @@ public class WeaponTests
             Assert.Equal(EWeaponClass.Pistol, ThePlayer.GetWeapon().m_Class);
 
             MissionTests.ClearStage(0);
-            for (int i = 0; i < 20 && ThePlayer.GetWeapon().m_Class == EWeaponClass.Pistol; i++)
+            Animation pickup = GameObject.Find("MachineGunPickup").animation;
+            bool picked = false;
+            for (int i = 0; i < 40 && ThePlayer.GetWeapon().m_Class == EWeaponClass.Pistol; i++)
             {
-                GameHost.Wait(0.5f);
+                picked |= pickup.isPlaying;
+                GameHost.Wait(0.25f);
             }
+            Assert.True(picked);
             Assert.Equal(EWeaponClass.MachineGun, ThePlayer.GetWeapon().m_Class);
             Assert.Equal(ThePlayer.GetWeapon().GetDisplayName(), GameHost.FindActive("Label_PopUpMessage").GetComponent<UILabel>().text);
         }
