@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 // A mission's level scene, the same plain yard for each level of GameData (Barn, Farm, Stables): the Gameplay
@@ -188,7 +189,14 @@ public static partial class SceneTable
 		hat.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.1f, 0.3f);
 		hat.AddComponent<PTEnemyAttachment>().m_BulletCollider = hat.GetComponent<BoxCollider>();
 
-		zombie.AddComponent<PTZombieSoundManager>();
+		PTZombieSoundManager sounds = zombie.AddComponent<PTZombieSoundManager>();
+		foreach (FieldInfo f in typeof(PTZombieSoundManager).GetFields())
+		{
+			if (f.FieldType == typeof(AudioClip))
+			{
+				f.SetValue(sounds, Sound("Zombie" + f.Name.Substring(1), 1.0f));
+			}
+		}
 		zombie.AddComponent<PTRagdollToggler>();
 		PTGibSpawner gibs = zombie.AddComponent<PTGibSpawner>();
 		for (int i = 0; i < s_ZombieGibs.GetLength(0); i++)
