@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 // A mission's level scene, the same plain yard for each level of GameData (Barn, Farm, Stables): the Gameplay
@@ -14,6 +16,14 @@ public static partial class SceneTable
 	static readonly float[] s_afSpawnerDistance = { 12.0f, 10.0f };
 	const float c_fSpawnerSpacing = 3.0f;
 	const float c_fLastWaypointDistance = 2.0f;
+
+	// the runner's spawner (beside the others), its waypoint behind the player, and the box between them
+	static readonly Vector3 s_vRunnerSpawner = new Vector3(1.5f, 0.0f, 0.0f);
+	static readonly Vector3 s_vRunnerWaypoint = new Vector3(1.5f, 0.0f, -5.0f);
+	static readonly Vector3 s_vGotPastBox = new Vector3(0.0f, 0.0f, -3.0f);
+
+	// the coins that a kill drops, a prefab for each value (LootManager.GetCoinPrefabName)
+	static readonly int[] s_CoinValues = { 1, 5, 10, 25, 50, 100, 250, 500 };
 
 	// the zombie's bones: name, parent, local position, half size of its hit box
 	static readonly object[][] s_ZombieBones =
@@ -74,7 +84,8 @@ public static partial class SceneTable
 		LevelTargets();
 	}
 
-	// a stage's zone as the level XML names it: its camera, and spawners whose waypoints lead to the player
+	// a stage's zone as the level XML names it: its camera, spawners whose waypoints lead to the player, and the runner's
+	// spawner whose zombie does not stop for the player but walks past it, into the box behind it that fails the stage
 	static void StageZone(GameObject zones, string name, float fDistance)
 	{
 		GameObject zone = Child(zones, name);
@@ -85,14 +96,27 @@ public static partial class SceneTable
 			float x = (i - 1) * c_fSpawnerSpacing;
 			GameObject last = Child(spawners, "Waypoint" + i, "PTWaypoint");
 			last.transform.position = new Vector3(x * 0.25f, 0.0f, c_fLastWaypointDistance);
-			GameObject spawner = Child(spawners, "Spawner" + i, "PTWaypoint", "PTShootableSpawner");
-			spawner.transform.position = new Vector3(x, 0.0f, fDistance);
-			spawner.transform.rotation = Quaternion.LookRotation(-Vector3.forward);
-			spawner.GetComponent<PTWaypoint>().NextWaypoint = last.GetComponent<PTWaypoint>();
-			// what to spawn comes from the level XML; the level's behaviours give the spawners their effect and trigger
-			PTShootableSpawner spawnerScript = spawner.GetComponent<PTShootableSpawner>();
-			spawnerScript.m_ObjectToSpawn = spawnerScript.m_EffectToSpawn = spawnerScript.m_TriggerOnSpawn = null;
+			Spawner(spawners, "Spawner" + i, new Vector3(x, 0.0f, fDistance), last);
 		}
+		GameObject behind = Child(spawners, "RunnerWaypoint", "PTWaypoint");
+		behind.transform.position = s_vRunnerWaypoint;
+		Spawner(spawners, "Runner", s_vRunnerSpawner + Vector3.forward * fDistance, behind).m_NoPlayerAttack = true;
+		GameObject gotPast = Child(zone, "ZombieGotPast", "BoxCollider", "PTTriggerBox");
+		gotPast.transform.position = s_vGotPastBox;
+		gotPast.GetComponent<BoxCollider>().size = new Vector3(20.0f, 4.0f, 2.0f);
+	}
+
+	// a spawner facing the player, with the waypoint that its zombies walk to
+	static PTShootableSpawner Spawner(GameObject spawners, string name, Vector3 position, GameObject next)
+	{
+		GameObject spawner = Child(spawners, name, "PTWaypoint", "PTShootableSpawner");
+		spawner.transform.position = position;
+		spawner.transform.rotation = Quaternion.LookRotation(-Vector3.forward);
+		spawner.GetComponent<PTWaypoint>().NextWaypoint = next.GetComponent<PTWaypoint>();
+		// what to spawn comes from the level XML; the level's behaviours give the spawners their effect and trigger
+		PTShootableSpawner spawnerScript = spawner.GetComponent<PTShootableSpawner>();
+		spawnerScript.m_ObjectToSpawn = spawnerScript.m_EffectToSpawn = spawnerScript.m_TriggerOnSpawn = null;
+		return spawnerScript;
 	}
 
 	static UnityEngine.Object LevelAsset(string path)
@@ -165,7 +189,14 @@ public static partial class SceneTable
 		hat.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.1f, 0.3f);
 		hat.AddComponent<PTEnemyAttachment>().m_BulletCollider = hat.GetComponent<BoxCollider>();
 
-		zombie.AddComponent<PTZombieSoundManager>();
+		PTZombieSoundManager sounds = zombie.AddComponent<PTZombieSoundManager>();
+		foreach (FieldInfo f in typeof(PTZombieSoundManager).GetFields())
+		{
+			if (f.FieldType == typeof(AudioClip))
+			{
+				f.SetValue(sounds, Sound("Zombie" + f.Name.Substring(1), 1.0f));
+			}
+		}
 		zombie.AddComponent<PTRagdollToggler>();
 		PTGibSpawner gibs = zombie.AddComponent<PTGibSpawner>();
 		for (int i = 0; i < s_ZombieGibs.GetLength(0); i++)
@@ -176,6 +207,8 @@ public static partial class SceneTable
 		PTShootableWaypointedCharacter pawn = zombie.AddComponent<PTShootableWaypointedCharacter>();
 		pawn.m_InitialHitPoints = 25;
 		pawn.m_PerfectHitScore = 150;
+		pawn.m_CoinDropChance = 1.0f;
+		pawn.m_BaseCoinValue = 5.0f;
 		ZombieLooks(zombie);
 		foreach (MonoBehaviour b in zombie.GetComponentsInChildren<MonoBehaviour>())
 		{
@@ -241,11 +274,13 @@ public static partial class SceneTable
 		"HUD_3DRoot/Perks_Panel_BotRight/PerkTemplate/Button/Timer:UISprite", "HUD_3DRoot/Perks_Panel_BotRight/PerkTemplate/Button/Frame:UISprite",
 		"HUD_3DRoot/Perks_Panel_BotRight/PerkTemplate/ThrowIndicator:UIPanel",
 		"HUD_3DRoot/HUD_PauseButton:UIButton", "HUD_3DRoot/HUD_Shield", "HUD_3DRoot/HUD_Shield/Shield_Shell:ShieldShell",
-		"-HUD_3DRoot/HUD_Shield/Shield_Impact:ShieldImpact", "HUD_3DRoot/HUD_Shield/Shield_Particles:ParticleSystem",
+		"-HUD_3DRoot/HUD_Shield/Shield_Impact:MeshRenderer,ShieldImpact", "HUD_3DRoot/HUD_Shield/Shield_Particles:ParticleSystem,AudioSource",
 		"HUD_3DRoot/HUD_PopUpMessage/HUD_Panel_PopUpMessage:UIPanel", "HUD_3DRoot/HUD_PopUpMessage/Label_PopUpMessage:UILabel",
 		"HUD_3DRoot/HUD_PopUpMessage/PopUpMessageFrame:UISprite", "-HUD_3DRoot/HUD_ReloadHelper:HUDFloatingTutorialBox",
 		"HUD_3DRoot/HUD_ReloadHelper/Label:TweenScale", "-HUD_3DRoot/HUD_MeleeHelper:HUDFloatingTutorialBox",
-		"HUD_3DRoot/HUD_MeleeHelper/Label:TweenScale",
+		"HUD_3DRoot/HUD_MeleeHelper/Label:TweenScale", "-HUD_2DRoot/HUD_ShootTheTarget:HUDFloatingTutorialBox",
+		"HUD_2DRoot/HUD_ShootTheTarget/Label:TweenScale", "-HUD_2DRoot/HUD_AimingTutorial:HUDFloatingTutorialBox",
+		"HUD_2DRoot/HUD_AimingTutorial/Label:TweenScale,AudioSource",
 		"HUD_2DRoot/HUD_ScoreFloaters", "-HUD_2DRoot/HUD_ScoreFloater:HUDScoreFloater", "-HUD_2DRoot/HUD_ScoreFloater_Coin:HUDScoreFloater",
 		"-HUD_2DRoot/HUD_ScoreFloater_BadHit:HUDScoreFloater", "-HUD_2DRoot/HUD_ScoreFloater_Miss:HUDScoreFloater",
 		"-HUD_2DRoot/HUD_ScoreFloater_HPDebug:HUDScoreFloater", "HUD_2DRoot/HUD_ScoreFloater/m_LabelObj:UILabel",
@@ -291,6 +326,14 @@ public static partial class SceneTable
 			}
 			go.SetActive(entry[0] != '-');
 		}
+		// the first-shot and aiming tutorial boxes point at the target that the level XML tags with their name, their
+		// label in the box
+		foreach (string tutorial in new[] { "ShootTheTarget", "AimingTutorial" })
+		{
+			HUDFloatingTutorialBox box = hud.transform.Find("HUD_2DRoot/HUD_" + tutorial).GetComponent<HUDFloatingTutorialBox>();
+			box.ObjectChallengeTag = tutorial;
+			box.Label.transform.SetParent(box.BoxRoot.transform, false);
+		}
 		// the HUD's cameras draw its own layer only
 		foreach (Camera camera in hud.GetComponentsInChildren<Camera>())
 		{
@@ -306,24 +349,34 @@ public static partial class SceneTable
 		failed.m_TweenSequencer.m_TweenObjects = new[] { Child(screen.gameObject, "Window", "TweenScale") };
 		GameObject revive = MethodButton(failed.m_ButtonsWithRevive, "ReviveButton", screen.gameObject, "ReviveButtonPressed");
 		failed.m_ReviveButtonLabel.transform.SetParent(revive.transform, false);
+		List<UILabel> retryLabels = new List<UILabel>();
 		foreach (GameObject bar in new[] { failed.m_ButtonsWithRevive, failed.m_ButtonsWithoutRevive })
 		{
-			MethodButton(bar, "RetryButton", screen.gameObject, "RetryButtonPressed");
+			retryLabels.Add(Child(MethodButton(bar, "RetryButton", screen.gameObject, "RetryButtonPressed"), "RetryLabel", "UILabel").GetComponent<UILabel>());
 			MethodButton(bar, "ExitButton", screen.gameObject, "ExitButtonPressed");
 		}
+		failed.m_aRetryButtonLabels = retryLabels.ToArray();
 	}
 
-	// prefabs that play spawns by name (the zombies' foot shadows, the kill-cam's bullet, the weapons' effects),
-	// and the loading message that the fader shows on a restart
+	// prefabs that play spawns by name (the zombies' foot shadows, the kill-cam's bullet, the coins that kills drop, the
+	// weapons' effects), and the loading message that the fader shows on a restart
 	static void PlayPrefabs(GameObject global)
 	{
 		Child(global, "AnimManager", "AnimManager");
 		GlobalPrefabs prefabs = global.transform.Find("GlobalPrefabs").GetComponent<GlobalPrefabs>();
-		prefabs.PrefabList = new[]
+		List<GlobalPrefabs.GlobalPrefabDef> list = new List<GlobalPrefabs.GlobalPrefabDef>
 		{
 			PrefabDef("FootBlobShadow", 6, "MeshRenderer", "PTFootBlobShadow"),
 			PrefabDef("KillCam_Bullet", 1, "MeshRenderer", "PTKillCam_Bullet"),
 		};
+		foreach (int value in s_CoinValues)
+		{
+			GlobalPrefabs.GlobalPrefabDef coin = PrefabDef("Coin_" + value, 2, "SphereCollider", "AudioSource", "PTCoinPickUp");
+			coin.Prefab.layer = LayerMask.NameToLayer("TappablePickup");
+			coin.Prefab.GetComponent<PTCoinPickUp>().CurrencyValue = value;
+			list.Add(coin);
+		}
+		prefabs.PrefabList = list.ToArray();
 		PickupPrefabs(prefabs);
 	}
 

@@ -106,21 +106,61 @@ public class WeaponTests
             }
             Vector3 blast = grenade.transform.position;
             Assert.True((blast - from).magnitude > 5.0f, "thrown " + (blast - from).magnitude + " m");
-            int hurt = 0;
-            for (int i = 0; i < zombies.Length; i++)
+            AssertBlast(zombies, at, hp, blast);
+        }
+    }
+
+    // the zombies within 5 m of a blast are hurt, those beyond its outer radius not, and one at least is hurt
+    static void AssertBlast(PTShootableWaypointedCharacter[] zombies, Vector3[] at, float[] hp, Vector3 blast)
+    {
+        int hurt = 0;
+        for (int i = 0; i < zombies.Length; i++)
+        {
+            Vector3 offset = at[i] - blast;
+            if (offset.magnitude < 5.0f)
             {
-                Vector3 offset = at[i] - blast;
-                if (offset.magnitude < 5.0f)
-                {
-                    Assert.True(zombies[i].GetHP() < hp[i]);
-                    hurt++;
-                }
-                else if (offset.magnitude > 7.5f)
-                {
-                    Assert.Equal(hp[i], zombies[i].GetHP());
-                }
+                Assert.True(zombies[i].GetHP() < hp[i]);
+                hurt++;
             }
-            Assert.True(hurt > 0);
+            else if (offset.magnitude > 7.5f)
+            {
+                Assert.Equal(hp[i], zombies[i].GetHP());
+            }
+        }
+        Assert.True(hurt > 0);
+    }
+
+    [Fact]
+    public void AClawOnTheShieldTakesItsTimeInsteadOfAHitPoint()
+    {
+        Fresh.Run(Shield);
+    }
+
+    static void Shield()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            // the last mission starred, the shield is unlocked
+            GameData.GetInstance().FindChallengeByID("StablesIII").SkipChallenge();
+            GameDataPerk shield = StartWithPerk(EPerk.Shield);
+            for (int i = 0; i < 200 && MissionTests.WaitForZombie().Distance > 2.0f; i++)
+            {
+                GameHost.Wait(0.25f);
+            }
+            Vector2 button = PerkButton();
+            GameHost.Touch(button, button, 0);
+            Assert.True(ThePlayer.IsPerkActive(EPerk.Shield));
+            float start = Time.realtimeSinceStartup;
+
+            // the zombie's claw shows on the shield and ends it before its time
+            for (int i = 0; i < 200 && ThePlayer.IsPerkActive(EPerk.Shield); i++)
+            {
+                GameHost.Wait(0.05f);
+            }
+            Assert.False(ThePlayer.IsPerkActive(EPerk.Shield));
+            Assert.True(Time.realtimeSinceStartup - start < shield.GetDuration() - 0.5f);
+            Assert.NotNull(Object.FindObjectOfType<ShieldImpact>());
+            Assert.Equal(2, ScoreData.GetInstance().GetHitpoints());
         }
     }
 
@@ -220,6 +260,7 @@ public class WeaponTests
         using (TestGame.AtFrontEnd())
         {
             MissionTests.StartFirstMission();
+            Assert.Contains("tutorial HUD_ShootTheTarget: " + Text.Get("STR_TUTORIAL_TAPTHETARGET"), GameHost.Screen());
             HUDFloatingTutorialBox box = GameHost.FindActive("HUD_ReloadHelper").GetComponent<HUDFloatingTutorialBox>();
             for (int i = 0; i < 5; i++)
             {
@@ -233,7 +274,7 @@ public class WeaponTests
             GameHost.Touch(new Vector2(60.0f, 50.0f), new Vector2(300.0f, 50.0f), 10);
             GameHost.Wait(1.0f);
             Assert.False(box.IsActive());
-            Assert.DoesNotContain("tutorial", GameHost.Screen());
+            Assert.DoesNotContain("tutorial HUD_ReloadHelper", GameHost.Screen());
         }
     }
 
@@ -260,22 +301,44 @@ public class WeaponTests
         using (TestGame game = TestGame.AtFrontEnd())
         {
             StartSecondMission(game);
+            Assert.Contains("tutorial HUD_AimingTutorial: " + Text.Get("STR_TUTORIAL_AIMING0"), GameHost.Screen());
             GameDataPerk grenades = GameData.GetInstance().GetPerkData().GetPerk(EPerk.Grenades);
             Assert.Equal(0, grenades.GetEquippedQuantity());
-            Regex line = new Regex(@"pickup Pickup_Grenade[^,]* at (\d+) (\d+)");
-            Match m = line.Match(GameHost.Screen());
-            for (int i = 0; i < 20 && !m.Success; i++)
-            {
-                GameHost.Wait(0.5f);
-                m = line.Match(GameHost.Screen());
-            }
-            Assert.True(m.Success, GameHost.Screen());
-            Vector2 at = new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+            Vector2 at = WaitFor("pickup Pickup_Grenade", false);
             int shots = ThePlayer.GetWeapon().GetLoadedAmmo();
             GameHost.Touch(at, at, 0);
             Assert.Equal(1, grenades.GetEquippedQuantity());
             Assert.Equal(shots, ThePlayer.GetWeapon().GetLoadedAmmo());
-            Assert.DoesNotMatch(line, GameHost.Screen());
+            Assert.DoesNotContain("pickup Pickup_Grenade", GameHost.Screen());
+        }
+    }
+
+    [Fact]
+    public void AKillDropsACoinThatATapCollects()
+    {
+        Fresh.Run(Coins);
+    }
+
+    static void Coins()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            // the first zombie shot dead drops a coin; landed, a tap collects it
+            MissionTests.StartFirstMission();
+            WaitFor("pickup Coin_", true);
+            GameHost.Wait(1.5f);
+            int value = Object.FindObjectOfType<PTCoinPickUp>().CurrencyValue;
+            Vector2 at = WaitFor("pickup Coin_", false);
+            GameHost.Touch(at, at, 0);
+            Assert.DoesNotContain("pickup Coin_", GameHost.Screen());
+            Assert.Contains(":COIN:" + value, GameHost.Screen());
+
+            // the zombies left to claw, the failed screen counts the coin
+            MissionTests.WaitForScreen("ChallengeFailed");
+            ChallengeResultsData results = ScoreData.GetInstance().GetOverallResults();
+            Assert.Equal(1, results.m_iCoinsCollected);
+            Assert.Equal(value, results.m_iTotalCash);
+            Assert.Contains("m_Value: :COIN: " + value, GameHost.Screen());
         }
     }
 
@@ -285,10 +348,10 @@ public class WeaponTests
         Fresh.Run(OtherTargets);
     }
 
-    // where the screen printout shows a target of that name, waiting while the zombies before it are shot
-    static Vector2 WaitForTarget(string name, bool shootZombies)
+    // where the screen printout shows a target or pickup of that name, waiting while the zombies before it are shot
+    static Vector2 WaitFor(string name, bool shootZombies)
     {
-        Regex line = new Regex("target " + name + @"[^,]* at (-?\d+) (-?\d+)");
+        Regex line = new Regex(name + @"[^,]* at (-?\d+) (-?\d+)");
         Match m = line.Match(GameHost.Screen());
         for (int i = 0; i < 100 && !m.Success; i++)
         {
@@ -310,7 +373,7 @@ public class WeaponTests
         {
             StartSecondMission(game);
             // the crate comes with the second wave, after the first wave's zombies are shot
-            Vector2 at = WaitForTarget("Crate", true);
+            Vector2 at = WaitFor("target Crate", true);
             PTShootableBreakable crate = Object.FindObjectOfType<PTShootableBreakable>();
             int score = ScoreData.GetInstance().GetTotalScore();
             for (int i = 0; i < 4 && crate.GetHP() > 0.0f; i++)
@@ -324,13 +387,39 @@ public class WeaponTests
 
             // the wave's zombie fires a rocket from its spawner; shot down, it blows up there
             Assert.Contains("zombie Zombie_Rocket", GameHost.Screen());
-            at = WaitForTarget("Projectile_Rocket", false);
+            at = WaitFor("target Projectile_Rocket", false);
             PTShootableRocket rocket = Object.FindObjectOfType<PTShootableRocket>();
             int hitPoints = ScoreData.GetInstance().GetHitpoints();
             MissionTests.Shoot(at);
             Assert.Equal(0.0f, rocket.GetHP());
             Assert.True(rocket.transform.Find("Projectile_Rocket_Hit").gameObject.activeSelf);
             Assert.Equal(hitPoints, ScoreData.GetInstance().GetHitpoints());
+        }
+    }
+
+    [Fact]
+    public void TheHangingBombsExplosionHurtsTheZombiesNearIt()
+    {
+        Fresh.Run(BombExplosion);
+    }
+
+    static void BombExplosion()
+    {
+        using (OnLevel("Stables", "StablesIII"))
+        {
+            // shot as a zombie passes under it, the bomb goes off
+            Transform bomb = GameObject.Find("HangingZomBomb").transform;
+            PTShootableWaypointedCharacter[] zombies = new PTShootableWaypointedCharacter[0];
+            for (int i = 0; i < 200 && !Array.Exists(zombies, z => (z.GetCenterPosInWorldCoords() - bomb.position).magnitude < 4.0f); i++)
+            {
+                GameHost.Wait(0.1f);
+                zombies = Object.FindObjectsOfType<PTShootableWaypointedCharacter>();
+            }
+            Vector2 at = WaitFor("target HangingZomBomb", false);
+            float[] hp = Array.ConvertAll(zombies, z => z.GetHP());
+            Vector3[] centres = Array.ConvertAll(zombies, z => z.GetCenterPosInWorldCoords());
+            MissionTests.Shoot(at);
+            AssertBlast(zombies, centres, hp, bomb.position);
         }
     }
 
@@ -475,10 +564,14 @@ public class WeaponTests
             Assert.Equal(EWeaponClass.Pistol, ThePlayer.GetWeapon().m_Class);
 
             MissionTests.ClearStage(0);
-            for (int i = 0; i < 20 && ThePlayer.GetWeapon().m_Class == EWeaponClass.Pistol; i++)
+            Animation pickup = GameObject.Find("MachineGunPickup").animation;
+            bool picked = false;
+            for (int i = 0; i < 40 && ThePlayer.GetWeapon().m_Class == EWeaponClass.Pistol; i++)
             {
-                GameHost.Wait(0.5f);
+                picked |= pickup.isPlaying;
+                GameHost.Wait(0.25f);
             }
+            Assert.True(picked);
             Assert.Equal(EWeaponClass.MachineGun, ThePlayer.GetWeapon().m_Class);
             Assert.Equal(ThePlayer.GetWeapon().GetDisplayName(), GameHost.FindActive("Label_PopUpMessage").GetComponent<UILabel>().text);
         }
