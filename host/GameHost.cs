@@ -118,14 +118,14 @@ public static class GameHost
         return false;
     }
 
-    // the screen point where a camera's ray meets the object's collider before any other
+    // the screen point where a camera that draws the object's layer sees its collider before any other
     static bool SeenAt(GameObject go, out Vector2 point)
     {
         foreach (Camera camera in Camera.allCameras)
         {
             Vector3 p = camera.WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
             RaycastHit hit;
-            if (p.z > 0.0f && Physics.Raycast(camera.ScreenPointToRay(p), out hit) && hit.collider.gameObject == go)
+            if (p.z > 0.0f && (camera.cullingMask & (1 << go.layer)) != 0 && Physics.Raycast(camera.ScreenPointToRay(p), out hit) && hit.collider.gameObject == go)
             {
                 point = p;
                 return true;

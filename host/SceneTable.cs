@@ -177,7 +177,7 @@ public static partial class SceneTable
 	{
 		GameObject global = Make("[Global]");
 		GameObject root = Child(global, "Global_Root", "UIRoot");
-		Child(global, "Global_Camera_2D", "Camera");
+		Child(global, "Global_Camera_2D", "Camera").GetComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer("UI");
 		Screens(root, s_GlobalScreens);
 		Child(root, "Global_Dialog_Achievement", "Dialog_Achievement").SetActive(false);
 		Child(global, "GlobalInfoBar", "PTGlobalInfoBar");

@@ -165,6 +165,19 @@ public class MissionTests
             Assert.True(results.m_iNumStars >= 1);
             Assert.Equal(results.m_iNumStars, challenge.GetBestStars());
             Assert.Equal(cash + results.m_iTotalReward, GameData.GetInstance().GetPlayerData().GetCurrentCurrency(ECurrencyType.Cash));
+
+            // back on the map, the mission's details show its best score
+            Assert.True(GameHost.Click("ContinueButton"));
+            for (int i = 0; i < 15; i++)
+            {
+                GameHost.Wait(1.0f);
+                GameHost.Click("OkButton");
+                GameHost.Click("CloseButton");
+            }
+            Assert.True(GameHost.Click("BarnI"));
+            GameHost.Wait(1.0f);
+            Assert.Equal("ChallengeDetails", Current());
+            Assert.Contains(string.Format("{0:#,0}", results.m_iTotalScore), GameHost.Screen());
         }
     }
 
