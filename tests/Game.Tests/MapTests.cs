@@ -139,7 +139,18 @@ public class MapTests
             Assert.False(GameData.GetInstance().GetStarGate(1).IsUnlocked());
             Assert.False(Challenge("FarmI").IsUnlocked());
 
-            // 6 stars of the 7 that the second gate asks: the rest for gold, at 2 a star but 5 at least
+            // 6 stars of the 7 that the second gate asks: the rest for gold, at 2 a star but 5 at least; with too
+            // little gold the game says so, and No returns to the map
+            Assert.True(player.GetCurrentCurrency(ECurrencyType.Gold) < 5);
+            TouchOnMap("Stargate: SG007");
+            Assert.True(GameHost.Click("YesButton"));
+            GameHost.Wait(1.0f);
+            Assert.Equal("MessageBox", Modal());
+            Assert.Contains(Text.Get("STR_NOTENOUGH_TITLE").ToUpper(), GameHost.Screen());
+            Assert.True(GameHost.Click("NoButton"));
+            GameHost.Wait(1.0f);
+            Assert.Null(Modal());
+            Assert.True(UIScreen_ChallengeMap.GetInstance().CanProcessInput());
             player.AddCurrency(ECurrencyType.Gold, 10);
             int gold = player.GetCurrentCurrency(ECurrencyType.Gold);
             TouchOnMap("Stargate: SG007");

@@ -136,7 +136,11 @@ public class UIScreen : MonoBehaviour
 		{
 			m_eState = EUIScreenState.Inactive;
 			Exit();
-			gameObject.SetActive(false);
+			// Exit may have opened the screen again (a message box's callback showing a new box)
+			if (m_eState == EUIScreenState.Inactive)
+			{
+				gameObject.SetActive(false);
+			}
 			return true;
 		}
 		return false;
