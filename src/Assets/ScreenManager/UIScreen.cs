@@ -19,6 +19,8 @@ public class UIScreen : MonoBehaviour
 
 	float m_fFadeTimer;
 	bool m_bTrackOnBackStack = true;
+	bool m_bStarted;
+	int m_iActivatedFrame;
 
 	public virtual void Init()
 	{
@@ -109,9 +111,13 @@ public class UIScreen : MonoBehaviour
 	{
 		m_bTrackOnBackStack = bTrackOnBackStack;
 		gameObject.SetActive(true);
-		m_eState = bSkipFade ? EUIScreenState.Active : EUIScreenState.FadingIn;
 		m_fFadeTimer = bSkipFade ? 0.0f : c_fFadeDuration;
-		Enter();
+		m_eState = EUIScreenState.PreFadingIn;
+		m_iActivatedFrame = Time.frameCount;
+		if (m_bStarted)
+		{
+			InternalUpdateFade(0.0f);
+		}
 	}
 
 	public void InternalExit(bool bSkipFade)
@@ -127,6 +133,17 @@ public class UIScreen : MonoBehaviour
 	// moves the fade on; returns true on the frame the screen has gone
 	public bool InternalUpdateFade(float fTimeStep)
 	{
+		if (m_eState == EUIScreenState.PreFadingIn)
+		{
+			// the first time, Unity runs the Start of the activated screen before its first frame: it enters then
+			if (m_bStarted || Time.frameCount > m_iActivatedFrame)
+			{
+				m_bStarted = true;
+				m_eState = m_fFadeTimer > 0.0f ? EUIScreenState.FadingIn : EUIScreenState.Active;
+				Enter();
+			}
+			return false;
+		}
 		m_fFadeTimer -= fTimeStep;
 		if (m_eState == EUIScreenState.FadingIn && m_fFadeTimer <= 0.0f)
 		{

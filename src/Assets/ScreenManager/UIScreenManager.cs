@@ -365,18 +365,15 @@ public class UIScreenManager
 		UIScreen current = m_CurrentScreen;
 		if (current != null && current.GetState() != EUIScreenState.Inactive && current.GetState() != EUIScreenState.FadingOut)
 		{
-			current.InternalUpdateFade(fTimeStep);
-			current.Process(fTimeStep);
+			Run(current, fTimeStep);
 		}
 		foreach (UIScreen screen in m_ModalDialogs.ToArray())
 		{
-			screen.InternalUpdateFade(fTimeStep);
-			screen.Process(fTimeStep);
+			Run(screen, fTimeStep);
 		}
 		foreach (UIScreen screen in m_PopUps.ToArray())
 		{
-			screen.InternalUpdateFade(fTimeStep);
-			screen.Process(fTimeStep);
+			Run(screen, fTimeStep);
 		}
 
 		if (Input.GetKeyDown(KeyCode.Escape))
@@ -386,6 +383,16 @@ public class UIScreenManager
 			{
 				focus.ButtonPressed("HWBack");
 			}
+		}
+	}
+
+	// a screen processes once it has entered
+	static void Run(UIScreen screen, float fTimeStep)
+	{
+		screen.InternalUpdateFade(fTimeStep);
+		if (screen.GetState() != EUIScreenState.PreFadingIn)
+		{
+			screen.Process(fTimeStep);
 		}
 	}
 

@@ -38,7 +38,7 @@ public class UIScreen_WPAchievements : UIScreen
     public static UIScreen_WPAchievements GetInstance() { return s_Instance; }
 
     public override void Process(float fTimeStep) { }
-    public override void Enter() { populated = false; }
+    public override void Enter() { PopulateAchievementsList(); }
 
     private void PopulateScores()
     {
