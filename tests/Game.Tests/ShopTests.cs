@@ -129,6 +129,30 @@ public class ShopTests
     }
 
     [Fact]
+    public void ADeclinedCurrencyDealAsksAgainAndTheNextShowsItsOffer()
+    {
+        Fresh.Run(DeclineDeal);
+    }
+
+    static void DeclineDeal()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            string sure = Text.Get("STR_UJ_DEAL_YOUSURE_TITLE").ToUpper();
+            Assert.True(GameHost.Click("Play"));
+            GameHost.Wait(1.0f);
+            Assert.True(GameHost.Click("IgnoreButton"));
+            GameHost.Wait(1.0f);
+            Assert.Contains(sure, GameHost.Screen());
+            Assert.True(GameHost.Click("IgnoreButton"));
+            GameHost.Wait(1.0f);
+            Assert.False(Player.IsCurrencyDealAvailable("CrazyDeal_1"));
+            Assert.Contains(PTInAppPurchasing.GetProductTitle("CrazyDeal_2"), GameHost.Screen());
+            Assert.DoesNotContain(sure, GameHost.Screen());
+        }
+    }
+
+    [Fact]
     public void AWeaponDealOfferedAndRejectedGoesOnCooldown()
     {
         Fresh.Run(WeaponDeal);

@@ -60,6 +60,7 @@ public class UIScreen_CurrencyDealInterstitial : UIScreen
 	{
 		m_dealDetails = dealDetails;
 		m_exitingIntersitial = false;
+		SetScreenView( EScreenView.ShowOffer );
 
 		m_DealInfo_Title.text = m_dealDetails.m_title.ToUpper();
 		m_DealInfo_BodyText.text = m_dealDetails.m_bodyText;
