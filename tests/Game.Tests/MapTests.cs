@@ -171,6 +171,15 @@ public class MapTests
             ReturnFromMissions(game, "FarmI", "FarmII");
             Assert.True(GameData.GetInstance().GetStarGate(3).IsUnlocked());
             Assert.True(deal.HasBeenUnlocked());
+
+            // the deal's button tells its story over two pages, whose action opens the shop
+            Assert.True(GameHost.Click("FrontEnd_ChallengeMap_DealButton"));
+            GameHost.Wait(1.0f);
+            Assert.Contains(Text.Get("STR_SNIPPET_TIER2DEAL_BODY"), GameHost.Screen());
+            Assert.True(GameHost.Click("NextButton"));
+            Assert.True(GameHost.Click("ActionButton"));
+            GameHost.Wait(1.0f);
+            Assert.Equal("ShopSelect", Current());
         }
     }
 
