@@ -6,8 +6,8 @@ using UnityEngine;
 public static partial class SceneTable
 {
 	// the map's pins in map order, and the stars that the gate on the link to the next pin asks for
-	static readonly string[] s_MapChallenges = { "BarnI", "BarnII", "FarmI", "FarmII", "StablesIII" };
-	static readonly int[] s_MapGateStars = { 1, 7, 9, 12 };
+	static readonly string[] s_MapChallenges = { "BarnI", "BarnII", "FarmI", "FarmII", "StablesII", "StablesIII" };
+	static readonly int[] s_MapGateStars = { 1, 7, 9, 12, 13 };
 
 	const float c_fMapPinSpacing = 600.0f;
 

@@ -180,6 +180,16 @@ public class MapTests
             Assert.True(GameHost.Click("ActionButton"));
             GameHost.Wait(1.0f);
             Assert.Equal("ShopSelect", Current());
+
+            // the gate after StablesII, opened on the way back from it, asks for a rating
+            GameHost.Key(KeyCode.Escape);
+            GameHost.Wait(1.0f);
+            TouchOnMap("StablesII");
+            Assert.Equal("ChallengeDetails", Current());
+            Assert.Empty(UniRate.Instance.PromptsShown);
+            ReturnFromMissions(game, "StablesII");
+            Assert.True(GameData.GetInstance().GetStarGate(4).IsUnlocked());
+            Assert.Single(UniRate.Instance.PromptsShown);
         }
     }
 

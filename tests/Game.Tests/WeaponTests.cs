@@ -163,6 +163,31 @@ public class WeaponTests
     }
 
     [Fact]
+    public void TheSniperRifleAimsThroughItsScope()
+    {
+        Fresh.Run(SniperScope);
+    }
+
+    // StablesII's sniper rifle: held, the view zooms and the scope overlay follows the aim, growing as it closes in
+    static void SniperScope()
+    {
+        using (OnLevel("Stables", "StablesII"))
+        {
+            GameData.GetInstance().FindChallengeByID("BarnII").SkipChallenge();
+            GameData.GetInstance().GetPlayerData().RefreshLockouts();
+            GameHost.Wait(3.0f);
+            Assert.Equal(EWeaponClass.SniperRifle, Gameplay.GetInstance().GetPlayer().GetWeapon().m_Class);
+            Camera camera = Gameplay.GetInstance().GetCamera();
+            float fov = camera.fieldOfView;
+            GameHost.Touch(new Vector2(400.0f, 400.0f), new Vector2(400.0f, 400.0f), 60);
+            Assert.True(camera.fieldOfView < fov - 5.0f, "field of view " + camera.fieldOfView);
+            Transform outer = GameObject.Find("SniperScope_Outer").transform;
+            Assert.NotEqual(Vector3.zero, outer.localPosition);
+            Assert.NotEqual(Vector3.one, outer.localScale);
+        }
+    }
+
+    [Fact]
     public void AMeleeSwipeHitsOnlyAZombieInRange()
     {
         Fresh.Run(Melee);
