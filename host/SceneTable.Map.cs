@@ -27,7 +27,7 @@ public static partial class SceneTable
 		ChallengeMapGrid grid = origin.GetComponent<ChallengeMapGrid>();
 		grid.m_NewFeaturePicNames = new[] { "MachineGun" };
 		grid.m_NewFeaturePicTexts = new[] { Resources.Load("MachineGun", typeof(Texture2D)) as Texture2D };
-		MapBackground(map, cameraTransform);
+		MapBackground(map, origin, cameraTransform);
 
 		Transform screen = frontEndRoot.transform.Find("ChallengeMap");
 		UIScreen_ChallengeMap mapScreen = screen.GetComponent<UIScreen_ChallengeMap>();
@@ -114,12 +114,15 @@ public static partial class SceneTable
 		return pin;
 	}
 
-	static void MapBackground(GameObject map, GameObject cameraTransform)
+	// the backdrop in the map's UI units, which its scroll and the moon's arc read; the sky gradient's segments in
+	// world units, where it looks up the camera
+	static void MapBackground(GameObject map, GameObject origin, GameObject cameraTransform)
 	{
-		GameObject background = Child(map, "MapBG", "FrontEndMapBackground");
+		GameObject background = Child(origin, "MapBG", "FrontEndMapBackground");
 		background.GetComponent<FrontEndMapBackground>().AttachedTo = cameraTransform;
 		GameObject sky = Child(background, "SkyQuad", "UITexture");
-		GameObject gradient = Child(background, "SkyGradient", "MapSkyGradient");
+		sky.GetComponent<UITexture>().material = new Material();
+		GameObject gradient = Child(map, "SkyGradient", "MapSkyGradient");
 		MapSkyGradient skyGradient = gradient.GetComponent<MapSkyGradient>();
 		skyGradient.m_MapCamera = cameraTransform;
 		skyGradient.m_SkyQuad = sky.GetComponent<UITexture>();
@@ -127,6 +130,7 @@ public static partial class SceneTable
 		{
 			GameObject segment = Child(gradient, "Segment" + i, "UITexture");
 			segment.transform.localPosition = new Vector3(i * 4.0f, 0.0f, 0.0f);
+			segment.GetComponent<UITexture>().width = 2;
 		}
 		Child(background, "Moon", "MoonOnAStick");
 	}

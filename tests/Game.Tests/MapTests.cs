@@ -194,6 +194,27 @@ public class MapTests
     }
 
     [Fact]
+    public void TheMoonSinksAndTheSkyBlendsAsTheMapScrolls()
+    {
+        Fresh.Run(Backdrop);
+    }
+
+    static void Backdrop()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            ToMap();
+            Transform moon = GameObject.Find("Moon").transform;
+            float top = moon.localPosition.y;
+            GameHost.Touch(new Vector2(900.0f, 320.0f), new Vector2(300.0f, 320.0f), 10);
+            GameHost.Wait(2.0f);
+            Assert.True(moon.localPosition.y < top - 50.0f, "moon at " + moon.localPosition);
+            Material sky = GameObject.Find("SkyQuad").GetComponent<UITexture>().drawCall.dynamicMaterial;
+            Assert.True(sky.GetColor("_BlendCtrl").b > 0.0f, "blend " + sky.GetColor("_BlendCtrl"));
+        }
+    }
+
+    [Fact]
     public void StartChecksEnergyAndLoadsTheLevelElseOffersARefill()
     {
         Fresh.Run(StartMission);
