@@ -175,6 +175,12 @@ public static class GameHost
                 AppendMap(sb, ((UIScreen_ChallengeMap)current).m_MainMenuCamera.GetComponent<Camera>());
             }
         }
+        LoadingScreen loading = UnityEngine.Object.FindObjectOfType<LoadingScreen>();
+        if (loading != null)
+        {
+            sb.Append("\nloading screen:");
+            AppendLabels(sb, loading);
+        }
         if (Gameplay.GetInstance() != null && Gameplay.GetInstance().GetHUD() != null)
         {
             AppendLevel(sb, Gameplay.GetInstance());

@@ -238,7 +238,7 @@ public class BehaviourTests
             float time = Time.time;
             GameHost.Wait(3.0f);
             Assert.Equal((turned + 5.0f * (Time.time - time)) % 360.0f, windmill.localRotation.eulerAngles.y, 1);
-            Assert.Equal((spun + 45.0f * (Time.time - time)) % 360.0f, blades.localRotation.eulerAngles.z, 0);
+            Assert.Equal((spun + 45.0f * (Time.time - time)) % 360.0f, blades.localRotation.eulerAngles.z, 0.5f);
             Assert.True(flock.activeSelf);
 
             Renderer beacon = GameObject.Find("[Environment]/Beacon").GetComponent<Renderer>();

@@ -297,7 +297,7 @@ public class MapTests
         {
             Globals.SetNextLevel(Challenge("FarmI"));
             Globals.RunLoadingScreen();
-            GameHost.Wait(0.1f);
+            GameHost.Wait(1.0f);
             Assert.True(game.Logged("Loading level LoadingScreen"));
             string tip = game.Log.Find(l => l.StartsWith("Loading tip: "));
             Assert.NotNull(tip);

@@ -84,7 +84,7 @@ namespace UnityEngine
 
         public static AsyncOperation LoadLevelAsync(string name)
         {
-            return EngineLoop.RequestLoad(name, false);
+            return EngineLoop.RequestLoad(name, false, true);
         }
 
         public static bool CanStreamedLevelBeLoaded(string name)
