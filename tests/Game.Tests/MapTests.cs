@@ -139,7 +139,18 @@ public class MapTests
             Assert.False(GameData.GetInstance().GetStarGate(1).IsUnlocked());
             Assert.False(Challenge("FarmI").IsUnlocked());
 
-            // 6 stars of the 7 that the second gate asks: the rest for gold, at 2 a star but 5 at least
+            // 6 stars of the 7 that the second gate asks: the rest for gold, at 2 a star but 5 at least; with too
+            // little gold the game says so, and No returns to the map
+            Assert.True(player.GetCurrentCurrency(ECurrencyType.Gold) < 5);
+            TouchOnMap("Stargate: SG007");
+            Assert.True(GameHost.Click("YesButton"));
+            GameHost.Wait(1.0f);
+            Assert.Equal("MessageBox", Modal());
+            Assert.Contains(Text.Get("STR_NOTENOUGH_TITLE").ToUpper(), GameHost.Screen());
+            Assert.True(GameHost.Click("NoButton"));
+            GameHost.Wait(1.0f);
+            Assert.Null(Modal());
+            Assert.True(UIScreen_ChallengeMap.GetInstance().CanProcessInput());
             player.AddCurrency(ECurrencyType.Gold, 10);
             int gold = player.GetCurrentCurrency(ECurrencyType.Gold);
             TouchOnMap("Stargate: SG007");
@@ -160,6 +171,46 @@ public class MapTests
             ReturnFromMissions(game, "FarmI", "FarmII");
             Assert.True(GameData.GetInstance().GetStarGate(3).IsUnlocked());
             Assert.True(deal.HasBeenUnlocked());
+
+            // the deal's button tells its story over two pages, whose action opens the shop
+            Assert.True(GameHost.Click("FrontEnd_ChallengeMap_DealButton"));
+            GameHost.Wait(1.0f);
+            Assert.Contains(Text.Get("STR_SNIPPET_TIER2DEAL_BODY"), GameHost.Screen());
+            Assert.True(GameHost.Click("NextButton"));
+            Assert.True(GameHost.Click("ActionButton"));
+            GameHost.Wait(1.0f);
+            Assert.Equal("ShopSelect", Current());
+
+            // the gate after StablesII, opened on the way back from it, asks for a rating
+            GameHost.Key(KeyCode.Escape);
+            GameHost.Wait(1.0f);
+            TouchOnMap("StablesII");
+            Assert.Equal("ChallengeDetails", Current());
+            Assert.Empty(UniRate.Instance.PromptsShown);
+            ReturnFromMissions(game, "StablesII");
+            Assert.True(GameData.GetInstance().GetStarGate(4).IsUnlocked());
+            Assert.Single(UniRate.Instance.PromptsShown);
+        }
+    }
+
+    [Fact]
+    public void TheMoonSinksAndTheSkyBlendsAsTheMapScrolls()
+    {
+        Fresh.Run(Backdrop);
+    }
+
+    static void Backdrop()
+    {
+        using (TestGame.AtFrontEnd())
+        {
+            ToMap();
+            Transform moon = GameObject.Find("Moon").transform;
+            float top = moon.localPosition.y;
+            GameHost.Touch(new Vector2(900.0f, 320.0f), new Vector2(300.0f, 320.0f), 10);
+            GameHost.Wait(2.0f);
+            Assert.True(moon.localPosition.y < top - 50.0f, "moon at " + moon.localPosition);
+            Material sky = GameObject.Find("SkyQuad").GetComponent<UITexture>().drawCall.dynamicMaterial;
+            Assert.True(sky.GetColor("_BlendCtrl").b > 0.0f, "blend " + sky.GetColor("_BlendCtrl"));
         }
     }
 
@@ -246,7 +297,7 @@ public class MapTests
         {
             Globals.SetNextLevel(Challenge("FarmI"));
             Globals.RunLoadingScreen();
-            GameHost.Wait(0.1f);
+            GameHost.Wait(1.0f);
             Assert.True(game.Logged("Loading level LoadingScreen"));
             string tip = game.Log.Find(l => l.StartsWith("Loading tip: "));
             Assert.NotNull(tip);
