@@ -186,10 +186,10 @@ public class MapTests
             GameHost.Wait(1.0f);
             TouchOnMap("StablesII");
             Assert.Equal("ChallengeDetails", Current());
-            Assert.Empty(UniRate.Instance.PromptsShown);
+            Assert.False(game.Logged("UniRate: prompt shown"));
             ReturnFromMissions(game, "StablesII");
             Assert.True(GameData.GetInstance().GetStarGate(4).IsUnlocked());
-            Assert.Single(UniRate.Instance.PromptsShown);
+            Assert.True(game.Logged("UniRate: prompt shown: " + Text.Get("STR_GUNFINGERISACE")));
         }
     }
 

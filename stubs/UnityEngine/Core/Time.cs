@@ -10,6 +10,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get; private set; }
+        public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
         public static float timeScale
@@ -25,6 +26,7 @@ namespace UnityEngine
             realtimeSinceStartup += frame;
             time += deltaTime;
             timeSinceLevelLoad += deltaTime;
+            frameCount++;
         }
 
         internal static void OnLevelLoaded()
@@ -35,6 +37,7 @@ namespace UnityEngine
         internal static void ResetClock()
         {
             time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0.0f;
+            frameCount = 0;
             s_timeScale = 1.0f;
         }
     }
