@@ -54,9 +54,10 @@ public static partial class SceneTable
 	}
 
 	// the stables' yard: a turret that the mission's activater raises in a spawner's dust, firing rockets until it is
-	// shot down; a zombie bomb hanging from a goo tube, its fuse burning, that falls defused when the tube is shot
-	// and fails the stage when it goes off or is shot itself; a bucket that flies when shot and dissolves; and, when
-	// the fence cutscene plays, the broken fence that it turns on and whose fall it starts
+	// shot down; a zombie bomb hanging from a goo tube (an optional object that a stage group may turn off), its fuse
+	// burning, that falls defused when the tube is shot and fails the stage when it goes off or is shot itself; a
+	// bucket that flies when shot and dissolves; and, when the fence cutscene plays, the broken fence that it turns on
+	// and whose fall it starts
 	static void StablesTargets()
 	{
 		GameObject yard = GameObject.Find("[Zones]/Stage1");
@@ -81,7 +82,7 @@ public static partial class SceneTable
 		activater.m_EffectToSpawn = yard.GetComponentInChildren<PTShootableSpawner>().m_EffectToSpawn;
 		activater.m_TriggerOnSpawn = null;
 
-		GameObject bomb = Child(yard, "HangingBomb", "AudioSource", "Animation");
+		GameObject bomb = Child(GameObject.Find("[OptionalObjects]"), "HangingBomb", "AudioSource", "Animation");
 		PTHangingBomb hanging = Part<PTHangingBomb>(bomb);
 		hanging.m_BombActive = true;
 		hanging.m_FuseTime = 20.0f;

@@ -208,11 +208,13 @@ public class WeaponTests
         Fresh.Run(SniperScope);
     }
 
-    // StablesII's sniper rifle: held, the view zooms and the scope overlay follows the aim, growing as it closes in
+    // StablesII's sniper rifle: held, the view zooms and the scope overlay follows the aim, growing as it closes in; its
+    // stage group turns off the yard's hanging bomb
     static void SniperScope()
     {
         using (OnLevel("Stables", "StablesII"))
         {
+            Assert.Null(GameObject.Find("HangingBomb"));
             GameData.GetInstance().FindChallengeByID("BarnII").SkipChallenge();
             GameData.GetInstance().GetPlayerData().RefreshLockouts();
             GameHost.Wait(3.0f);
