@@ -30,6 +30,15 @@ public class ScreenTests
             Manager.Back();
             GameHost.Wait(1.0f);
             Assert.Equal("MainMenu", Manager.GetCurrentScreen().GetName());
+
+            // three screens asked for in one frame: the first one to leave still goes
+            Manager.ActivateScreen("PlayerProfile");
+            Manager.ActivateScreen("Credits");
+            Manager.ActivateScreen("Options");
+            GameHost.Wait(1.0f);
+            Assert.Equal("Options", Manager.GetCurrentScreen().GetName());
+            Assert.False(Manager.FindScreenByName("MainMenu").gameObject.activeSelf);
+            Assert.False(Manager.FindScreenByName("Credits").gameObject.activeSelf);
         }
     }
 

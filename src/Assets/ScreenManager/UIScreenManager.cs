@@ -225,6 +225,10 @@ public class UIScreenManager
 		m_eNextActivate = eActivateType;
 		if (m_CurrentScreen != null && m_CurrentScreen != screen)
 		{
+			if (m_ExitingScreen != null && m_ExitingScreen != m_CurrentScreen)
+			{
+				m_ExitingScreen.InternalUpdateFade(UIScreen.c_fFadeDuration);
+			}
 			m_CurrentScreen.InternalExit(eActivateType == EUIScreenActivate.SkipFadeOut);
 			m_ExitingScreen = m_CurrentScreen;
 			m_PrevScreen = m_CurrentScreen;
