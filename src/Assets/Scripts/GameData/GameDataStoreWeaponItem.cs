@@ -557,7 +557,7 @@ public class GameDataStoreWeaponItem : GameDataStoreDurableItem
 			
 			for(int j=iCurrentPoints; j<=iMaxPoints; j++)
 			{
-				float fPercent = (float)j / (float)(iMaxPoints);
+				float fPercent = (iMaxPoints > 0) ? (float)j / (float)(iMaxPoints) : 0.0f;
 				
 				float fCoins = Mathf.Lerp((float)m_iModCoinCostMin, (float)m_iModCoinCostMax, fPercent);
 				
@@ -596,7 +596,7 @@ public class GameDataStoreWeaponItem : GameDataStoreDurableItem
 		{
 			if(m_WeaponModStats[i].eType == eType)
 			{
-				float fPercent = (float)m_WeaponModStats[i].iPoints / (float)(m_WeaponModStats[i].iMaxPoints - 1);
+				float fPercent = (m_WeaponModStats[i].iMaxPoints > 1) ? (float)m_WeaponModStats[i].iPoints / (float)(m_WeaponModStats[i].iMaxPoints - 1) : 0.0f;
 				
 				float fCoins = Mathf.Lerp((float)m_iModCoinCostMin, (float)m_iModCoinCostMax, fPercent);
 				
