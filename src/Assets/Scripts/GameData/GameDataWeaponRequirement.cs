@@ -103,7 +103,7 @@ public class GameDataWeaponRequirement
 	{
 		GameDataStoreWeaponItem weapon = GameData.GetInstance().GetPlayerData().GetActiveWeapon(m_eClass);
 		
-		if(m_bIsPerk == false && StatIsGreaterOrEqual(m_eStat, weapon.GetMaxxedStat(m_eStat), m_fValue))
+		if(m_bIsPerk == false && weapon != null && StatIsGreaterOrEqual(m_eStat, weapon.GetMaxxedStat(m_eStat), m_fValue))
 		{
 			EWeaponDetailsView eView = EWeaponDetailsView.NoSelection;
 			
