@@ -161,6 +161,8 @@ public class GameDataStorePerkItem : GameDataStoreItem
         if (i == 1)
             eStat = m_eDisplayStat2;
         
+        if (eStat == EPerkStat.Invalid)
+            return string.Empty;
         float fValue = bNextUpgrade ? GetNextUpgradeDiff(eStat) : GetCurrentStatValue(eStat);
         string szPlus = bNextUpgrade ? "+" : string.Empty;
         if (eStat == EPerkStat.Coins)
