@@ -35,7 +35,7 @@ public class TweenSequencer : MonoBehaviour
 		{
 			if( m_fInitialDelay > 0 )
 			{
-				m_fInitialDelay -= Gameplay.GetInstance().GetUnpausableDeltaTime();
+				m_fInitialDelay -= Gameplay.GetInstance() ? Gameplay.GetInstance().GetUnpausableDeltaTime() : Time.deltaTime;
 			}
 			else
 			{
@@ -115,6 +115,8 @@ public class TweenSequencer : MonoBehaviour
 		// Stop Per Frame Updates
 		m_bActive = false;
 
+		EnableLockedButtons( true );
+
 		// Visibly Place all widget and return to original positions
 		foreach ( GameObject obj in m_TweenObjects )
 		{
@@ -131,8 +133,11 @@ public class TweenSequencer : MonoBehaviour
 		// Make invisible and reset positions to start position
 		foreach ( GameObject obj in m_TweenObjects )
 		{
-			CancelTweenRecursive( obj, false );
-			obj.SetActive( false );
+			if ( obj != null )
+			{
+				CancelTweenRecursive( obj, false );
+				obj.SetActive( false );
+			}
 		}
 
 		EnableLockedButtons( false );
