@@ -117,6 +117,7 @@ public class LowResCamera : MonoBehaviour
 		m_SceneCamera.cullingMask = m_iSceneCullingMask;
 		m_SceneCamera.targetTexture = m_RenderTexture;
 		m_SceneCamera.rect = new Rect(0, 0, 1, 1);
+		m_SceneCamera.depth = m_DisplayCamera.depth - 1;
 	}
 
 	private void ReleaseRenderTexture()
@@ -135,6 +136,18 @@ public class LowResCamera : MonoBehaviour
 		if (m_bLowRes && m_SceneCamera != null)
 		{
 			SyncSceneCamera();
+		}
+	}
+
+	void OnRenderImage(RenderTexture source, RenderTexture destination)
+	{
+		if (m_bLowRes && m_RenderTexture != null)
+		{
+			Graphics.Blit(m_RenderTexture, destination);
+		}
+		else
+		{
+			Graphics.Blit(source, destination);
 		}
 	}
 
