@@ -63,6 +63,7 @@ public class PTTracer : PTPoolable
 		else
 		{
 			m_fDistTravelled 		= s_fTracerDistanceOverride;
+			m_iFramesActive 		++;
 		}
 		
 		// Have we travelled far enough to kill us off?
