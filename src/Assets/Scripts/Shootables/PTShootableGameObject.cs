@@ -152,6 +152,7 @@ public class PTShootableGameObject : RalviTorObject
                     bool bIsPerfect = !shot.extHitBox || (go.name == "PerfectHeadShot");
                     if (bIsPerfect)
                     {
+                        m_bWasPerfectHeadShot = false;
                         if (go.name == "PerfectHeadShot")
                         {
                             m_bWasPerfectHeadShot = true;
