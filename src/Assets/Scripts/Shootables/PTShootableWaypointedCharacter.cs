@@ -272,6 +272,7 @@ public class PTShootableWaypointedCharacter : PTShootableGameObject
         m_bAllowGore = !IsFriendly();
 
         m_bDestroyWhenNextOffScreen = false;
+        m_bAlreadyDestroyed = false;
         m_bWasKilledByZombie = false;
 
         m_CurrentVictim = null;
