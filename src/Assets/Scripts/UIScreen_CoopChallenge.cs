@@ -127,7 +127,7 @@ public class UIScreen_CoopChallenge : UIScreen
 	
 	public override void Init()
 	{
-		m_iRaycastMask = 65535 - LayerMask.NameToLayer("NGUI - Scrolling Challenge Map");
+		m_iRaycastMask = 65535 & ~(1 << LayerMask.NameToLayer("NGUI - Scrolling Challenge Map"));
 
 		s_Instance = this;
 	}
@@ -219,7 +219,7 @@ public class UIScreen_CoopChallenge : UIScreen
 
 		// Check if we need to show the 'View Rewards' button
 		GameDataOnlineChallengeRewards kGameDataSwapRewards = GameData.GetInstance().GetRewards();
-		List<GameDataRewardTier> kSwapRewards = kGameDataSwapRewards.GetDailyChallengeRewards();
+		List<GameDataRewardTier> kSwapRewards = kGameDataSwapRewards.GetGlobalChallengeRewards();
 		bool bSwapMade = ( ( kSwapRewards != null ) && ( kSwapRewards.Count > 0 ) );
 		if ( m_RewardsButton.activeSelf != bSwapMade )
 		{
