@@ -133,6 +133,9 @@ public class HUDFloatingTutorialBox : MonoBehaviour {
 				}
 				else {
 					NGUITools.SetActive( BoxRoot, true );
+					if( ExtrasRoot != null ) {
+						NGUITools.SetActive( ExtrasRoot, true );
+					}
                     Tween(true);
 					
 					m_ePhase = EPhase.Active;
