@@ -294,7 +294,7 @@ public class UIScreen_DailyChallenge : UIScreen
 	public override void Init()
 	{
 		// set the raycast mask
-		m_iRaycastMask = 65535 - UnityEngine.LayerMask.NameToLayer("NGUI - Scrolling Challenge Map");
+		m_iRaycastMask = 65535 - (1 << UnityEngine.LayerMask.NameToLayer("NGUI - Scrolling Challenge Map"));
 		
 		s_Instance = this;
 	}
