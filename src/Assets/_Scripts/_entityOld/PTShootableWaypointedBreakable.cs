@@ -82,7 +82,8 @@ public class PTShootableWaypointedBreakable : PTShootableGameObject
 
             if (bClearMainAnimStarted)
             {
-                m_eState = EState.Idle;
+                if (m_eState != EState.Dead)
+                    m_eState = EState.Idle;
                 StartMainAnim(true);
                 m_bMainAnimStarted = true;
             }
