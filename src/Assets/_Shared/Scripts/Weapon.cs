@@ -292,6 +292,7 @@ public class Weapon : MonoBehaviour
             m_bReloadCancelled = true;
         
             m_iLoadedAmmo = 0;
+            m_iReloadingAmmo = 0;
             
             if ( m_ReloadingAnimObject.animation != null )
             {
@@ -371,11 +372,10 @@ public class Weapon : MonoBehaviour
             
             if ( bEvenIfFull || iNumReload > 0 )
             {
-                if ( bWithSFX )
                 {
                     m_bManualReload = bManual;
                     
-                    if ( m_AudioSource != null ) {
+                    if ( bWithSFX && m_AudioSource != null ) {
                         UpdatePosition();
                     }
                 
