@@ -246,7 +246,7 @@ public class GameDataDailyChallenge
 			EWeaponClass eClass = EWeaponClass.Pistol;
 			if( iClass == 1 )
 				eClass = EWeaponClass.Shotgun;
-			if( iClass == 2 )
+			if( iClass == 2 && m_aAllowedWeapons[(int)EWeaponClass.MachineGun].Count > 0 )
 				eClass = EWeaponClass.MachineGun;
 
 			int iWpn = rand.Range(0, m_aAllowedWeapons[(int)eClass].Count);
