@@ -157,7 +157,7 @@ internal class EndlessChallengeWaveSet
 		if( bAllowBoss && 
 			m_BossWaves.Count>0 )
 		{
-			int b = rng.Range(0,1);
+			int b = rng.Range(0,2);
 			int i = rng.Range(0,m_BossWaves.Count);
 			if( b==0 )
 			{
