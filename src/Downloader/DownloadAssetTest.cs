@@ -27,6 +27,13 @@ public class DownloadAssetTest : MonoBehaviour
             Debug.Log("Starting WWW ...");
             yield return www;
 
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                Debug.Log("Download assetbundle failed: " + www.error);
+                ParseAnnouncementAsset.DOWNLOAD_SUCCEED = false;
+                yield break;
+            }
+
             Debug.Log("Download assetbundle succeed! File size:" + www.bytes.LongLength);
 
             FileUtility.SaveFile("Announcement.assetbundle", www.bytes);
