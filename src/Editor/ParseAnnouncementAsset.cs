@@ -29,8 +29,18 @@ public class ParseAnnouncementAsset : MonoBehaviour
         var www = new WWW(URL);
         Debug.Log("Starting WWW ...");
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Debug.Log("Get assetbundle failed: " + www.error);
+            yield break;
+        }
         Debug.Log("Get assetbundle succeed! File Size:" + www.bytes.LongLength);
         var bundle = www.assetBundle;
+        if (bundle == null)
+        {
+            Debug.Log("Get assetbundle failed: bundle is null");
+            yield break;
+        }
         texture.mainTexture = bundle.Load("Announcement") as Texture;
     }
 }
