@@ -181,7 +181,7 @@ public class UIScreen_ChallengeDetails : UIScreen
 	// Use this for initialization
 	public override void Init()
 	{
-		m_iRaycastMask = 65535 - LayerMask.NameToLayer("NGUI - Scrolling Challenge Map");
+		m_iRaycastMask = 65535 & ~(1 << LayerMask.NameToLayer("NGUI - Scrolling Challenge Map"));
 		s_Instance = this;
 	}
 	
