@@ -69,7 +69,7 @@ public class FrontEndWeaponMod : MonoBehaviour
         }
 
         m_PlusButton.isEnabled = m_ModStat.iPoints < m_ModStat.iMaxPoints;
-        m_IsMax = m_PlusButton.isEnabled;
+        m_IsMax = !m_PlusButton.isEnabled;
     }
 
     public void PlusButtonPressed()
