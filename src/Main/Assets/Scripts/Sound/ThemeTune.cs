@@ -122,7 +122,8 @@ public class ThemeTune : MonoBehaviour
     {
 		if (ThemeTune.s_Instance)
 		{
-			s_fSavedMusicVolume = s_fMusicVolume;
+			if (!s_bMuted)
+				s_fSavedMusicVolume = s_fMusicVolume;
 			SetVolume(0.0f);
             s_bMuted = true;
 		}
