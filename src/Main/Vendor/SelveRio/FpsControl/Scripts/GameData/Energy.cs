@@ -107,7 +107,7 @@ public class Energy
         DateTime timeNow = PTServerTime.GetDeviceDateTime();
 
         TimeSpan diffTime = m_TimeNextBlipFilled - timeNow;
-        DateTime timeResult = new DateTime(diffTime.Ticks);
+        DateTime timeResult = new DateTime(Math.Max(0L, diffTime.Ticks));
 
         return timeResult.ToString("mm:ss");
     }
