@@ -29,7 +29,7 @@ public class OnlineChallengesButton : MonoBehaviour
 	private void Update() {
         bool bOnline = PTBackEnd.IsLoggedIn();
         bool bLockedOut = GameDataPlayer.IsLockedOut(EPlayerLockouts.OnlineChallenges);
-        m_bLockedOut = CheckWeaponMods();
+        bLockedOut = bLockedOut || GameData.GetInstance().GetPlayerData().GetCurrentCurrency(ECurrencyType.ModPoints) <= s_iModPointsLockOut;
         if (bOnline != m_bOnline || m_bLockedOut != bLockedOut)
         {
             m_bLockedOut = bLockedOut;
