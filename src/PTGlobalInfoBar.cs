@@ -325,7 +325,8 @@ public class PTGlobalInfoBar : MonoBehaviour
 
         Color PulseColor = Color.Lerp(Color.white,EmptyColor,fUp);
 
-		m_EnergyBar.availableTint = PulseColor;
+		if (m_EnergyBar != null)
+			m_EnergyBar.availableTint = PulseColor;
 
 
 	}
