@@ -118,9 +118,9 @@ public class FestiveEvent
         }
 
         int startCompare = DateTime.Compare(currentDateTime, startDate);
-        int endCompare = DateTime.Compare(currentDateTime, endDate);
+        int endCompare = DateTime.Compare(currentDateTime, endDate.AddDays(1));
 
-        if ((startCompare >= 0) && (endCompare <= 0))
+        if ((startCompare >= 0) && (endCompare < 0))
         {
             return true;
         }
