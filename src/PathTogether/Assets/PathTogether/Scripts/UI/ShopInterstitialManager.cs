@@ -57,7 +57,7 @@ public class WeaponDeal
 		m_price = price;
 		m_coinAward = coinAward;
 		m_saving = saveAmount;
-		m_switchPlayerLevel = switchPlayerLevel;
+		m_switchPlayerLevel = playerLevel;
 		m_switchScene = switchScene;
 		m_switchSceneFriendlyName = switchSceneFriendlyName;
 		m_coolDownPurchased = switchPlayerLevel;
