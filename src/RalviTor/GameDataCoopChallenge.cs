@@ -101,7 +101,7 @@ public class GameDataCoopChallenge
 			}
 
 			// Get the current time
-			DateTime dtNow = PTServerTime.GetDeviceDateTimeUTC();
+			DateTime dtNow = PTBackEnd.GetTime().GetCurrentSyncedUTCTime();
 
 			// Spawn Priority Missions based on how much time has passed
 			for (int i = 0; ((dtNow > (m_dtLastPriorityMissionUpdate + s_tsTimeBetweenPriorityMissionSpawns))) && (i < 100); ++i)
