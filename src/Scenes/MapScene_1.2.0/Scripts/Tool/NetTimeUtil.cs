@@ -60,6 +60,7 @@ public class NetTimeUtil : MonoBehaviour
         catch (Exception)
         {
             Debug.LogError("Error occured: NetTimeUtil.cs -> GetTime()");
+            flag = false;
             PlayerPrefs.SetString(CURRENTDATETIME, "01/01/1970 08:00:00");
         }
     }
