@@ -172,6 +172,9 @@ public class MapTests
             Assert.True(GameData.GetInstance().GetStarGate(3).IsUnlocked());
             Assert.True(deal.HasBeenUnlocked());
 
+            // a player who has not rated is asked at the gate after the one that offered push messages
+            Assert.True(game.Logged("UniRate: prompt shown"));
+
             // the deal's button tells its story over two pages, whose action opens the shop
             Assert.True(GameHost.Click("FrontEnd_ChallengeMap_DealButton"));
             GameHost.Wait(1.0f);
@@ -186,7 +189,7 @@ public class MapTests
             GameHost.Wait(1.0f);
             TouchOnMap("StablesII");
             Assert.Equal("ChallengeDetails", Current());
-            Assert.False(game.Logged("UniRate: prompt shown"));
+            game.Log.Clear();
             ReturnFromMissions(game, "StablesII");
             Assert.True(GameData.GetInstance().GetStarGate(4).IsUnlocked());
             Assert.True(game.Logged("UniRate: prompt shown: " + Text.Get("STR_GUNFINGERISACE")));

@@ -56,7 +56,7 @@ public class PTRating : MonoBehaviour
 	{
         bool bShow = false;
 
-        bShow = GameData.LoadBool("PTRating.UserHasRated", false);
+        bShow = !GameData.LoadBool("PTRating.UserHasRated", false);
 
         return bShow;
     }
