@@ -106,6 +106,8 @@ public class FacebookLoginButton : MonoBehaviour
                 col.a = 1.0f - (m_fTime / m_fTextFadeTime);
                 if (m_fTime >= m_fTextFadeTime)
                 {
+                    m_State = EDisplayState.Label2FadeIn;
+                    m_Label.text = Text.Get(m_Label2);
                     col.a = 0.0f;
                     m_fTime = 0.0f;
                 }
