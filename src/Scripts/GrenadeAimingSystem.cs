@@ -72,7 +72,7 @@ public class GrenadeAimingSystem
 						// a direct hit takes the target closest to the camera
 						if ( affectsCamLook || !bTargetedPlayer )//if affects look, allow overwrite, if not don't and don't allow setting at all later
 						{
-							if ( vRayCenterPos.z < fMinDistanceAbs )
+							if ( vRayCenterPos.z > 0.0f && vRayCenterPos.z < fMinDistanceAbs )
 							{
 								fMinDistanceAbs	= vRayCenterPos.z;
 								fMinDistanceRel	= -1.0f;
