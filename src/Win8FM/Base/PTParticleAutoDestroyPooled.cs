@@ -39,7 +39,7 @@ public class PTParticleAutoDestroyPooled : PTPoolable
     {
         if(m_ManuallySetLifeTime <= 0.0f)
         {
-            if(particleSystem != null && particleSystem.particleCount == 0)
+            if(particleSystem != null && !particleSystem.IsAlive())
             {
                 PTPoolManager.ReturnToPool(gameObject);
             }

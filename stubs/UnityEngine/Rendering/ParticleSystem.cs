@@ -67,6 +67,11 @@ namespace UnityEngine
             }
         }
 
+        public bool IsAlive()
+        {
+            return isPlaying || particleCount > 0;
+        }
+
         ParticleSystem[] Targets(bool withChildren)
         {
             if (withChildren && gameObject != null)
