@@ -72,7 +72,10 @@ public class FrontEndMapChallenge : MonoBehaviour
 	public void Init()
 	{
 		m_Challenge 	= GameData.GetInstance().FindChallengeByID( m_ChallengeID, false );
-		m_Challenge.SetResetProgressCallback(SetNormalNewFeaturePanel);
+		if ( m_Challenge != null )
+		{
+			m_Challenge.SetResetProgressCallback(SetNormalNewFeaturePanel);
+		}
 		m_bUnlocked 	= m_Challenge != null ? m_Challenge.IsUnlocked() : false ;
 
 		UpdateLabelLayout( true );
@@ -94,7 +97,7 @@ public class FrontEndMapChallenge : MonoBehaviour
 
 		if (m_bVisible)
 		{
-			bool priorityMissionRelevant = (m_Challenge.IsPriorityMission() && GameData.GetInstance().GetCoopData().IsChallengeActive(false));
+			bool priorityMissionRelevant = (m_Challenge != null && m_Challenge.IsPriorityMission() && GameData.GetInstance().GetCoopData().IsChallengeActive(false));
 			if (m_PriorityMission.activeSelf != priorityMissionRelevant)
 			{
 				NGUITools.SetActive(m_PriorityMission,priorityMissionRelevant);
@@ -435,7 +438,7 @@ public class FrontEndMapChallenge : MonoBehaviour
 
 	void SetNewFeaturePanel()
 	{
-		newFeature = m_Challenge.GetNewFeature();
+		newFeature = m_Challenge != null ? m_Challenge.GetNewFeature() : null;
 
 		if (newFeature != null)
 		{
