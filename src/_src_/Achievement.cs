@@ -91,7 +91,7 @@ public class Achievement
 	public string GetDescription()
 	{
 	    // The user shouldn't be able to find out about this achievement until it is unlocked
-	    if (m_bHidden)
+	    if (m_bHidden && !m_bUnlocked)
 	    {
 	        return c_strHiddenDescription;
 	    }
