@@ -438,7 +438,7 @@ public class GameDataStore
 		
 		foreach ( GameDataStoreItem item in m_Items )
 		{
-			if ( item.CheckIfDelivered() )
+			if ( item.IsAwaitingDelivery() && item.CheckIfDelivered() )
 			{
 				string strName = item.GetName();
 				if ( item.GetItemType() == EStoreItemType.Upgrade ) {
@@ -839,7 +839,10 @@ public class GameDataStoreDelivery
 							strNotText  = String.Format ( Text.Get("STR_NOTIFICATION_AN_UPGRADEDELIVERED_B"), upgrade.GetID() );
 						}
 					}
-					PTNotifications.CreateNotification ( strNotTitle, strNotText, m_DeliveryTime, dict, strNotTitleText );
+					if ( strNotTitle != null )
+					{
+						PTNotifications.CreateNotification ( strNotTitle, strNotText, m_DeliveryTime, dict, strNotTitleText );
+					}
 				}
 			}
 			else
