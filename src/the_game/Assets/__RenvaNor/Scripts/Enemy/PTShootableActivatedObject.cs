@@ -344,7 +344,7 @@ public class PTShootableActivatedObject : PTShootableGameObject
 
             m_DamageEffectQueue.Enqueue(new PTDamageInfo(wasAlive, damageTaken, shot));    
 
-            if(m_fCurrentHitPoints / m_fInitialScaledHitpoints < m_fDeactivateDamagePercentage)
+            if(m_eState != EState.Dead && m_fCurrentHitPoints / m_fInitialScaledHitpoints < m_fDeactivateDamagePercentage)
             {
                 m_ActivatedBy.Notify(this, EGameObjectEvent.Deactivated);
                 SetState(EState.Deactivated);
