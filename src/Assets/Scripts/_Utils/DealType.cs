@@ -1,5 +1,0 @@
-public enum DealType
-{
-	Normal,
-	Upgrade
-}
