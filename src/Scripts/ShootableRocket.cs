@@ -80,9 +80,9 @@ public class PTShootableRocket : PTShootableGameObject
 		{
 			ProjectileSound = base.gameObject.AddComponent<AudioSource>();
 		}
-		float num = base.collider.bounds.max.y - base.transform.position.y;
-		num += 0.1f;
-		AllocHealthBar(base.gameObject, new Vector3(0f, num, 0f));
+		float fHealthBarHeight = base.collider.bounds.max.y - base.transform.position.y;
+		fHealthBarHeight += 0.1f;
+		AllocHealthBar(base.gameObject, new Vector3(0f, fHealthBarHeight, 0f));
 		m_EntityMgr = Gameplay.GetInstance().GetEntityManager();
 		m_EntityMgr.IncActiveProjectiles();
 	}
@@ -94,9 +94,9 @@ public class PTShootableRocket : PTShootableGameObject
 		if ((Object)obj == (Object)null)
 		{
 			float fieldOfView = m_Gameplay.GetCamera().fieldOfView;
-			float num = Mathf.Tan(Mathf.Deg2Rad * fieldOfView * 0.5f) * m_HitDistance;
-			m_fXOfs = Random.Range(-1f * num, 1f * num);
-			m_fYOfs = Random.Range((0f - num) * 0.65f, num * 0.65f);
+			float fHalfWidth = Mathf.Tan(Mathf.Deg2Rad * fieldOfView * 0.5f) * m_HitDistance;
+			m_fXOfs = Random.Range(-1f * fHalfWidth, 1f * fHalfWidth);
+			m_fYOfs = Random.Range((0f - fHalfWidth) * 0.65f, fHalfWidth * 0.65f);
 		}
 		UpdateTarget();
 		m_vVel = m_LaunchSpeed * base.transform.forward;
@@ -166,26 +166,26 @@ public class PTShootableRocket : PTShootableGameObject
 			{
 				ProjectileSound.Play();
 			}
-			float num = Mathf.Clamp(m_fFlightTime * 2f, 0f, 1f);
-			float num2 = m_TurnRate * num;
+			float fTurnRamp = Mathf.Clamp(m_fFlightTime * 2f, 0f, 1f);
+			float fTurnRate = m_TurnRate * fTurnRamp;
 			float deltaTime = Time.deltaTime;
 			Vector3 position = base.transform.position;
 			float magnitude = (position - m_vTargetPos).magnitude;
 			Vector3 to = m_vTargetPos + (m_vTargetNormal * magnitude * 0.5f);
-			Vector3 vector = to - position;
-			vector.Normalize();
+			Vector3 vToTarget = to - position;
+			vToTarget.Normalize();
 			Quaternion to2 = Quaternion.LookRotation(m_vVel);
-			Quaternion to3 = Quaternion.LookRotation(vector);
-			if (vector.sqrMagnitude > 0f && m_vVel.magnitude > 0f)
+			Quaternion to3 = Quaternion.LookRotation(vToTarget);
+			if (vToTarget.sqrMagnitude > 0f && m_vVel.magnitude > 0f)
 			{
 				Vector3 normalized = m_vVel.normalized;
-				float num3 = Vector3.Dot(normalized, vector);
-				if (num3 < 1f)
+				float fCosAngle = Vector3.Dot(normalized, vToTarget);
+				if (fCosAngle < 1f)
 				{
-					float num4 = Mathf.Acos(num3);
-					if (num4 != 0f)
+					float fAngle = Mathf.Acos(fCosAngle);
+					if (fAngle != 0f)
 					{
-						Quaternion quaternion = Quaternion.Slerp(to2, to3, num2 * deltaTime / num4);
+						Quaternion quaternion = Quaternion.Slerp(to2, to3, fTurnRate * deltaTime / fAngle);
 						float magnitude2 = m_vVel.magnitude;
 						m_vVel = quaternion * Vector3.forward * magnitude2;
 						if (!float.IsNaN(base.transform.rotation.x))
@@ -204,14 +204,14 @@ public class PTShootableRocket : PTShootableGameObject
 			if ((Object)m_TargetObj == (Object)null)
 			{
 				Camera camera = Gameplay.GetInstance().GetPlayer().GetCamera();
-				Vector3 vector2 = camera.transform.position - base.transform.position;
-				float num5 = m_HitDistance;
+				Vector3 vToCamera = camera.transform.position - base.transform.position;
+				float fHitDistance = m_HitDistance;
 				bool flag = Gameplay.GetInstance().GetPlayer().IsPerkActive(EPerk.Shield);
 				if (flag)
 				{
-					num5 = m_HitDistance * 2f;
+					fHitDistance = m_HitDistance * 2f;
 				}
-				if (vector2.magnitude < num5)
+				if (vToCamera.magnitude < fHitDistance)
 				{
 					m_EntityMgr.DecActiveProjectiles();
 					m_eState = EState.Dead;
@@ -246,8 +246,8 @@ public class PTShootableRocket : PTShootableGameObject
 	{
 		PTRaycastHit rh = shot.rh;
 		GameObject gameObject = ((rh == null) ? null : rh.rigidbody.gameObject);
-		float num = UpdateHitpointsOnHit(shot);
-		if (num > 0f)
+		float fDamageTaken = UpdateHitpointsOnHit(shot);
+		if (fDamageTaken > 0f)
 		{
 			HandleDamageTaken();
 			if (m_eState != EState.Dead)
@@ -275,14 +275,14 @@ public class PTShootableRocket : PTShootableGameObject
 			Gameplay.GetInstance().GetEntityManager().DoExplosion(pTExplosionInfo);
 			DebugUtil.Assert(m_EntityManager != null, "EntityManager == null!");
 			ActivateDeathBehaviour();
-			int num = 0;
+			int iShotDownCount = 0;
 			if ((bool)m_Launcher && (bool)m_Launcher.m_Character)
 			{
 				m_Launcher.m_Character.ProjectileShotDown();
-				num = m_Launcher.m_Character.GetProjectilesShotDown();
+				iShotDownCount = m_Launcher.m_Character.GetProjectilesShotDown();
 			}
 			int iCountdownValue = -1;
-			if (num >= PTProjectileLauncher.s_MaxShotCount)
+			if (iShotDownCount >= PTProjectileLauncher.s_MaxShotCount)
 			{
 				iCountdownValue = 0;
 			}
