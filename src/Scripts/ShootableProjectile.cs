@@ -62,11 +62,11 @@ public class PTShootableProjectile : PTShootableGameObject
 		Vector3 forward = camera.transform.forward;
 		m_vTargetPos += m_HitDistance * forward;
 		float fieldOfView = m_Gameplay.GetCamera().fieldOfView;
-		float num = Mathf.Tan(Mathf.Deg2Rad * fieldOfView * 0.5f) * m_HitDistance;
-		float d = Random.Range(-1f * num, 1f * num);
-		m_vTargetPos += camera.transform.right * d;
-		float d2 = Random.Range((0f - num) * 0.65f, num * 0.65f);
-		m_vTargetPos += camera.transform.up * d2;
+		float fHalfWidth = Mathf.Tan(Mathf.Deg2Rad * fieldOfView * 0.5f) * m_HitDistance;
+		float fXOfs = Random.Range(-1f * fHalfWidth, 1f * fHalfWidth);
+		m_vTargetPos += camera.transform.right * fXOfs;
+		float fYOfs = Random.Range((0f - fHalfWidth) * 0.65f, fHalfWidth * 0.65f);
+		m_vTargetPos += camera.transform.up * fYOfs;
 		m_vVel = m_vTargetPos - base.transform.position;
 		float magnitude = m_vVel.magnitude;
 		m_fLifeTime = magnitude / m_Speed;
@@ -92,27 +92,27 @@ public class PTShootableProjectile : PTShootableGameObject
 			}
 			m_fLerp += deltaTime / m_fLifeTime;
 			position = m_vSpawnPos + (m_vTargetPos - m_vSpawnPos) * m_fLerp;
-			float num = 0.5f;
-			float num2 = Mathf.Sin(num);
-			float num3 = Mathf.Sin(MathUtil.Lerp(num, Mathf.PI - num, m_fLerp)) - num2;
-			num3 *= 1f / (1f - num2);
-			position.y += num3 * m_fArcHeight;
+			float fArcStartAngle = 0.5f;
+			float fSinArcStart = Mathf.Sin(fArcStartAngle);
+			float fArcFraction = Mathf.Sin(MathUtil.Lerp(fArcStartAngle, Mathf.PI - fArcStartAngle, m_fLerp)) - fSinArcStart;
+			fArcFraction *= 1f / (1f - fSinArcStart);
+			position.y += fArcFraction * m_fArcHeight;
 			base.transform.position = position;
-			bool flag = false;
+			bool bHitPlayer = false;
 			Camera camera = Gameplay.GetInstance().GetPlayer().GetCamera();
-			Vector3 vector = camera.transform.position - base.transform.position;
-			float num4 = m_HitDistance;
+			Vector3 vToCamera = camera.transform.position - base.transform.position;
+			float fHitDistance = m_HitDistance;
 			bool flag2 = Gameplay.GetInstance().GetPlayer().IsPerkActive(EPerk.Shield);
 			if (flag2)
 			{
-				num4 = m_HitDistance * 2f;
+				fHitDistance = m_HitDistance * 2f;
 			}
-			if (vector.magnitude < num4)
+			if (vToCamera.magnitude < fHitDistance)
 			{
-				flag = true;
+				bHitPlayer = true;
 				Gameplay.GetInstance().GetPlayer().PlayerAttacked(this, m_eDamageType);
 			}
-			if (m_fLerp > 1.2f || flag)
+			if (m_fLerp > 1.2f || bHitPlayer)
 			{
 				m_EntityMgr.DecActiveProjectiles();
 				Object.Destroy(base.gameObject);
@@ -141,17 +141,17 @@ public class PTShootableProjectile : PTShootableGameObject
 		{
 			UpdateHitpointsOnHit(shot);
 			ActivateDeathBehaviour();
-			int num = 0;
+			int iShotDownCount = 0;
 			if ((bool)m_Launcher)
 			{
 				if ((bool)m_Launcher.m_Character)
 				{
-					num = m_Launcher.m_Character.GetProjectilesShotDown();
+					iShotDownCount = m_Launcher.m_Character.GetProjectilesShotDown();
 					m_Launcher.m_Character.ProjectileShotDown();
 				}
 			}
 			int iCountdownValue = -1;
-			if (num >= PTProjectileLauncher.s_MaxShotCount)
+			if (iShotDownCount >= PTProjectileLauncher.s_MaxShotCount)
 			{
 				iCountdownValue = 0;
 			}
