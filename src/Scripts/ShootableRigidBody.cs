@@ -28,16 +28,16 @@ public class PTShootableRigidBody : PTShootableGameObject
 		Rigidbody component = GetComponent<Rigidbody>();
 		if ((bool)component)
 		{
-			float d = 500f;
-			float d2 = 250f;
-			float num = 75f * m_UpwardForceMultiplier;
+			float fNormalForce = 500f;
+			float fDirectionForce = 250f;
+			float fUpwardForce = 75f * m_UpwardForceMultiplier;
 			float value = Vector3.Dot(shot.ray.direction, -rh.normal);
-			Vector3 vector = -rh.normal * value * d;
-			vector.y += num;
-			vector += d2 * shot.ray.direction;
-			vector *= shot.weapon.GetPhysicsForceMultiplier();
+			Vector3 vForce = -rh.normal * value * fNormalForce;
+			vForce.y += fUpwardForce;
+			vForce += fDirectionForce * shot.ray.direction;
+			vForce *= shot.weapon.GetPhysicsForceMultiplier();
 			component.WakeUp();
-			component.AddForceAtPosition(vector, rh.point);
+			component.AddForceAtPosition(vForce, rh.point);
 		}
 		else
 		{
@@ -66,16 +66,16 @@ public class PTShootableRigidBody : PTShootableGameObject
 			Rigidbody component = GetComponent<Rigidbody>();
 			if ((bool)component)
 			{
-				Vector3 vector = (base.transform.position - exi.vPos).normalized;
-				float num = CalcExplosionDamageScale(exi, base.transform.position);
-				float d = 500f * num;
-				float num2 = 150f * m_UpwardForceMultiplier;
-				Vector3 a = d * vector;
-				a.y += num2;
+				Vector3 vDirection = (base.transform.position - exi.vPos).normalized;
+				float fDamageScale = CalcExplosionDamageScale(exi, base.transform.position);
+				float fForce = 500f * fDamageScale;
+				float fUpwardForce = 150f * m_UpwardForceMultiplier;
+				Vector3 vForce = fForce * vDirection;
+				vForce.y += fUpwardForce;
 				component.WakeUp();
 				Vector3 position = base.renderer.bounds.center;
 				position.y -= 0.1f;
-				component.AddForceAtPosition(a, position);
+				component.AddForceAtPosition(vForce, position);
 			}
 		}
 	}
@@ -127,10 +127,10 @@ public class PTShootableRigidBody : PTShootableGameObject
 			int childCount = base.transform.childCount;
 			for (int j = 0; j < childCount; j++)
 			{
-				GameObject gameObject2 = base.transform.GetChild(j).gameObject;
-				if (!gameObject2.activeInHierarchy)
+				GameObject gameObject = base.transform.GetChild(j).gameObject;
+				if (!gameObject.activeInHierarchy)
 				{
-					gameObject2.SetActive(true);
+					gameObject.SetActive(true);
 				}
 			}
 		}
