@@ -63,9 +63,9 @@ public class PTShootableProjectile : PTShootableGameObject
 		m_vTargetPos += m_HitDistance * forward;
 		float fieldOfView = m_Gameplay.GetCamera().fieldOfView;
 		float fHalfWidth = Mathf.Tan(Mathf.Deg2Rad * fieldOfView * 0.5f) * m_HitDistance;
-		float fXOfs = Random.Range(-1f * fHalfWidth, 1f * fHalfWidth);
+		float fXOfs = Random.Range(-fHalfWidth, fHalfWidth);
 		m_vTargetPos += camera.transform.right * fXOfs;
-		float fYOfs = Random.Range((0f - fHalfWidth) * 0.65f, fHalfWidth * 0.65f);
+		float fYOfs = Random.Range(-fHalfWidth * 0.65f, fHalfWidth * 0.65f);
 		m_vTargetPos += camera.transform.up * fYOfs;
 		m_vVel = m_vTargetPos - base.transform.position;
 		float magnitude = m_vVel.magnitude;

@@ -95,8 +95,8 @@ public class PTShootableRocket : PTShootableGameObject
 		{
 			float fieldOfView = m_Gameplay.GetCamera().fieldOfView;
 			float fHalfWidth = Mathf.Tan(Mathf.Deg2Rad * fieldOfView * 0.5f) * m_HitDistance;
-			m_fXOfs = Random.Range(-1f * fHalfWidth, 1f * fHalfWidth);
-			m_fYOfs = Random.Range((0f - fHalfWidth) * 0.65f, fHalfWidth * 0.65f);
+			m_fXOfs = Random.Range(-fHalfWidth, fHalfWidth);
+			m_fYOfs = Random.Range(-fHalfWidth * 0.65f, fHalfWidth * 0.65f);
 		}
 		UpdateTarget();
 		m_vVel = m_LaunchSpeed * base.transform.forward;
