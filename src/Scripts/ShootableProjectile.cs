@@ -102,8 +102,7 @@ public class PTShootableProjectile : PTShootableGameObject
 			Camera camera = Gameplay.GetInstance().GetPlayer().GetCamera();
 			Vector3 vToCamera = camera.transform.position - base.transform.position;
 			float fHitDistance = m_HitDistance;
-			bool flag2 = Gameplay.GetInstance().GetPlayer().IsPerkActive(EPerk.Shield);
-			if (flag2)
+			if (Gameplay.GetInstance().GetPlayer().IsPerkActive(EPerk.Shield))
 			{
 				fHitDistance = m_HitDistance * 2f;
 			}
@@ -185,8 +184,7 @@ public class PTShootableProjectile : PTShootableGameObject
 		{
 			Transform child = base.transform.GetChild(i);
 			GameObject gameObject = child.gameObject;
-			bool flag = !gameObject.activeInHierarchy;
-			gameObject.SetActive(flag);
+			gameObject.SetActive(!gameObject.activeInHierarchy);
 		}
 		m_fTimeToDestroy = Time.timeSinceLevelLoad + m_TimeDeadBeforeDestroy;
 	}

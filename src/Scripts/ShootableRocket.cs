@@ -206,8 +206,7 @@ public class PTShootableRocket : PTShootableGameObject
 				Camera camera = Gameplay.GetInstance().GetPlayer().GetCamera();
 				Vector3 vToCamera = camera.transform.position - base.transform.position;
 				float fHitDistance = m_HitDistance;
-				bool flag = Gameplay.GetInstance().GetPlayer().IsPerkActive(EPerk.Shield);
-				if (flag)
+				if (Gameplay.GetInstance().GetPlayer().IsPerkActive(EPerk.Shield))
 				{
 					fHitDistance = m_HitDistance * 2f;
 				}
@@ -311,10 +310,9 @@ public class PTShootableRocket : PTShootableGameObject
 		{
 			Transform child = base.transform.GetChild(i);
 			GameObject gameObject = child.gameObject;
-			bool flag = !gameObject.activeInHierarchy;
 			if (gameObject.name != "SmokeTrail")
 			{
-				gameObject.SetActive(flag);
+				gameObject.SetActive(!gameObject.activeInHierarchy);
 			}
 		}
 		m_fTimeToDestroy = Time.timeSinceLevelLoad + m_TimeDeadBeforeDestroy;
