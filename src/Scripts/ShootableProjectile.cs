@@ -141,9 +141,9 @@ public class PTShootableProjectile : PTShootableGameObject
 			UpdateHitpointsOnHit(shot);
 			ActivateDeathBehaviour();
 			int iShotDownCount = 0;
-			if ((bool)m_Launcher)
+			if (m_Launcher)
 			{
-				if ((bool)m_Launcher.m_Character)
+				if (m_Launcher.m_Character)
 				{
 					iShotDownCount = m_Launcher.m_Character.GetProjectilesShotDown();
 					m_Launcher.m_Character.ProjectileShotDown();

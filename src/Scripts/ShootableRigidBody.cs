@@ -26,7 +26,7 @@ public class PTShootableRigidBody : PTShootableGameObject
 	{
 		PTRaycastHit rh = shot.rh;
 		Rigidbody component = GetComponent<Rigidbody>();
-		if ((bool)component)
+		if (component)
 		{
 			float fNormalForce = 500f;
 			float fDirectionForce = 250f;
@@ -64,7 +64,7 @@ public class PTShootableRigidBody : PTShootableGameObject
 		if (UpdateHitpointsOnExplosion(exi) > 0f)
 		{
 			Rigidbody component = GetComponent<Rigidbody>();
-			if ((bool)component)
+			if (component)
 			{
 				Vector3 vDirection = (base.transform.position - exi.vPos).normalized;
 				float fDamageScale = CalcExplosionDamageScale(exi, base.transform.position);

@@ -275,7 +275,7 @@ public class PTShootableRocket : PTShootableGameObject
 			DebugUtil.Assert(m_EntityManager != null, "EntityManager == null!");
 			ActivateDeathBehaviour();
 			int iShotDownCount = 0;
-			if ((bool)m_Launcher && (bool)m_Launcher.m_Character)
+			if (m_Launcher && m_Launcher.m_Character)
 			{
 				m_Launcher.m_Character.ProjectileShotDown();
 				iShotDownCount = m_Launcher.m_Character.GetProjectilesShotDown();

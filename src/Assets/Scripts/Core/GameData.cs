@@ -228,7 +228,7 @@ public class GameData
     {
         DebugUtil.Assert(m_StoreData == null, "Attempting to load GameData.xml a second time. This shouldn't happen!");
 
-        TextAsset textDoc = (object)Resources.Load("GameData") as TextAsset;
+        TextAsset textDoc = Resources.Load("GameData") as TextAsset;
 
         PTXmlDocument xmlDoc = new PTXmlDocument();
         try

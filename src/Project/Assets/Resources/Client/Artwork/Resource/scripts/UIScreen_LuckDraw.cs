@@ -91,7 +91,7 @@ public class UIScreen_LuckDraw : UIScreen
 				PTPurchaseHelper.NotEnoughPrompt( ECurrencyType.Gold, ( 3 + GameData.GetInstance().GetPerkData().GetSelectedPerkCost() ) );
 				return;
 			} else {
-				GameData.GetInstance().GetPlayerData().DecrementCurrentCurrency( ECurrencyType.Gold, (int)3 );
+				GameData.GetInstance().GetPlayerData().DecrementCurrentCurrency( ECurrencyType.Gold, 3 );
 				//商场统计
 				Sky_setting.AddLevelValue(4f);
 				LuckReady();
