@@ -434,7 +434,7 @@ public class UIScreen_ChallengeMap : UIScreen
 
 	private bool UpdatePadlockUnlockAnimation(float fTimeStep)
 	{
-		int notUnlockredYeddiAnims = 0;
+		int notUnlockedYetAnims = 0;
 		bool active = padlocksToUnlock.Count != 0;
 		if(active) {
 			timePadUnlock += fTimeStep;
@@ -454,7 +454,7 @@ public class UIScreen_ChallengeMap : UIScreen
 						rigid.AddTorque(anim.torque, ForceMode.VelocityChange);
 						anim.state = PadlockAnim.State.falling;
 					} else {
-						notUnlockredYeddiAnims++;
+						notUnlockedYetAnims++;
 					}
 					break;
 				case PadlockAnim.State.falling: {
@@ -482,7 +482,7 @@ public class UIScreen_ChallengeMap : UIScreen
 		if (!active) {
 			timePadUnlock = 0;
 		}
-		return notUnlockredYeddiAnims > 0;
+		return notUnlockedYetAnims > 0;
 	}
 
 	List<FrontEndMapChallenge> m_UnlockedChallenges = new List<FrontEndMapChallenge>();
