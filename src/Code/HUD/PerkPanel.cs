@@ -167,14 +167,14 @@ public class PerkPanel : MonoBehaviour{
 
 		RandomItem typeItem = getRandom ( ran , blessTypeItems );
 
-		RandomItem sengthItem = getRandom ( ran1, blessStrengthItems );
+		RandomItem strengthItem = getRandom ( ran1, blessStrengthItems );
 
-		blessingText.text = typeItem.Name + sengthItem.Name + "%";
+		blessingText.text = typeItem.Name + strengthItem.Name + "%";
 
 		m_TypeName = typeItem.Name;
 		m_UpIcon.SetActive (true);
 
-		m_StrengthNum = float.Parse (sengthItem.Name);
+		m_StrengthNum = float.Parse (strengthItem.Name);
 		Sky_setting.AddLevelValue (2f);
 	}
 
