@@ -103,12 +103,12 @@ public class GameDataStore
 		}
 	}
 	
-	public void RewardItem( string itemNane )
+	public void RewardItem( string itemName )
 	{
 		GameDataStoreItem item = null;
 		foreach ( GameDataStoreItem i in m_Items )
 		{
-			if ( i.GetID() == itemNane && i.GetItemType() == EStoreItemType.Weapon )
+			if ( i.GetID() == itemName && i.GetItemType() == EStoreItemType.Weapon )
 			{
 				item = i;
 				break;
