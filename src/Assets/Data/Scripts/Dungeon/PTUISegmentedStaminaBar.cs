@@ -708,7 +708,7 @@ public class PTUISegmentedStaminaBar : UIWidget
 
 
 		// Pivot offset is where the sprite is located in 0..1 normalized coordinates.
-		Vector2 pivojtOffset = pivotOffset;
+		Vector2 offset = pivotOffset;
 
 		float totalSpacing = (mNumSegments - 1)* -mSpacingAdjust;
 		float segmentWidth = (mWidth + totalSpacing) / mNumSegments;
@@ -728,8 +728,8 @@ public class PTUISegmentedStaminaBar : UIWidget
 		for (int i = 0; i < 4; ++i)
 		{
 			mTemp1[i].x *= segmentWidth;
-			mTemp1[i].x -= pivojtOffset.x * mWidth;
-			mTemp1[i].y -= pivojtOffset.y;
+			mTemp1[i].x -= offset.x * mWidth;
+			mTemp1[i].y -= offset.y;
 			mTemp1[i].y *= mHeight;
 		}
 
