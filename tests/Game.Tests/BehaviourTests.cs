@@ -67,6 +67,12 @@ public class BehaviourTests
             }
             Assert.Contains(impact, next);
             Assert.All(next, go => Assert.Matches(@"\[Inst #[0-4]\]$", go.name));
+
+            // a new start takes the old root away
+            GameObject root = GameObject.Find("[PoolManager]");
+            PTPoolManager.Init();
+            GameHost.Wait(0.1f);
+            Assert.True(root == null);
         }
     }
 

@@ -353,6 +353,13 @@ public class OnlineTests
             Assert.True(GameHost.Click("m_DailyChallengeButton"));
             GameHost.Wait(1.0f);
             Assert.Contains(Text.Get("STR_NETWORKUNAVAILABLE"), GameHost.Screen());
+
+            // a friend from the back end keeps its challenge and its level
+            IDictionary<string, object> friend = new Dictionary<string, object> { { "userId", "F1" }, { "progressChallenge", 3 }, { "progressLevel", 12 } };
+            IDictionary<string, object> friends = new Dictionary<string, object> { { "friends", new List<object> { friend } } };
+            PTBackEnd.GetFriends().OnRecievedFriends(new Dictionary<string, object> { { "scriptData", friends } });
+            Assert.Equal(3, PTBackEnd.GetFriends().GetFriendByUserID("F1").iProgressChallenge);
+            Assert.Equal(12, PTBackEnd.GetFriends().GetFriendByUserID("F1").iProgressLevel);
         }
     }
 }

@@ -125,7 +125,7 @@ public class PTBackEndFriends
 					newFriend.strGameCenterID			= PTBackEndUtil.GetString(frndData	, "gameCenterId"		, newFriend.strGameCenterID);		// Get friend's Game Center ID
 					
 					newFriend.iProgressChallenge		= PTBackEndUtil.GetInt(frndData		, "progressChallenge"	, newFriend.iProgressChallenge);	// Get friend's Challenge progress
-					newFriend.iProgressLevel			= PTBackEndUtil.GetInt(frndData		, "progressChallenge"	, newFriend.iProgressLevel);	// Get friend's Level progress
+					newFriend.iProgressLevel			= PTBackEndUtil.GetInt(frndData		, "progressLevel"		, newFriend.iProgressLevel);	// Get friend's Level progress
 					newFriend.iDefaultAvatar			= PTBackEndUtil.GetInt(frndData		, "avatar"				, newFriend.iDefaultAvatar);		// Get friend's default avatar
 					
 					newFriend.bIsLocalPlayer			= false;

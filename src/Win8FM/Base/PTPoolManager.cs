@@ -16,8 +16,8 @@ public class PTPoolManager
 
     static public void Flush()
     {
-        s_PoolManagerRoot = null;
         GameObject.Destroy(s_PoolManagerRoot);
+        s_PoolManagerRoot = null;
         s_Pools.Clear();
     }
     
